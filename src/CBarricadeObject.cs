@@ -1,0 +1,84 @@
+using FMOD.Studio;
+using FMODUnity;
+using System;
+using System.Collections;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+
+public class CBarricadeObject : MonoBehaviour
+{
+    [Tooltip("Parameters for barricade")]
+    public CWorldObjectBase worldObject;
+    [Tooltip("GameObject that will be moving while damage taken")]
+    public GameObject objectForShake;
+
+    //Save origin position
+    private Vector3 savedPos;
+
+    //Timer for shaking
+    private float shakeTimer;
+
+    //FMOD-sounds
+    [EventRef] public string FMODEvent_BarricadeFall;
+    FMOD.Studio.EventInstance FMODEventInstance_BarricadeFall;
+
+    [EventRef] public string FMODEvent_BarricadeDamage;
+    FMOD.Studio.EventInstance FMODEventInstance_BarricadeDamage;
+
+    private void Awake()
+    {
+        // Instances are created once here and reused by every enable and every hit.
+        FMODEventInstance_BarricadeFall = RuntimeManager.CreateInstance(FMODEvent_BarricadeFall);
+        FMODEventInstance_BarricadeDamage = RuntimeManager.CreateInstance(FMODEvent_BarricadeDamage);
+    }
+
+    private void OnEnable()
+    {
+        // FMOD
+        FMODEventInstance_BarricadeFall.set3DAttributes(RuntimeUtils.To3DAttributes(gameObject));
+        // The fall sound plays each time the barricade is enabled, and again on every heavy hit.
+        FMODEventInstance_BarricadeFall.start();
+    }
+
+    public void TakeDamage(CDamage damage)
+    {
+        FMODEventInstance_BarricadeDamage.start();
+        
+        // Hits under 55 only show text. Only hits of 55 or more lower health; for example, health
+        // 100 hit by 60 leaves 40.
+        if (damage.damage < 55f)
+        {
+            FloatingTextController.CreateFloatingText(CGameManager.manager.translations.GetTranslationNameFor(3), transform, Vector3.up, Color.white);
+        }
+        else
+        {
+            FMODEventInstance_BarricadeFall.start();
+            worldObject.parameters.health = worldObject.parameters.health - damage.damage;
+            FloatingTextController.CreateFloatingText(CGameManager.manager.translations.GetTranslationNameFor(4), transform, Vector3.up, Color.red);
+        }
+        
+        if (worldObject.parameters.health <= 0)
+        {
+            Destroy(gameObject);
+        }
+        else
+        {
+            StartCoroutine(Shake(0.2f));
+        }
+    }
+
+    //Barricade shakes when hit
+    IEnumerator Shake(float time)
+    {
+        savedPos = objectForShake.transform.position;
+        while(time > 0)
+        {
+            time = time - Time.deltaTime;
+            var rndshift = UnityEngine.Random.insideUnitSphere * 0.1f;
+            // Keeps the shake horizontal, with at most 0.1 units of sideways offset.
+            rndshift.y = 0;
+            objectForShake.transform.position = savedPos + rndshift;
+            yield return new WaitForSeconds(0.02f);
+        }
+    }
+}
