@@ -10,7 +10,7 @@ public class BISimpleSelectionInfo : MonoBehaviour
 {
 	public Text typeText;
 	public Text infoText;
-	public ESelectionInfoType itemType=ESelectionInfoType.normal;
+	public ESelectionInfoType itemType=ESelectionInfoType.simple;
 	public BIItemCollectionTranslations translations;
 	BIItemCollection collection;
 	CGameManager gameManager;
@@ -100,7 +100,7 @@ public class BISimpleSelectionInfo : MonoBehaviour
 
 		// Each mode needs a name longer than one character. Otherwise the last branch clears the
 		// text and shows the fallback type label.
-		if (this.itemType == ESelectionInfoType.normal && item.name.Length>1)
+		if (this.itemType == ESelectionInfoType.simple && item.name.Length>1)
 		{
 			
 			

@@ -304,6 +304,8 @@ public class BITemContainer : MonoBehaviour
 		return temp;
 	}
 
+	public bool TakeItem(BIItem item) { return TakeItem(item, 0); }
+
 	/// <summary>
 	/// Takes from fromId first, then from any other slot with the same id, in order. fromId must be
 	/// a valid index. Example: asking for 5 with 2 at fromId and 10 elsewhere clears fromId and

@@ -206,7 +206,7 @@ public class BIUIItemContainer : MonoBehaviour {
         if (doubleClickType == EBIUIItemContainerDoubleClickType.clothes) {
             // Only head and vest items react. The item is swapped with slot 0 of the matching
             // equipment container.
-            if (itemContainer.Content[id].clothesType == EBIItemClothesType.head) {
+            if (itemContainer.Content[id].clothesType == EBIItemClothesType.hat) {
 
                 doubleClickContainers[0].Content[0].SwapParameters(itemContainer.Content[id]);
                 doubleClickContainers[0].UpdateUI();

@@ -315,7 +315,7 @@ public class CGardenBox : CChestContainer
                     currentPlant = cgbp;
                     currentState = CGardenBoxStates.planted;
 
-                    itemContainer.eventContentUpdated();
+                    itemContainer.eventContentUpdated.Invoke();
 
 
 
@@ -607,7 +607,7 @@ public class CGardenBox : CChestContainer
 
         itemContainer.PutItemIgnoreStorageBlock(itemSeeds);
 
-        itemContainer.eventContentUpdated();
+        itemContainer.eventContentUpdated.Invoke();
     }
 
     public void ChangeItemToRottenItem()
@@ -626,7 +626,7 @@ public class CGardenBox : CChestContainer
 
         itemContainer.TakeItem(itemSeeds2, 0);
 
-        itemContainer.eventContentUpdated();
+        itemContainer.eventContentUpdated.Invoke();
     }
 
     /// <summary>
@@ -695,7 +695,7 @@ public class CGardenBox : CChestContainer
 
                 isGroundWet = true;
 
-                itemContainer.eventContentUpdated();
+                itemContainer.eventContentUpdated.Invoke();
             }
             else
             {

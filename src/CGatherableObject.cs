@@ -14,7 +14,7 @@ public class CGatherableObject : CWorldObjectBase
     
     public BIItemCollection itemsCollection;
 
-    public EInventoryItemGatheringType toolType;
+    public EBIItemGatheringGroup toolType;
     public List<CGatherableObjectLoot> lootTable;
 
     public int resourceId;
@@ -170,7 +170,7 @@ public class CGatherableObject : CWorldObjectBase
                     CGameManager.manager.playerStats.AddExperience(this.experienceForGathering);
 
                     FloatingTextController.CreateFloatingText("+ " + this.experienceForGathering.ToString() + " " +
-                    CGameManager.manager.translations.GetTranslationNameFor(ETranslationIdEnum.tid_experience), 
+                    CGameManager.manager.translations.GetTranslationNameFor((int)ETranslationIdEnum.tid_experience), 
                     CGameManager.manager.playerObjectTransform, Vector3.zero, CGameManager.manager.colorExperienceRecieved);
 
                     FMODEventInstance_gathered_sound.start();

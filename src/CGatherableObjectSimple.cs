@@ -111,7 +111,7 @@ public class CGatherableObjectSimple : CWorldObjectBase
 
             CGameManager.manager.playerStats.AddExperience(this.experienceForGathering);
 
-            FloatingTextController.CreateFloatingText("+ " + this.experienceForGathering.ToString() + " " + CGameManager.manager.translations.GetTranslationNameFor(ETranslationIdEnum.tid_experience), 
+            FloatingTextController.CreateFloatingText("+ " + this.experienceForGathering.ToString() + " " + CGameManager.manager.translations.GetTranslationNameFor((int)ETranslationIdEnum.tid_experience), 
                 CGameManager.manager.playerObjectTransform, Vector3.zero, CGameManager.manager.colorExperienceRecieved);
 
 

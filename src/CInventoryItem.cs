@@ -6,7 +6,7 @@ public class CInventoryItem {
     public string itemName = "default";
     public int itemCount = 1;
     public int maxStackSize = 1;
-    public EInventoryItemType itemType;
+    public EBIItemType itemType;
     public Sprite sprite;
     public int id;
     public float damageGathering = 1.0f;
@@ -15,7 +15,7 @@ public class CInventoryItem {
     public GameObject prefabWorld;
     public string itemNameDescription = string.Empty;
     public string itemDescription = string.Empty;
-    public EInventoryItemGatheringType itemGatheringType;
+    public EBIItemGatheringGroup itemGatheringType;
 
     public CInventoryItem() { }
 

@@ -19,7 +19,7 @@ public class CSimpleMarkerPlacer : MonoBehaviour {
 
 	void Start(){
 		// Done in Start so the game manager's world is ready after every Awake.
-		marker = gameManager.world.addMarker(markerId, gameObject, true, markerRevealId);
+		marker = gameManager.mapDrawer.AddMarker(markerId, gameObject, true, markerRevealId);
 	}
 
 	public void SetMarkerText(string text){

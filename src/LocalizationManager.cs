@@ -36,8 +36,8 @@ public class LocalizationManager : CyneVik.Utils.Singleton<LocalizationManager>
 				prevLang = PlayerPrefsX.GetString(LANG_KEY);
 			}
 			
-			// Any stored value other than "RU" maps to EN_DEFAULT.
-			return prevLang == "RU" ? TextAutoTranslateLanguageTag.RU : TextAutoTranslateLanguageTag.EN_DEFAULT;
+			// Any stored value other than "RU" maps to EN.
+			return prevLang == "RU" ? TextAutoTranslateLanguageTag.RU : TextAutoTranslateLanguageTag.EN;
 		}
 	}
 	

@@ -615,7 +615,7 @@ public class ZPlayerInteraction : MonoBehaviour
 
                     animationController.SetInteger("AttackType", 5);//Full
                     // Slash particles play only for axe weapons with a nonzero id.
-                    if (item != null && item.id != 0 && item.weaponType == EBIItemGatheringGroup.Axe && item.itemType == EBIItemType.Weapon)
+                    if (item != null && item.id != 0 && item.itemGatheringGroup == EBIItemGatheringGroup.Axe && item.itemType == EBIItemType.Weapon)
                     {
                         particleSystemSlash02.Play();
                     }
@@ -623,7 +623,7 @@ public class ZPlayerInteraction : MonoBehaviour
                 else
                 {
                     animationController.SetInteger("AttackType", 1); //Normal
-                    if (item != null && item.id != 0 && item.weaponType == EBIItemGatheringGroup.Axe && item.itemType == EBIItemType.Weapon)
+                    if (item != null && item.id != 0 && item.itemGatheringGroup == EBIItemGatheringGroup.Axe && item.itemType == EBIItemType.Weapon)
                     {
                         particleSystemSlash01.Stop();
                         particleSystemSlash01.Play();
@@ -816,7 +816,7 @@ public class ZPlayerInteraction : MonoBehaviour
                     {
                         damageproc = true;
                         var ai = collider.gameObject.GetComponent<CAIBase>();
-                        if (ai != null && item != null && item.weaponType == EBIItemGatheringGroup.Axe)
+                        if (ai != null && item != null && item.itemGatheringGroup == EBIItemGatheringGroup.Axe)
                         {
                             attackNoiseLevel = 15f;
                             ai.PlayImpactSoundSharp();
@@ -1033,7 +1033,7 @@ public class ZPlayerInteraction : MonoBehaviour
             damageproc = true;
 
             var ai = collider.gameObject.GetComponent<CAIBase>();
-            if (ai != null && item != null && item.weaponType == EBIItemGatheringGroup.Axe)
+            if (ai != null && item != null && item.itemGatheringGroup == EBIItemGatheringGroup.Axe)
             {
                 attackNoiseLevel = 15f;
                 ai.PlayImpactSoundSharp();
@@ -1432,7 +1432,7 @@ public class ZPlayerInteraction : MonoBehaviour
             if (itemFromObject.itemType == EBIItemType.Weapon)
             {
                 gameManager.playerInventory.inventoryQuickbar.PutItem(itemFromObject);
-                gameManager.playerInventory.inventoryQuickbar.uiContainer.DeselectOther();
+                gameManager.playerInventory.inventoryQuickbar.uiContainer.DeselectOther(gameManager.playerInventory.inventoryQuickbar.uiContainer.currentSelection);
                 if (itemFromObject.count > 0)
                 {
                     c_inventory.Additem(itemFromObject);

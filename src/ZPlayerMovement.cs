@@ -209,7 +209,7 @@ public class ZPlayerMovement : MonoBehaviour
 	void AnimateAttack()
 	{
 
-		if (this.currentWeaponType == ZPlayerWeaponType.sword)
+		if (this.currentWeaponType == ZPlayerWeaponType.swordfast || this.currentWeaponType == ZPlayerWeaponType.swordlong)
 		{
 			this.animationController.SetTrigger("Attack");
 			this.animationController.SetInteger("AttackType", 3);

@@ -5,6 +5,7 @@ using CyneVik.Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityStandardAssets.CrossPlatformInput;
+using EPlayer_MovementType = CPlayerMovementType;
 
 namespace dalvinia
 {
@@ -214,10 +215,10 @@ namespace dalvinia
             }
 
 
-            // Bare hands (none) use the melee path too. Crouching turns a melee attack into a
+            // Bare hands (melee) use the melee path too. Crouching turns a melee attack into a
             // backstab.
             if (worldObject.parameters.currentWeaponType == EPlayer_WeaponType.sword ||
-                worldObject.parameters.currentWeaponType == EPlayer_WeaponType.none)
+                worldObject.parameters.currentWeaponType == EPlayer_WeaponType.melee)
             {
                 if (worldObject.parameters.movementType == EPlayer_MovementType.croach)
                 {
@@ -347,9 +348,9 @@ namespace dalvinia
 
             if (item.itemType == EBIItemType.Weapon)
             {
-                // none, swordfast and swordlong use only fast attacks, so the arrow grows at once.
+                // melee, swordfast and swordlong use only fast attacks, so the arrow grows at once.
                 // Items that are not weapons leave this setting unchanged.
-                if (item.weaponType == ZPlayerWeaponType.none ||
+                if (item.weaponType == ZPlayerWeaponType.melee ||
                     item.weaponType == ZPlayerWeaponType.swordfast ||
                     item.weaponType == ZPlayerWeaponType.swordlong)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityStandardAssets.CrossPlatformInput;
+using EPlayer_MovementType = CPlayerMovementType;
 
 namespace dalvinia
 {

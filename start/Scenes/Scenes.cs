@@ -11,6 +11,7 @@ namespace Start
 		public static void Register()
 		{
 			Engine.RegisterScene(First, MainMenu);
+			Engine.RegisterScene(WorldScene.Name, WorldScene.Load);
 		}
 
 		/// <summary>A new object under parent (a root when null) with the given components.</summary>

@@ -1,6 +1,6 @@
 // Stands in for Unity Standard Assets' CrossPlatformInput (a registry of virtual axes and buttons that
-// touch controls such as IOStick feed) and ImageEffects.ColorCorrectionCurves (a camera effect; only its
-// enabled flag is kept, nothing is drawn).
+// touch controls such as IOStick feed) and ImageEffects.ColorCorrectionCurves and EdgeDetection (camera
+// effects; only their enabled flag is kept, nothing is drawn).
 // Virtual values are combined with UnityEngine.Input: a registered virtual axis with a non-zero value wins,
 // otherwise the Input axis of the same name is read; a button is up if its virtual button was released in
 // this frame (SetButtonUp) or the Input button of that name went up.
@@ -71,4 +71,7 @@ namespace UnityStandardAssets.ImageEffects
 {
     /// <summary>The colour-curves camera effect; only enabled is used.</summary>
     public class ColorCorrectionCurves : MonoBehaviour { }
+
+    /// <summary>The edge-detection camera effect; only enabled is used.</summary>
+    public class EdgeDetection : MonoBehaviour { }
 }

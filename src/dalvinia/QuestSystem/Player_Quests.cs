@@ -234,7 +234,7 @@ namespace dalvinia.QuestSystem
         public string name;
         public string description;
 
-        public QuestType type;
+        public EQuestType type;
 
         public bool autoComplete = false;
 

@@ -55,7 +55,10 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
     }
+}
 
+namespace UnityEngine
+{
     public static class RectTransformUtility
     {
         /// <summary>Screen-space overlay canvas: the rect's position is its screen point in pixels.</summary>

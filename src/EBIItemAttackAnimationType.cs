@@ -1,0 +1,7 @@
+public enum EBIItemAttackAnimationType
+{
+    HasNone,
+    LowRightHandSwing,
+    HighRightHandSwing,
+    RightHandPuncture
+}

@@ -1,0 +1,7 @@
+public enum ELoadStatsOnButtonType
+{
+    health,
+    food,
+    water,
+    clock
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Named ids of the translation table (BIItemCollectionTranslations).
+/// </summary>
+public enum ETranslationIdEnum
+{
+    tid_experience = 29
+}
