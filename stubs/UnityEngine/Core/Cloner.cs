@@ -68,6 +68,30 @@ namespace UnityEngine
         /// <summary>A [Serializable] class or struct of the game (not a System collection).</summary>
         internal static bool UserSerializable(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
 
+        /// <summary>What Unity's serializer does to a component made in the editor: its serialized fields
+        /// (public or [SerializeField]) of strings, arrays, lists, UnityEvents and [Serializable] classes are
+        /// never null.</summary>
+        internal static void FillSerialized(object obj, int depth = 0)
+        {
+            for (var t = obj.GetType(); t != null && t.Assembly != typeof(Cloner).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(Inst))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(obj) != null
+                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && depth < 7
+                        && UserSerializable(ft))
+                    {
+                        var v = New(ft);
+                        f.SetValue(obj, v);
+                        FillSerialized(v, depth + 1);
+                    }
+                }
+        }
+
         static object New(Type t)
         {
             try { return Activator.CreateInstance(t, true); }

@@ -63,7 +63,9 @@ namespace UnityEngine
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             if (typeof(Transform).IsAssignableFrom(type))
                 return type.IsInstanceOfType(tr) ? tr : tr.ReplaceWith((Transform)Activator.CreateInstance(type, true));
-            var c = Attach((Component)Activator.CreateInstance(type, true));
+            var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerialized(c);
+            Attach(c);
             if (!asset && activeInHierarchy) c.Wake();
             return c;
         }
