@@ -2,6 +2,7 @@
 // are switched on in order, so Awake sees its fields filled as it does in Unity.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -17,7 +18,7 @@ namespace Start
 			go.SetActive(false);
 			roots.Add(go);
 			foreach (Type t in components)
-				go.AddComponent(t);
+				Serialized(go.AddComponent(t));
 			return go;
 		}
 
@@ -27,7 +28,7 @@ namespace Start
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			foreach (Type t in components)
-				go.AddComponent(t);
+				Serialized(go.AddComponent(t));
 			return go;
 		}
 
@@ -36,7 +37,7 @@ namespace Start
 		{
 			GameObject go = Child(parent, name, typeof(RectTransform));
 			foreach (Type t in components)
-				go.AddComponent(t);
+				Serialized(go.AddComponent(t));
 			return go;
 		}
 
@@ -56,11 +57,54 @@ namespace Start
 			return go;
 		}
 
-		/// <summary>Switches the roots on in the order they were made.</summary>
+		/// <summary>What Unity's serializer gives a component in a scene: empty strings, arrays and lists, and new
+		/// [Serializable] objects (and UnityEvents) where the script's own initializer left null.</summary>
+		public static void Serialized(object o, int depth = 0)
+		{
+			if (o == null || depth > 7)
+				return;
+			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsInitOnly || f.IsNotSerialized)
+						continue;
+					Type ft = f.FieldType;
+					object v = f.GetValue(o);
+					if (v == null)
+					{
+						if (ft == typeof(string))
+							v = "";
+						else if (ft.IsArray && ft.GetArrayRank() == 1)
+							v = Array.CreateInstance(ft.GetElementType(), 0);
+						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+							v = Activator.CreateInstance(ft);
+						else if (ft.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null)
+							v = Activator.CreateInstance(ft);
+						else
+							continue;
+						f.SetValue(o, v);
+					}
+					if (ft.IsClass && !ft.IsArray && ft != typeof(string) && !ft.IsGenericType && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.IsSerializable)
+						Serialized(v, depth + 1);
+				}
+		}
+
+		/// <summary>Switches the roots on in the order they were made. As in Unity's scene load, every root is active
+		/// before the first Awake runs (so Awake finds the others by name or tag): they wake together under a holder.</summary>
 		public void Activate()
 		{
+			GameObject holder = new GameObject("scene");
+			holder.SetActive(false);
 			foreach (GameObject go in roots)
+			{
+				go.transform.SetParent(holder.transform);
 				go.SetActive(true);
+			}
+			holder.SetActive(true);
+			foreach (GameObject go in roots)
+				if (go)
+					go.transform.SetParent(null);
+			UnityEngine.Object.DestroyImmediate(holder);
 		}
 	}
 }

@@ -12,6 +12,7 @@ namespace Start
 		{
 			Engine.RegisterScene(First, MainMenu);
 			Engine.RegisterScene(WorldScene.Name, WorldScene.Load);
+			Engine.RegisterScene(WorldScene.IslandName, WorldScene.LoadIsland);
 		}
 
 		/// <summary>A new object under parent (a root when null) with the given components.</summary>
@@ -23,8 +24,43 @@ namespace Start
 			return go;
 		}
 
+		/// <summary>The menu: Continue and New game open the five save slots on MAINMENU, which is kept into the game.</summary>
 		static void MainMenu()
 		{
+			SceneBuilder b = new SceneBuilder();
+			GameObject mm = b.Root("MAINMENU", typeof(RectTransform), typeof(Canvas), typeof(CMainMenu), typeof(CSavesManager), typeof(Purchaser));
+			CMainMenu menu = mm.GetComponent<CMainMenu>();
+			CSavesManager saves = menu.savesManager = mm.GetComponent<CSavesManager>();
+			menu.purchaser = mm.GetComponent<Purchaser>();
+			menu.purchaser.products = new PurchaserProduct[0];
+			menu.FMODEvent_click = "event:/UI/Click";
+			menu.worldNames = System.Array.ConvertAll(WorldScene.Worlds, w => w.name);
+			GameObject slots = saves.savesMenu = SceneBuilder.UI(mm, "SavesMenu");
+			slots.SetActive(false);
+			GameObject[] buttons = new GameObject[5], deletes = new GameObject[5];
+			UnityEngine.UI.Text[] worlds = new UnityEngine.UI.Text[5], days = new UnityEngine.UI.Text[5];
+			for (int i = 0; i < 5; i++)
+			{
+				int slot = i + 1;
+				buttons[i] = SceneBuilder.Button(slots, "Slot" + slot, () => menu.SaveLoadOrStartNew(slot));
+				worlds[i] = SceneBuilder.Text(buttons[i], "World");
+				days[i] = SceneBuilder.Text(buttons[i], "Days");
+				deletes[i] = SceneBuilder.Button(slots, "Delete" + slot, () => menu.DeleteSave(slot));
+			}
+			(saves.saveButton01, saves.saveButton02, saves.saveButton03, saves.saveButton04, saves.saveButton05) = (buttons[0], buttons[1], buttons[2], buttons[3], buttons[4]);
+			(saves.saveButtonDateText01, saves.saveButtonDateText02, saves.saveButtonDateText03, saves.saveButtonDateText04, saves.saveButtonDateText05) = (worlds[0], worlds[1], worlds[2], worlds[3], worlds[4]);
+			(saves.saveButtonDaysText01, saves.saveButtonDaysText02, saves.saveButtonDaysText03, saves.saveButtonDaysText04, saves.saveButtonDaysText05) = (days[0], days[1], days[2], days[3], days[4]);
+			(saves.saveButtonDelete01, saves.saveButtonDelete02, saves.saveButtonDelete03, saves.saveButtonDelete04, saves.saveButtonDelete05) = (deletes[0], deletes[1], deletes[2], deletes[3], deletes[4]);
+			SceneBuilder.Button(slots, "Back", () => slots.SetActive(false));
+			GameObject sure = saves.sureToOverrideSave = SceneBuilder.UI(mm, "SureToOverride");
+			sure.SetActive(false);
+			SceneBuilder.Button(sure, "Yes", menu.StartNewFromCurrentSlot);
+			SceneBuilder.Button(sure, "No", () => sure.SetActive(false));
+
+			GameObject canvas = b.Root("CanvasMenu", typeof(RectTransform), typeof(Canvas));
+			SceneBuilder.Button(canvas, "Continue", () => menu.ShowSavesMenu(false));
+			SceneBuilder.Button(canvas, "NewGame", () => menu.ShowSavesMenu(true));
+			b.Activate();
 		}
 	}
 }

@@ -1,0 +1,57 @@
+// "ChristmasIslandScene", the side island: the same core and parts as the main world, but one island world that starts
+// without a save (CGameLevelIsland) and no worlds manager; the player comes from the "quick" player save.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Start
+{
+	public partial class WorldScene
+	{
+		public const string IslandName = "ChristmasIslandScene";
+
+		/// <summary>Set while the island scene is laid out.</summary>
+		public bool island;
+		public CGameLevelIsland islandLevel;
+
+		public static void LoadIsland()
+		{
+			WorldScene s = new WorldScene { island = true };
+			s.Core();
+			s.Items();
+			s.Control();
+			s.Crafting();
+			s.Survival();
+			s.Combat();
+			s.Enemies();
+			s.Stations();
+			s.Quests();
+			s.Map();
+			s.Store();
+			s.Interface();
+			s.Small();
+			s.Activate();
+		}
+
+		/// <summary>The island's world, the level start with its boat, and the player's save and leave buttons.</summary>
+		void IslandCore()
+		{
+			GameObject w = Root("WorldChristmasIsland", typeof(CWorld));
+			CWorld cw = gm.world = w.GetComponent<CWorld>();
+			worldObject = w;
+			cw.worldName = "ChristmasIsland";
+			cw.worldSize = 32;
+			cw.surfaceMap = IslandMap(cw.worldSize, 8);
+			cw.surfaceMaterials = Materials();
+			GameObject monument = Child(w, "Monument0");
+			monument.transform.position = new Vector3(32, 0, 32);
+			cw.monuments = new[] { monument.transform };
+			GameObject level = Root("GameLevel", typeof(CGameLevelIsland));
+			islandLevel = level.GetComponent<CGameLevelIsland>();
+			islandLevel.vehicle = Engine.Prefab("Boat", typeof(BoxCollider));
+			islandLevel.objectsToActivate = new List<GameObject>();
+			islandLevel.objectsToDeactivate = new List<GameObject>();
+			Button(controls, "SaveButton", islandLevel.SaveGameEvent);
+			Button(controls, "LeaveButton", islandLevel.LeaveLocationEvent);
+		}
+	}
+}
