@@ -97,9 +97,9 @@ public class CGameLevelBase : MonoBehaviour {
 			gameManager.unseenUpdatesMap.SeenAll();
 		}
 
-		// Requires a vehicle to have been spawned above for this world. The player goes 3 units
+		// Only when a vehicle was spawned above for this world. The player goes 3 units
 		// along +z from it, and the camera also goes 3 units up.
-		if(CMainMenu.Instance && !gameManager.world.saveFileLoaded && CGameManager.manager.worldsManager.currentWorldID > 0){
+		if(CMainMenu.Instance && !gameManager.world.saveFileLoaded && CGameManager.manager.worldsManager.currentWorldID > 0 && spawnedVehicle){
 			CGameManager.manager.playerObjectTransform.position = spawnedVehicle.transform.position + new Vector3(0, 0, 3);
 			CGameManager.manager.playerCamera.transform.position = spawnedVehicle.transform.position + new Vector3(0, 3, 3);
 		}
@@ -203,7 +203,7 @@ public class CGameLevelBase : MonoBehaviour {
 		
 		// The valid area is 0 to cellSize * worldSize on x and z. For example, cellSize 10 and
 		// worldSize 64 give 0 to 640.
-		if (CGameManager.manager.worldsManager.currentWorldID != 0) {
+		if (CGameManager.manager.worldsManager.currentWorldID != 0 && spawnedVehicle) {
 			// в случае когда игрок не первый раз перешел в локацию или вылетел
 			// при загрузке плеер телепортируется в странное место из-за пустого вектора
 			// возможно следует переделать этот блок, но это быстрый способ

@@ -1,6 +1,5 @@
 // "ChristmasIslandScene", the side island: the same core and parts as the main world, but one island world that starts
 // without a save (CGameLevelIsland) and no worlds manager; the player comes from the "quick" player save.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Start
@@ -48,8 +47,6 @@ namespace Start
 			GameObject level = Root("GameLevel", typeof(CGameLevelIsland));
 			islandLevel = level.GetComponent<CGameLevelIsland>();
 			islandLevel.vehicle = Engine.Prefab("Boat", typeof(BoxCollider));
-			islandLevel.objectsToActivate = new List<GameObject>();
-			islandLevel.objectsToDeactivate = new List<GameObject>();
 			Button(controls, "SaveButton", islandLevel.SaveGameEvent);
 			Button(controls, "LeaveButton", islandLevel.LeaveLocationEvent);
 		}

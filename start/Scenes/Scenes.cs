@@ -32,7 +32,10 @@ namespace Start
 			CMainMenu menu = mm.GetComponent<CMainMenu>();
 			CSavesManager saves = menu.savesManager = mm.GetComponent<CSavesManager>();
 			menu.purchaser = mm.GetComponent<Purchaser>();
-			menu.purchaser.products = new PurchaserProduct[0];
+			BITemContainer pets = menu.purchaser.petsContainer = SceneBuilder.Child(mm, "PetsContainer", typeof(BITemContainer)).GetComponent<BITemContainer>();
+			pets.DefaultContentIDs = new BIITemShort[10];
+			for (int i = 0; i < pets.DefaultContentIDs.Length; i++)
+				pets.DefaultContentIDs[i] = new BIITemShort();
 			menu.FMODEvent_click = "event:/UI/Click";
 			menu.worldNames = System.Array.ConvertAll(WorldScene.Worlds, w => w.name);
 			GameObject slots = saves.savesMenu = SceneBuilder.UI(mm, "SavesMenu");

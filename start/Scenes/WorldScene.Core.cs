@@ -1,7 +1,6 @@
 // The core of the main world scene: GAMEMANAGER, camera, player, CanvasPlayer with the loading/travel UI, the worlds
 // (each a CWorld with its grid, surface map and monuments), the worlds manager, the level start, the clock and weather,
 // QUEST_BASE and OBJECTS_COLLECTION. The other parts wire their own fields on these.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +9,7 @@ namespace Start
 	public partial class WorldScene
 	{
 		/// <summary>Worlds by id (= position in CWorldsManager.worlds): name, travel fuel, persistent.</summary>
-		public static readonly (string name, int fuel, bool persistent)[] Worlds = { ("Home", 0, true), ("Swamp", 20, true), ("Ruins", 150, false) };
+		public static readonly (string name, int fuel, bool persistent)[] Worlds = { ("Home", 0, true), ("Swamp", 20, true), ("Ruins", 60, false) };
 
 		public CWorldsManager worldsManager;
 		public CGameLevelBase levelBase;
@@ -22,7 +21,6 @@ namespace Start
 			gm = gmObject.GetComponent<CGameManager>();
 			gm.savesManager = gmObject.GetComponent<CSavesManager>();
 			gm.translations = gmObject.GetComponent<BIItemCollectionTranslations>();
-			gm.translations.setsOfTranslations = new List<BIItemCollectionTranslationsSet>();
 
 			// Camera
 			GameObject cam = Root("Main Camera", typeof(Camera), typeof(CameraSmoothFollow));
@@ -32,15 +30,9 @@ namespace Start
 
 			// Catalogue and quests (the items and quests parts fill them)
 			GameObject collection = Root("OBJECTS_COLLECTION", typeof(BIItemCollection));
-			BIItemCollection items = gm.objectsCollection = collection.GetComponent<BIItemCollection>();
-			items.pickableCollection = items.weaponsCollection = items.structuresCollection = items.recipesCollection = new BIItem[0];
-			items.questItemsCollection = items.petItemsCollection = items.clothesItemsCollection = items.currencyItemsCollection = new BIItem[0];
-			items.researchedIDs = new List<int>();
+			gm.objectsCollection = collection.GetComponent<BIItemCollection>();
 			GameObject quests = Root("QUEST_BASE", typeof(CQuestDataBase));
 			gm.questDataBase = quests.GetComponent<CQuestDataBase>();
-			gm.questDataBase.questsBase = new List<CQuest>();
-			gm.questDataBase.questsActive = new List<CQuest>();
-			gm.questDataBase.questsDone = new List<CQuest>();
 
 			// Canvas
 			canvas = Root("CanvasPlayer", typeof(RectTransform), typeof(Canvas), typeof(CanvasPlayerManager));
@@ -66,8 +58,6 @@ namespace Start
 			map.SetActive(false);
 			CMapDrawer drawer = gm.mapDrawer = map.GetComponent<CMapDrawer>();
 			drawer.mapGraphicObject = UI(map, "MapGraphic", typeof(Image));
-			drawer.markerTypes = new CmapMarker[0];
-			drawer.setsOfTranslations = new List<BIItemCollectionTranslationsSet>();
 			drawer.colors = new[] { new CmapDrawerColor { cellType = 1 }, new CmapDrawerColor { cellType = 2 } };
 
 			// Player
@@ -87,7 +77,6 @@ namespace Start
 			gm.playerInteraction.inGameCursor = gm.playerInteraction.inMenuCursor = new Texture2D(32, 32);
 
 			CPlayerStats ps = gm.playerStats;
-			ps.parameters = new CPlayerStatsParameters();
 			ps.playerModelRenderer = model.GetComponent<MeshRenderer>();
 			ps.uiHealthBarDamaged = UI(stats, "HealthDamaged").GetComponent<RectTransform>();
 			ps.uiHealthBar = UI(stats, "Health").GetComponent<RectTransform>();
@@ -95,7 +84,6 @@ namespace Start
 			ps.uiWaterBar = UI(stats, "Water").GetComponent<RectTransform>();
 			ps.uiXPBar = UI(stats, "XP").GetComponent<RectTransform>();
 			ps.StatsText = Text(stats, "StatsText");
-			ps.FMODEvent_gameover = ps.FMODEvent_levelUP = "";
 			ps.lastTickTimeDate = Newtonsoft.Json.JsonConvert.SerializeObject(System.DateTime.Now.TimeOfDay);
 			ps.fuelCurrent = 50;
 
@@ -123,7 +111,7 @@ namespace Start
 			inv.uiHat.itemContainer = inv.inventoryHat;
 			inv.uiVest = UI(bags, "VestView", typeof(BIUIItemContainer)).GetComponent<BIUIItemContainer>();
 			inv.uiVest.itemContainer = inv.inventoryVest;
-			inv.collection = items;
+			inv.collection = gm.objectsCollection;
 
 			// Clock and weather
 			GameObject sky = Root("DayNightCycle", typeof(CDayNightCycle));
@@ -163,9 +151,11 @@ namespace Start
 				cw.translationName = Child(w, "Name", typeof(TextAutoTranslate)).GetComponent<TextAutoTranslate>();
 				cw.translationName.OnlyKeepTranslation = true;
 				cw.translationName.translations = new[] { new TextAutoTranslatePair { languageTag = TextAutoTranslateLanguageTag.EN, text = Worlds[id].name } };
+				cw.translationName.currentTranslation = Worlds[id].name;
 				cw.translationDescription = Child(w, "Description", typeof(TextAutoTranslate)).GetComponent<TextAutoTranslate>();
 				cw.translationDescription.OnlyKeepTranslation = true;
 				cw.translationDescription.translations = new[] { new TextAutoTranslatePair { languageTag = TextAutoTranslateLanguageTag.EN, text = "The island " + Worlds[id].name } };
+				cw.translationDescription.currentTranslation = "The island " + Worlds[id].name;
 				GameObject interiors = Child(w, "Interiors", typeof(CInteriorsBase));
 				CInteriorsBase ib = interiors.GetComponent<CInteriorsBase>();
 				ib.bunkerExitTransform = Child(interiors, "BunkerExit").transform;
@@ -182,8 +172,6 @@ namespace Start
 			GameObject level = Root("GameLevel", typeof(CGameLevelBase));
 			levelBase = level.GetComponent<CGameLevelBase>();
 			levelBase.vehicles = vehicles;
-			levelBase.objectsToActivate = new List<GameObject>();
-			levelBase.objectsToDeactivate = new List<GameObject>();
 		}
 
 		/// <summary>A player container of size empty slots.</summary>
@@ -193,7 +181,6 @@ namespace Start
 			c.DefaultContentIDs = new BIITemShort[size];
 			for (int i = 0; i < size; i++)
 				c.DefaultContentIDs[i] = new BIITemShort();
-			c.uiContainerAlts = new BIUIItemContainer[0];
 			return c;
 		}
 
