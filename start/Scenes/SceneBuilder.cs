@@ -2,7 +2,6 @@
 // are switched on in order, so Awake sees its fields filled as it does in Unity.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 namespace Start
@@ -18,7 +17,7 @@ namespace Start
 			go.SetActive(false);
 			roots.Add(go);
 			foreach (Type t in components)
-				Serialized(go.AddComponent(t));
+				go.AddComponent(t);
 			return go;
 		}
 
@@ -28,7 +27,7 @@ namespace Start
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			foreach (Type t in components)
-				Serialized(go.AddComponent(t));
+				go.AddComponent(t);
 			return go;
 		}
 
@@ -37,7 +36,7 @@ namespace Start
 		{
 			GameObject go = Child(parent, name, typeof(RectTransform));
 			foreach (Type t in components)
-				Serialized(go.AddComponent(t));
+				go.AddComponent(t);
 			return go;
 		}
 
@@ -55,38 +54,6 @@ namespace Start
 			GameObject go = UI(parent, name, typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
 			go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(onClick);
 			return go;
-		}
-
-		/// <summary>What Unity's serializer gives a component in a scene: empty strings, arrays and lists, and new
-		/// [Serializable] objects (and UnityEvents) where the script's own initializer left null.</summary>
-		public static void Serialized(object o, int depth = 0)
-		{
-			if (o == null || depth > 7)
-				return;
-			for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsInitOnly || f.IsNotSerialized)
-						continue;
-					Type ft = f.FieldType;
-					object v = f.GetValue(o);
-					if (v == null)
-					{
-						if (ft == typeof(string))
-							v = "";
-						else if (ft.IsArray && ft.GetArrayRank() == 1)
-							v = Array.CreateInstance(ft.GetElementType(), 0);
-						else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-							v = Activator.CreateInstance(ft);
-						else if (ft.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !ft.IsAbstract && ft.IsSerializable && ft.GetConstructor(Type.EmptyTypes) != null)
-							v = Activator.CreateInstance(ft);
-						else
-							continue;
-						f.SetValue(o, v);
-					}
-					if (ft.IsClass && !ft.IsArray && ft != typeof(string) && !ft.IsGenericType && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.IsSerializable)
-						Serialized(v, depth + 1);
-				}
 		}
 
 		/// <summary>Switches the roots on in the order they were made. As in Unity's scene load, every root is active

@@ -15,15 +15,6 @@ namespace Start
 			Engine.RegisterScene(WorldScene.IslandName, WorldScene.LoadIsland);
 		}
 
-		/// <summary>A new object under parent (a root when null) with the given components.</summary>
-		public static GameObject Add(string name, Transform parent, params System.Type[] components)
-		{
-			GameObject go = new GameObject(name, components);
-			if (parent != null)
-				go.transform.SetParent(parent, false);
-			return go;
-		}
-
 		/// <summary>The menu: Continue and New game open the five save slots on MAINMENU, which is kept into the game.</summary>
 		static void MainMenu()
 		{

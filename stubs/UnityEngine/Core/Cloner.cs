@@ -76,19 +76,16 @@ namespace UnityEngine
             for (var t = obj.GetType(); t != null && t.Assembly != typeof(Cloner).Assembly; t = t.BaseType)
                 foreach (var f in t.GetFields(Inst))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(obj) != null
-                        || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                     var ft = f.FieldType;
-                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    var v = f.GetValue(obj);
+                    if (v != null) { }
+                    else if (ft == typeof(string)) f.SetValue(obj, "");
                     else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
-                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && depth < 7
-                        && UserSerializable(ft))
-                    {
-                        var v = New(ft);
-                        f.SetValue(obj, v);
+                    else if (ft.IsClass && !ft.IsAbstract && UserSerializable(ft)) f.SetValue(obj, v = New(ft));
+                    if (v != null && ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && UserSerializable(ft) && depth < 7)
                         FillSerialized(v, depth + 1);
-                    }
                 }
         }
 
