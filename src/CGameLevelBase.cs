@@ -137,10 +137,11 @@ public class CGameLevelBase : MonoBehaviour {
 		CGameManager.manager.playerInventory.ReloadClothes();
 		CGameManager.manager.playerStats.RecalcStatsFuelEnumerator();
 
-		// After a death, the player respawns at the home position if one is set (non-zero).
+		// One-shot: after a death, the player respawns at the home position if one is set (non-zero).
 		// Otherwise the player goes to the default safe point inside the house with the bunker as
 		// the exit. The result is saved.
 		if(CMainMenu.Instance && CMainMenu.Instance.isPlayerWasDead){
+			CMainMenu.Instance.isPlayerWasDead = false;
 			if(CGameManager.manager.playerStats.parameters.homePosition.magnitude != 0){
 				CGameManager.manager.playerCamera.transform.position = CGameManager.manager.playerStats.parameters.homePosition;
 				CGameManager.manager.playerObjectTransform.position = CGameManager.manager.playerStats.parameters.homePosition;

@@ -128,10 +128,29 @@ namespace Tests
 			GM.playerObject.transform.position = landed + new Vector3(4, 0, 4);
 			Travel("Home");
 			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			GM.playerStats.fuelCurrent = 100;
 			Travel("Ruins");
 			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
 			Assert.Equal("Ruins", GM.world.worldName);
 			Assert.Equal(landed, PlayerAt);
+		}
+
+		[Fact]
+		public void AfterADeathAbroadThePlayerWakesAtTheSafePointOnceOnly()
+		{
+			PlaySlot(1);
+			Travel("Swamp");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			CMainMenu.Instance.isPlayerWasDead = true;   // as CPlayerStats' death outside the home world does
+			GM.worldsManager.ChangingWorld(0);
+			Do("wait 3");
+			Assert.Equal(GM.worldsManager.defaultSafePointTransform.position, PlayerAt);
+			Assert.True(GM.dayNightCycle.isInHouse);
+
+			Travel("Swamp");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Assert.Equal("Swamp", GM.world.worldName);
+			Assert.NotEqual(GM.worldsManager.defaultSafePointTransform.position, PlayerAt);
 		}
 
 		[Fact]
@@ -140,10 +159,10 @@ namespace Tests
 			PlaySlot(1);
 			Travel("Swamp");
 			Do("click CanvasPlayer/TravelMap/Description/Travel");
-			CGameLevelBase old = Object.FindObjectOfType<CGameLevelBase>();
-			while (Object.FindObjectOfType<CGameLevelBase>() == old)
+			CGameLevelBase old = Find("GameLevel")?.GetComponent<CGameLevelBase>();
+			while (Find("GameLevel")?.GetComponent<CGameLevelBase>() == old)
 				Engine.Frame();
-			Object.FindObjectOfType<CGameLevelBase>().vehicles = new GameObject[1];
+			Find("GameLevel")?.GetComponent<CGameLevelBase>().vehicles = new GameObject[1];
 			Do("wait 3");
 			Assert.Equal("Swamp", GM.world.worldName);
 			Assert.False(GM.uiLoadingMapTexts.activeSelf);
@@ -156,14 +175,14 @@ namespace Tests
 			Vector3 stood = PlayerAt;
 			GM.playerInventory.Additem(Wood());
 			Do("click CanvasPlayer/Controls/IslandButton", "wait 3");
-			Assert.NotNull(Object.FindObjectOfType<CGameLevelIsland>());
+			Assert.NotNull(Find("GameLevel").GetComponent<CGameLevelIsland>());
 			Assert.False(CMainMenu.Instance.gameObject.activeSelf);
 			Assert.Equal(Find("GameLevel/Boat(Clone)").transform.position + new Vector3(0, 0, 3), PlayerAt);
 			Assert.True(GM.world.GetSurfaceColorAt(PlayerAt) > 0);
 			Assert.Contains(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2 && i.count == 3);
 
 			Do("click CanvasPlayer/Controls/LeaveButton", "wait 3");
-			Assert.NotNull(Object.FindObjectOfType<CGameLevelBase>());
+			Assert.NotNull(Find("GameLevel")?.GetComponent<CGameLevelBase>());
 			Assert.True(CMainMenu.Instance.gameObject.activeSelf);
 			Assert.Equal(stood, PlayerAt);
 			Assert.Contains(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2 && i.count == 3);
