@@ -187,5 +187,16 @@ namespace Tests
 			Assert.Equal(stood, PlayerAt);
 			Assert.Contains(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2 && i.count == 3);
 		}
+
+		[Fact]
+		public void GameOverOnTheIslandEmptiesTheBackpackInThePlayersSave()
+		{
+			PlaySlot(1);
+			GM.playerInventory.Additem(Wood());
+			Do("click CanvasPlayer/Controls/IslandButton", "wait 3");
+			Find("GameLevel").GetComponent<CGameLevelIsland>().GameOverEvent();
+			Do("click CanvasPlayer/Controls/LeaveButton", "wait 3");
+			Assert.DoesNotContain(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2);
+		}
 	}
 }

@@ -49,7 +49,9 @@ namespace Start
 			gm.uiLoadingMapTexts = UI(loadingScreen, "MapTexts");
 			gm.uiLoadingMapNameText = Text(gm.uiLoadingMapTexts, "Name");
 			gm.uiLoadingMapDescriptionText = Text(gm.uiLoadingMapTexts, "Description");
-			gm.uiSavingMessage = UI(canvas, "Saving");
+			gm.uiSavingMessage = UI(canvas, "Saving", typeof(CAutoDeactivate));
+			gm.uiSavingMessage.GetComponent<CAutoDeactivate>().timer = 2f;
+			Text(gm.uiSavingMessage, "Text", "Saving...");
 			gm.uiSavingMessage.SetActive(false);
 			gm.uiOopsSavesAreDeleted = UI(canvas, "OopsSavesAreDeleted");
 			gm.uiOopsSavesAreDeleted.SetActive(false);
@@ -71,6 +73,7 @@ namespace Start
 			gm.playerCameraSF.target = player.transform;
 			GameObject watch = Child(player, "PlayerWatch", typeof(SphereCollider));
 			watch.tag = "PlayerWatch";
+			watch.GetComponent<SphereCollider>().isTrigger = true;
 			GameObject model = Child(player, "Model", typeof(MeshRenderer), typeof(Animator));
 			gm.playerInteraction.graphicModel = model;
 			gm.playerInteraction.animationController = model.GetComponent<Animator>();
