@@ -158,6 +158,23 @@ public class BIItem
         itemType = data.itemType; 
         itemGatheringGroup = data.itemGatheringGroup;
         craftingIngridients = data.craftingIngridients;
+        durability = durabilityCurrent = data.durability;
+        foodAmount = data.foodAmount;
+        waterAmount = data.waterAmount;
+        textNote = data.textNote;
+        weaponType = data.weaponType;
+        itemAttackAnimation = data.itemAttackAnimation;
+        ammoID = data.ammoID;
+        clothesType = data.clothesType;
+        clothesDamageReduction = data.clothesDamageReduction;
+        itemSpawnAfterEat = data.itemSpawnAfterEat;
+        couldBeRepaired = data.couldBeRepaired;
+        recipeType = data.recipeType;
+        techType = data.techType;
+        experienceNeeded = data.experienceNeeded;
+        levelNeeded = data.levelNeeded;
+        buildingRepresentationPrefab = Resources.Load<GameObject>(data.buildingRepresentationPrefab);
+        craftRepresentationPrefab = Resources.Load<GameObject>(data.craftRepresentationPrefab);
     }
 
 	/// <summary>

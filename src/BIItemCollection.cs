@@ -682,4 +682,23 @@ public class JItemData
 
     public string worldRepresentationPrefab = string.Empty;
     public string handsRepresentationPrefab = string.Empty;
+
+    // The other BIItem values the game reads (durability, food, clothes, notes, recipes, buildings).
+    public float durability;
+    public float foodAmount;
+    public float waterAmount;
+    public string textNote = string.Empty;
+    public ZPlayerWeaponType weaponType;
+    public EBIItemAttackAnimationType itemAttackAnimation;
+    public int ammoID;
+    public EBIItemClothesType clothesType;
+    public float clothesDamageReduction = 1;
+    public int itemSpawnAfterEat = -1;
+    public bool couldBeRepaired;
+    public EBIItemType recipeType;
+    public EBIItemTechType techType;
+    public int experienceNeeded;
+    public int levelNeeded;
+    public string buildingRepresentationPrefab = string.Empty;
+    public string craftRepresentationPrefab = string.Empty;
 }
