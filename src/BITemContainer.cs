@@ -509,13 +509,13 @@ public class BITemContainer : MonoBehaviour
 
 			if (Content[i].durabilityCurrent<=0 && Content[i].durability>0 && !Content[i].couldBeRepaired)
 			{
-				Content[i].Clear();
 				if (showMessage && Content[i].itemType==EBIItemType.Weapon)
 				{
 					gameManager.speechPlayer.ShowText(CGameManager.manager.translations.GetTranslationNameFor(9), false);
 					if (FMODEventInstance_durability_lost.isValid())
 						FMODEventInstance_durability_lost.start();
     			}
+				Content[i].Clear();
 			}		
 		}
 	}

@@ -229,6 +229,9 @@ public class BIUIItemContainer : MonoBehaviour {
             BIItem tempItem = new BIItem(itemContainer.Content[id]);
             itemContainer.Content[id].Clear();
             doubleClickContainers[0].PutItem(tempItem, false);
+            // What does not fit stays in its slot.
+            if (tempItem.count > 0)
+                itemContainer.PutItem(tempItem, id);
             itemContainer.UpdateUI();
             doubleClickContainers[0].UpdateUI();
         }

@@ -1763,7 +1763,7 @@ public class CPlayerInventory : MonoBehaviour
 			item.count = 1;
 			inventoryQuickbar.TakeItem(item, inventoryQuickbar.uiContainer.currentSelection);
 			inventoryRecepies.PutItem(item, false);
-			FloatingTextController.CreateFloatingText("+ Изучен рецепт " + item.name,
+			FloatingTextController.CreateFloatingText("+ " + CGameManager.manager.translations.GetTranslationNameFor(31) + " " + item.name,
 				new Vector2(re.transform.position.x - 100, re.transform.position.y), CGameManager.manager.colorRecipeUsed);
 		}
 	}
@@ -1901,7 +1901,7 @@ public class CPlayerInventory : MonoBehaviour
 
 		if (inventoryBackpack.uiContainer.currentSelection >= 0 && item.count > 0 && item.worldRepresentationPrefab != null)
 		{
-			inventoryBackpack.ClearItem(inventoryBackpack.uiContainer.currentSelection);
+			inventoryBackpack.ClearItem(inventoryBackpack.uiContainer.currentSelectionAlt);
 			inventoryBackpack.UpdateUI();
 			GameObject o = Instantiate(item.worldRepresentationPrefab);
 			o.transform.position = transform.position;

@@ -96,7 +96,10 @@ public class CUIItemRepairDialogue : MonoBehaviour
 				BIItem recipeItem = CGameManager.manager.objectsCollection.GetItemById(itemRecipe.craftingIngridients[i].id);
 				if (recipeItem != null)
 				{
-					CGameManager.manager.playerInventory.inventoryBackpack.TakeItem(recipeItem, 0);
+					// A copy with the ingredient's count, so the catalogue entry stays as it is.
+					BIItem take = new BIItem(recipeItem);
+					take.count = itemRecipe.craftingIngridients[i].count;
+					CGameManager.manager.playerInventory.inventoryBackpack.TakeItem(take, 0);
 				}
 			}
 			item.repairsDone++;

@@ -166,7 +166,8 @@ namespace Start
 			inv.uiContainerInfo.SetActive(false);
 
 			// Clothes: double-click wears a hat or vest (the core's hat and vest views show what is worn).
-			GameObject clothes = inv.uiClothes = UI(panel, "Clothes");
+			GameObject clothes = inv.uiClothes = UI(canvas, "Clothes");
+			clothes.SetActive(false);
 			clothesView = View(clothes, "ClothesView", inv.inventoryClothes);
 			clothesView.doubleClickType = EBIUIItemContainerDoubleClickType.clothes;
 			clothesView.doubleClickContainers = new[] { inv.inventoryHat, inv.inventoryVest };

@@ -1,0 +1,216 @@
+// Items and the inventory (J3): pick-up, the backpack window (info, filters, split, drag, use, drop, destroy), clothes,
+// the quickbar keys, repair, spoilage, and the slips mended on those paths.
+using System.Linq;
+using Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	public class ItemsTests : GameTest
+	{
+		const string Bag = "CanvasPlayer/InventoryWindow/Panel/Inventory/";
+
+		CPlayerInventory Inv => CGameManager.manager.playerInventory;
+
+		void Start() { Load(WorldScene.Name); Do("wait 2"); }
+
+		BIItem Item(int id, int count)
+		{
+			BIItem i = new BIItem(CGameManager.manager.objectsCollection.GetItemById(id));
+			i.count = count;
+			return i;
+		}
+
+		static string Text(string path) => Find(path).GetComponent<Text>().text;
+		static GameObject Cell(string view, int i) => Find(view + "/Viewport").transform.GetChild(i).gameObject;
+		int Count(BITemContainer c, int id) => c.CountItems(new BIItem { id = id });
+
+		[Fact]
+		public void InteractPicksUpItemsIntoBackpackAndQuickbarWithText()
+		{
+			Start();
+			Do("button Interact", "wait 0.5");
+			Assert.Contains(Engine.Roots.First(r => r.name == "CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "+ 5 Wood");
+			Do("wait 1");
+			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
+			Assert.Equal(3, Count(Inv.inventoryBackpack, 10));
+			Assert.Equal(1, Count(Inv.inventoryQuickbar, 200));
+			Assert.Equal("The key is under the old boat.", Text("CanvasPlayer/Note/Text"));
+		}
+
+		[Fact]
+		public void CatalogueLoadsTheJsonAndRecipesTakeTheCraftedItemsName()
+		{
+			Start();
+			BIItemCollection c = CGameManager.manager.objectsCollection;
+			Assert.Equal("Stone axe", c.GetItemById(400).name);
+			Assert.Equal(1000, c.GetItemById(400).stackMaxSize);
+			Assert.Equal(EBIItemGatheringGroup.Axe, c.GetItemById(200).itemGatheringGroup);
+			Assert.Equal(100f, c.GetItemById(200).durabilityCurrent);
+			Assert.NotNull(c.GetItemById(28).worldRepresentationPrefab.GetComponent<CPickableItem>());
+		}
+
+		[Fact]
+		public void BackpackShowsCountsInfoAndFilters()
+		{
+			Start();
+			Inv.Additem(Item(2, 7));
+			Inv.Additem(Item(10, 2));
+			Do("button Inventory", "wait 0.2");
+			Assert.Equal("2\\20", Text(Bag + "Counter"));
+			Do("click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2");
+			Assert.Contains("Wood", Text(Bag + "ItemInfo/Text"));
+			Assert.True(Find(Bag + "ItemInfo/Split").activeSelf);
+			Do("click " + Bag + "Filters/Food", "wait 0.2");
+			Assert.Equal("Berries", Cell(Bag + "Backpack", 0).GetComponent<BIUICell>().cellItem.name);
+			Assert.Equal(0, Cell(Bag + "Backpack", 1).GetComponent<BIUICell>().cellItem.count);
+		}
+
+		[Fact]
+		public void SplitMakesTwoStacksAndDragMergesThemBack()
+		{
+			Start();
+			Inv.Additem(Item(2, 10));
+			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
+				"click " + Bag + "ItemInfo/Split", "wait 0.2");
+			Find(Bag + "Splitter/Slider").GetComponent<Slider>().value = 4;
+			Do("click " + Bag + "Splitter/Accept", "wait 0.2");
+			Assert.Equal(new[] { 6, 4 }, Inv.inventoryBackpack.Content.Take(2).Select(i => i.count));
+			Engine.Drag(Cell(Bag + "Backpack", 1), Cell(Bag + "Backpack", 0));
+			Do("wait 0.2");
+			Assert.Equal(10, Inv.inventoryBackpack.Content[0].count);
+			Assert.Equal(0, Inv.inventoryBackpack.Content[1].count);
+		}
+
+		[Fact]
+		public void DoubleClickedFoodIsEatenAndTheBottleComesBack()
+		{
+			Start();
+			Inv.Additem(Item(21, 2));
+			float food = CGameManager.manager.playerStats.parameters.waterCurrent;
+			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
+				"click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2");
+			Assert.Equal(1, Count(Inv.inventoryBackpack, 21));
+			Assert.Equal(1, Count(Inv.inventoryBackpack, 20));
+			Assert.True(CGameManager.manager.playerStats.parameters.waterCurrent > food);
+		}
+
+		[Fact]
+		public void DropWithAFilterOnDropsTheSelectedStackOnly()
+		{
+			Start();
+			Inv.Additem(Item(2, 5));
+			Inv.Additem(Item(10, 3));
+			Do("button Inventory", "wait 0.2", "click " + Bag + "Filters/Food", "wait 0.2",
+				"click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Drop", "wait 0.2");
+			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
+			CPickableItem dropped = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).Single(p => p != null);
+			Assert.Equal(3, dropped.GetItem().count);
+			Assert.Equal(10, dropped.GetItem().id);
+			Do("click " + Bag + "Filters/Any", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
+				"click " + Bag + "ItemInfo/Destroy", "wait 0.2");
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 2));
+		}
+
+		[Fact]
+		public void AFullBackpackAndQuickbarLeaveThePickUpOnTheGround()
+		{
+			Start();
+			for (int i = 0; i < 27; i++)
+				Inv.Additem(Item(3, 50));
+			Do("button Interact", "wait 2");
+			CPickableItem left = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).FirstOrDefault(p => p != null && p.itemId == 2);
+			Assert.NotNull(left);
+			Assert.Equal(5, left.GetItem().count);
+		}
+
+		[Fact]
+		public void DoubleClickedHatIsWorn()
+		{
+			Start();
+			Inv.Additem(Item(700, 1));
+			Do("click CanvasPlayer/InventoryMenu/ClothesTab", "wait 0.2");
+			Inv.OpenClothes();
+			Do("wait 0.2", "click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2",
+				"click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2");
+			Assert.Equal(700, Inv.inventoryHat.Content[0].id);
+			Assert.Equal(0, Count(Inv.inventoryClothes, 700));
+		}
+
+		[Fact]
+		public void QuickBarKeysSelectCellsAndTheToolShowsInTheHand()
+		{
+			Start();
+			Inv.inventoryQuickbar.PutItem(Item(3, 5), 1);
+			Inv.inventoryQuickbar.PutItem(Item(200, 1), 2);
+			Do("button QuickBar3", "wait 0.2");
+			Assert.Equal(200, Inv.GetItemFromHands().id);
+			Assert.Equal("Stone axe (hand)(Clone)", Inv.RHand.transform.GetChild(0).name);
+			Engine.Axis("Mouse ScrollWheel", 1);
+			Engine.Frame();
+			Engine.Axis("Mouse ScrollWheel", 0);
+			Assert.Equal(3, Inv.GetItemFromHands().id);
+		}
+
+		[Fact]
+		public void RepairTakesTheRecipeIngredientsOrShowsTheFailedPanel()
+		{
+			Start();
+			BIItem axe = Item(200, 1);
+			axe.durabilityCurrent = 10;
+			Inv.inventoryBackpack.PutItem(axe, 0);
+			Inv.inventoryBackpack.PutItem(Item(2, 2), 1);
+			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Repair", "wait 0.2",
+				"click " + Bag + "RepairDialogue/Repair", "wait 0.2");
+			Assert.True(Find(Bag + "RepairFailed").activeSelf);
+			Assert.Equal(2, Count(Inv.inventoryBackpack, 2));
+			Inv.Additem(Item(2, 2));
+			Inv.Additem(Item(3, 3));
+			Do("click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Repair", "wait 0.2",
+				"click " + Bag + "RepairDialogue/Repair", "wait 0.2");
+			Assert.Equal(1, Count(Inv.inventoryBackpack, 2));
+			Assert.Equal(1, Count(Inv.inventoryBackpack, 3));
+			Assert.Equal(1, Inv.inventoryBackpack.Content[0].repairsDone);
+			Assert.Equal(Inv.inventoryBackpack.Content[0].durability, Inv.inventoryBackpack.Content[0].durabilityCurrent);
+			Assert.Equal(1, CGameManager.manager.objectsCollection.GetItemById(2).count);
+		}
+
+		[Fact]
+		public void FoodSpoilsIntoItem28ButNotInAFridge()
+		{
+			Start();
+			Inv.Additem(Item(10, 3));
+			GameObject fridgeObject = new GameObject("Fridge");
+			fridgeObject.SetActive(false);
+			fridgeObject.AddComponent<CWorldObjectBase>();
+			BITemContainer fridge = fridgeObject.AddComponent<BITemContainer>();
+			fridge.DefaultContentIDs = new[] { new BIITemShort { id = 10, count = 2 } };
+			fridge.uiContainerAlts = new BIUIItemContainer[0];
+			fridge.isContainterFridge = true;
+			fridgeObject.SetActive(true);
+			Do("wait 700");
+			Inv.inventoryBackpack.UpdateFoodDurability();
+			fridge.UpdateFoodDurability();
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
+			Assert.Equal(3, Count(Inv.inventoryBackpack, 28));
+			Assert.Equal(2, Count(fridge, 10));
+		}
+
+		[Fact]
+		public void MoveToKeepsWhatDoesNotFit()
+		{
+			Start();
+			for (int i = 0; i < 20; i++)
+				Inv.inventoryBackpack.PutItem(Item(3, 50), true);
+			BIUIItemContainer storage = Inv.biUIInventoryContainer;
+			BITemContainer chest = Inv.inventoryReward;
+			chest.PutItem(Item(2, 4), 0);
+			storage.itemContainer = chest;
+			storage.DoubleClickedCell(0);
+			Assert.Equal(4, chest.Content[0].count);
+		}
+	}
+}
