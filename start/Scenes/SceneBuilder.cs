@@ -56,11 +56,22 @@ namespace Start
 			return go;
 		}
 
-		/// <summary>Switches the roots on in the order they were made.</summary>
+		/// <summary>Switches the roots on in the order they were made. As in Unity's scene load, every root is active
+		/// before the first Awake runs (so Awake finds the others by name or tag): they wake together under a holder.</summary>
 		public void Activate()
 		{
+			GameObject holder = new GameObject("scene");
+			holder.SetActive(false);
 			foreach (GameObject go in roots)
+			{
+				go.transform.SetParent(holder.transform);
 				go.SetActive(true);
+			}
+			holder.SetActive(true);
+			foreach (GameObject go in roots)
+				if (go)
+					go.transform.SetParent(null);
+			UnityEngine.Object.DestroyImmediate(holder);
 		}
 	}
 }
