@@ -36,9 +36,9 @@ public class ZPlayerFootsteps : MonoBehaviour
             foreach (ZPlayerFootstepsStructure surfaceSound in surfaceSounds)
             {
                 float playerSurface = GetSurface();
-                // Outside the map, with no map (-1), or on cell type 0, the surface is treated as
-                // 0.5.
-                if (playerSurface <= 0f)
+                // Outside the map or with no map (-1), the surface is treated as 0.5. Cell type 0
+                // (no walkable surface) moves the player back to land below.
+                if (playerSurface < 0f)
                 {
                     playerSurface = 0.5f;
                 }

@@ -481,6 +481,12 @@ public class ZPlayerInteraction : MonoBehaviour
             
             plane.Raycast(ray, out distance);
             Vector3 hitPoint = ray.GetPoint(distance) - transform.position;
+            // What Interact or an attack release picked out is faced instead, until that attack lands.
+            if (lookAtBuffer != Vector3.zero)
+            {
+                hitPoint = lookAtBuffer - transform.position;
+                if (!attackLock) lookAtBuffer = Vector3.zero;
+            }
             hitPoint.y = 0;
 
             transform.rotation = Quaternion.LookRotation(hitPoint);
