@@ -2,6 +2,7 @@
 // the camera follow and a camera zone, a ladder, a raft with its use and leave buttons, footsteps a surface, the skin
 // selector and the pet call.
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.UI;
 
 namespace Start
@@ -96,13 +97,27 @@ namespace Start
 			sel.uiButtonRightSelect = Button(skins, "Right", sel.NextSkin);
 			Button(skins, "Save", sel.SaveSelectedPlayerSkin);
 
-			// Pet call: "CallPet" brings the spawned pet back and whistles.
+			// Pets: the bought pets' container and its window with a spawn button; the pet-call UI shows while a pet is out,
+			// and "CallPet" (or its button) brings the pet back.
 			if (string.IsNullOrEmpty(gm.playerInventory.FMODEvent_whistle))
 				gm.playerInventory.FMODEvent_whistle = "event:/Player/Whistle";
-			petSystem = Root("PetSystem", typeof(PetSystem)).GetComponent<PetSystem>();
-			ZPlayerPet call = UI(canvas, "PetCall", typeof(ZPlayerPet)).GetComponent<ZPlayerPet>();
-			call.petSystem = petSystem;
-			call.playerInventory = gm.playerInventory;
+			GameObject pets = Root("PetSystem", typeof(PetSystem));
+			petSystem = pets.GetComponent<PetSystem>();
+			petSystem.containerPets = Container(pets, "PetsContainer", 1);
+			GameObject petsWindow = UI(canvas, "PetsWindow", typeof(BIUIItemContainer));
+			petsWindow.SetActive(false);
+			petSystem.uiContainerPets = petsWindow.GetComponent<BIUIItemContainer>();
+			petSystem.uiContainerPets.itemContainer = petSystem.containerPets;
+			petSystem.containerPets.uiContainer = petSystem.uiContainerPets;
+			Button(petsWindow, "Spawn", petSystem.SpawnPet);
+			GameObject call = petSystem.uiButtonPet = Button(canvas, "PetCall", petSystem.CallPet);
+			call.SetActive(false);
+			ZPlayerPet petCall = call.AddComponent<ZPlayerPet>();
+			petCall.petSystem = petSystem;
+			petCall.playerInventory = gm.playerInventory;
+			// The white wolf (item 601) comes out as a pet that follows its call, not as a pickup.
+			GameObject wolf = Engine.Prefab("White wolf", typeof(NavMeshAgent), typeof(CAIPet));
+			Engine.RegisterResource("Items/World/Whitewolf", wolf);
 		}
 	}
 }
