@@ -773,7 +773,7 @@ public class CPlayerStats : MonoBehaviour
             currentTime = GetNistTime(lastTickTimeDate, uiBadConnectionIcon);
         }
 
-        TimeSpan timePassed = currentTime - Convert.ToDateTime(JsonConvert.DeserializeObject<TimeSpan>(lastTickTimeDate));
+        TimeSpan timePassed = currentTime - JsonConvert.DeserializeObject<DateTime>(lastTickTimeDate);
 
         int minutesTillFuelUpdate = Mathf.RoundToInt((float) timePassed.TotalMinutes +
                                                      (Time.timeSinceLevelLoad - lastFuelUpdateTime) / 60f);
@@ -824,7 +824,7 @@ public class CPlayerStats : MonoBehaviour
             }
 
             DateTime currentTime = GetNistTime(lastTickTimeDate, uiBadConnectionIcon);
-            DateTime lastTickTime = Convert.ToDateTime(JsonConvert.DeserializeObject<TimeSpan>(lastTickTimeDate));
+            DateTime lastTickTime = JsonConvert.DeserializeObject<DateTime>(lastTickTimeDate);
 
             if (!fuelTimeQuerySuccessful)
             {
@@ -862,7 +862,7 @@ public class CPlayerStats : MonoBehaviour
 
                 if (currentHourStep * fuelPerHour * 4 + fuelCurrent > fuelMax)
                 {
-                    currentHourStep = (fuelMax - fuelCurrent) / (currentHourStep * fuelPerHour * 4);
+                    currentHourStep = (fuelMax - fuelCurrent) / (fuelPerHour * 4);
                 }
 
                 // Hours covered by station fuel give four times the rate, and the rest give the
@@ -886,8 +886,8 @@ public class CPlayerStats : MonoBehaviour
                     fuelCurrent = fuelMax;
                 }
 
-                // Only the time of day is stored, as a JSON-serialized TimeSpan.
-                lastTickTimeDate = JsonConvert.SerializeObject(currentTime.TimeOfDay);
+                // The date and time are stored, as a JSON-serialized DateTime.
+                lastTickTimeDate = JsonConvert.SerializeObject(currentTime);
                 lastFuelUpdateTime = Time.timeSinceLevelLoad;
 
                 if (!parameters.everUpdatedFuel)
@@ -1000,7 +1000,7 @@ public class CPlayerStats : MonoBehaviour
                 newLevelText.text = parameters.level.ToString() + "";
             }
 
-            if (parameters.experienceFromLastLevelUp < needExpBuffer)
+            if (parameters.experienceFromLastLevelUp < Mathf.RoundToInt(1000f * parameters.level * 0.8f))
             {
                 levelUp = false;
             }
