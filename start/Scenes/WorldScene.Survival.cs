@@ -1,0 +1,99 @@
+// The survival part of the main world scene: the player's stats (bars, remarks through the player's speech, damage
+// flash, death screen, death-drop loot container, level popup, fuel with its station and connection icon), the stats
+// buttons (CLoadStatsOnButton) and the diamonds wallet that level-ups pay into.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+	public partial class WorldScene
+	{
+		public CFuelStation fuelStation;
+		public GameObject deathScreen, newLevel;
+		public CurrencyManager currency;
+
+		partial void Survival()
+		{
+			CPlayerStats ps = gm.playerStats;
+			BIITemShort[] Slots(int size)
+			{
+				BIITemShort[] slots = new BIITemShort[size];
+				for (int i = 0; i < size; i++)
+					slots[i] = new BIITemShort();
+				return slots;
+			}
+			ps.FMODEvent_player_damage = "event:/Player/Damage";
+			ps.FMODEvent_playerState = "event:/Player/State";
+			ps.FMODEvent_gameover = "event:/Player/GameOver";
+			ps.FMODEvent_levelUP = "event:/UI/LevelUp";
+			ps.floatingTextColorHealth = Color.red;
+			ps.floatingTextColorHeal = Color.green;
+
+			// The bars: 100 stat points are 100 units wide, 20 high.
+			GameObject stats = ps.uiHealthBar.transform.parent.gameObject;
+			foreach (RectTransform bar in new[] { ps.uiHealthBarDamaged, ps.uiHealthBar, ps.uiFoodBar, ps.uiWaterBar, ps.uiXPBar })
+			{
+				bar.gameObject.AddComponent<Image>();
+				bar.sizeDelta = new Vector2(100, 20);
+			}
+
+			// The player's speech bubble, where the hunger, thirst and pain remarks show.
+			GameObject speech = UI(canvas, "PlayerSpeech", typeof(CSpeech));
+			CSpeech sp = gm.speechPlayer = speech.GetComponent<CSpeech>();
+			sp.speechController = UI(speech, "Bubble");
+			sp.speechController.SetActive(false);
+			sp.speechText = Text(sp.speechController, "Text");
+
+			// The red flash on a hit.
+			GameObject flash = UI(canvas, "DamageIndication", typeof(Image), typeof(CDamageIndication));
+			flash.SetActive(false);
+			ps.damageIndication = flash.GetComponent<CDamageIndication>();
+
+			// The death screen and the container the dropped half of the backpack goes into.
+			deathScreen = gm.uiDeathScreen = UI(canvas, "DeathScreen");
+			deathScreen.SetActive(false);
+			Text(deathScreen, "Title", "You died");
+			gm.uiDeathScreenCount = Text(deathScreen, "Count");
+			GameObject loot = Engine.Prefab("LootDropContainer", typeof(BoxCollider), typeof(BITemContainer));
+			BITemContainer lootItems = loot.GetComponent<BITemContainer>();
+			Serialized(lootItems);
+			lootItems.DefaultContentIDs = Slots(20);
+			ps.lootDropContainerPrefab = loot;
+
+			// The level-up popup and the wallet the level-ups pay diamonds into.
+			newLevel = ps.newLevelGameObject = UI(canvas, "NewLevel");
+			newLevel.SetActive(false);
+			ps.newLevelText = Text(newLevel, "Level");
+			Button(newLevel, "Close", () => newLevel.SetActive(false));
+			GameObject wallet = Root("CurrencyManager", typeof(CurrencyManager));
+			currency = wallet.GetComponent<CurrencyManager>();
+			currency.diamondsText = Text(stats, "Diamonds");
+
+			// Fuel: the station by the house (wood burns in it) and the bad-connection icon.
+			ps.uiBadConnectionIcon = UI(canvas, "BadConnection", typeof(Image));
+			ps.uiBadConnectionIcon.SetActive(false);
+			GameObject station = Child(worldObject, "FuelStation", typeof(BoxCollider), typeof(BITemContainer), typeof(CFuelStation));
+			station.transform.position = new Vector3(60, 0, 60);
+			fuelStation = ps.fuelStation = station.GetComponent<CFuelStation>();
+			fuelStation.itemContainer = station.GetComponent<BITemContainer>();
+			fuelStation.itemContainer.DefaultContentIDs = Slots(4);
+			fuelStation.itemContainer.noReload = true;
+			fuelStation.fuelItemId = 2;
+
+			// The stats buttons: a press shows the rounded value for 1.5 s in place of the icon.
+			foreach (ELoadStatsOnButtonType type in Enum.GetValues(typeof(ELoadStatsOnButtonType)))
+			{
+				GameObject button = UI(stats, type + "Button", typeof(CLoadStatsOnButton));
+				CLoadStatsOnButton show = button.GetComponent<CLoadStatsOnButton>();
+				button.AddComponent<Image>();
+				button.AddComponent<Button>().onClick.AddListener(show.Show);
+				show.type = type;
+				show.imageObject = UI(button, "Icon", typeof(Image));
+				show.statsText = Text(button, "Value");
+				show.textObject = show.statsText.gameObject;
+				show.textObject.SetActive(false);
+			}
+		}
+	}
+}
