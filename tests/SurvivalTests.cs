@@ -68,5 +68,104 @@ namespace Tests
 			Assert.Equal(80, P.healthCurrent, 0);
 			Assert.InRange(P.foodCurrent, 49, 50);
 		}
+
+		[Fact]
+		public void ExperienceRaisesTheLevelPaysDiamondsAndFillsTheBar()
+		{
+			Load(WorldScene.Name);
+			Stats.AddExperience(1000);
+			Assert.Equal(1, P.level);
+			Assert.Equal("1", Find("CanvasPlayer/NewLevel/Level").GetComponent<Text>().text);
+			Assert.Equal("2", Find("CanvasPlayer/Stats/Diamonds").GetComponent<Text>().text);
+			Do("wait 0.1");
+			Assert.Contains("sound: event:/UI/LevelUp", output);
+			Stats.AddExperience(400);   // half of level 1's 800
+			Assert.Equal(345, Width("CanvasPlayer/Stats/XP"), 1);
+			Assert.Equal(1400, PlayerPrefs.GetInt("AccountExp"));
+		}
+
+		[Fact]
+		public void LeftoverExperienceIsMeasuredAgainstTheNewLevel()
+		{
+			Load(WorldScene.Name);
+			Stats.AddExperience(1000);
+			Stats.AddExperience(1700);   // 800 for level 2, 900 of level 2's 1600 left
+			Assert.Equal(2, P.level);
+			Assert.Equal(900, P.experienceFromLastLevelUp);
+		}
+
+		/// <summary>The world with its last fuel count hoursAgo hours ago, after the first fuel pass (3 s).</summary>
+		void FuelAfter(double hoursAgo, int fuel, int wood)
+		{
+			Load(WorldScene.Name);
+			Stats.lastTickTimeDate = JsonConvert.SerializeObject(DateTime.Now.AddHours(-hoursAgo));
+			Stats.fuelCurrent = fuel;
+			if (wood > 0)
+				Stats.fuelStation.itemContainer.PutItem(new BIItem { id = 2, count = wood, stackMaxSize = 10 });
+			Do("wait 3.5");
+		}
+
+		int Wood() => Stats.fuelStation.itemContainer.CountItems(new BIItem { id = 2 });
+
+		[Fact]
+		public void FuelAccruesForTheRealTimePassed()
+		{
+			FuelAfter(2, 50, 0);
+			Do("click CanvasPlayer/Controls/TravelMapButton", "wait 0.1");
+			Assert.Equal("58/100", Find("CanvasPlayer/TravelMap/Fuel").GetComponent<Text>().text);
+			Assert.Equal("+ 4", Find("CanvasPlayer/TravelMap/FuelPerHour").GetComponent<Text>().text);
+			Assert.Equal(60, Stats.GetMinutesTillFuelUpdateTime());   // just counted
+			Stats.lastTickTimeDate = JsonConvert.SerializeObject(DateTime.Now.AddMinutes(-45));
+			Assert.InRange(Stats.GetMinutesTillFuelUpdateTime(), 14, 15);
+		}
+
+		[Fact]
+		public void StationFuelGivesFourTimesTheRateAndAFuelledStationDoublesIt()
+		{
+			FuelAfter(2, 10, 3);
+			Assert.Equal(10 + 2 * 16, Stats.fuelCurrent);
+			Assert.Equal(1, Wood());
+			Assert.Equal(8, Stats.fuelPerHour);
+		}
+
+		[Fact]
+		public void NearTheCapTheStationStillCoversTheHoursThatFit()
+		{
+			FuelAfter(5, 60, 5);
+			Assert.Equal(100, Stats.fuelCurrent);
+			Assert.Equal(3, Wood());   // 40 free: two station hours of 16
+		}
+
+		[Fact]
+		public void BoostersBoughtUnderEightDaysAgoAreOnAtStart()
+		{
+			PlayerPrefs.SetString("BoosterBoughtTime", DateTime.Now.AddDays(-7.5).ToString());
+			PlayerPrefs.SetString("BoosterExperienceBoughtTime", DateTime.Now.AddDays(-1).ToString());
+			FuelAfter(0, 0, 0);
+			Assert.Equal(20, Stats.fuelPerHour);
+			Stats.AddExperience(500);
+			Assert.Equal(1, P.level);
+
+			PlayerPrefs.SetString("BoosterBoughtTime", DateTime.Now.AddDays(-8.5).ToString());
+			PlayerPrefs.SetString("BoosterExperienceBoughtTime", DateTime.Now.AddDays(-9).ToString());
+			FuelAfter(0, 0, 0);
+			Assert.Equal(4, Stats.fuelPerHour);
+			Stats.AddExperience(500);
+			Assert.Equal(0, P.level);
+		}
+
+		[Fact]
+		public void StatsButtonShowsTheRoundedValueForOneAndAHalfSeconds()
+		{
+			Load(WorldScene.Name);
+			P.healthCurrent = 63.6f;
+			Do("click CanvasPlayer/Stats/healthButton", "wait 0.1");
+			Assert.Equal("64", Find("CanvasPlayer/Stats/healthButton/Value").GetComponent<Text>().text);
+			Assert.True(Find("CanvasPlayer/Stats/healthButton/Value").activeSelf);
+			Assert.False(Find("CanvasPlayer/Stats/healthButton/Icon").activeSelf);
+			Do("wait 1.5");
+			Assert.False(Find("CanvasPlayer/Stats/healthButton/Value").activeSelf);
+			Assert.True(Find("CanvasPlayer/Stats/healthButton/Icon").activeSelf);
+		}
 	}
 }
