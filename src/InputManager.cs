@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Переназначаемое управление по именам действий. У каждого действия есть клавиша по умолчанию; клавиша,
 /// сохранённая в PlayerPrefs ("InputKey_" + действие), её заменяет. An action also fires from the input button
-/// of the same name, and an axis from the input axis of the same name or from its two keys.
+/// of the same name, and an axis from the virtual or input axis of the same name (touch stick) or from its two keys.
 /// </summary>
 public static class InputManager
 {
@@ -40,7 +40,7 @@ public static class InputManager
     /// </summary>
     public static float GetAxisRaw(string name)
     {
-        float value = Input.GetAxisRaw(name);
+        float value = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxisRaw(name);
         if (value == 0f && name == "Horizontal") value = KeyAxis("Right", "Left");
         if (value == 0f && name == "Vertical") value = KeyAxis("Forward", "Backward");
         return value;

@@ -118,8 +118,8 @@ public class TextAutoTranslate : MonoBehaviour
 			// Для Worldspace текста
 			else if (textMesh)
 			{
-				// The TextMesh is written only here, when no UI component exists. UpdateTexts
-				// never touches it, so a language change leaves it unchanged.
+				// Written here only when no UI component exists; UpdateTexts rewrites it on a
+				// language change.
 				textMesh.text = this.currentTranslation;
 			}
 		}
@@ -148,6 +148,10 @@ public class TextAutoTranslate : MonoBehaviour
 				if (textMeshProComponent)
 				{
 					textMeshProComponent.text = tr.text;
+				}
+				if (textMesh)
+				{
+					textMesh.text = tr.text;
 				}
 
 				// ---

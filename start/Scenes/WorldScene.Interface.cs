@@ -14,6 +14,7 @@ namespace Start
 
 		/// <summary>The encyclopedia's articles: category, EN name and text, RU name and text (ids from 100 on).</summary>
 		public static readonly (EEncyclopediaCategories cat, string en, string enText, string ru, string ruText)[] Articles = {
+			(EEncyclopediaCategories.recepies, "Campfire", "Five wood and two stones. Cooks food and keeps you warm.", "Костёр", "Пять дерева и два камня. Готовит еду и согревает."),
 			(EEncyclopediaCategories.basic_tutorial, "Moving", "Walk with the movement keys or the touch stick.", "Ходьба", "Ходите клавишами движения или сенсорным стиком."),
 			(EEncyclopediaCategories.basic_tutorial, "Gathering", "Hit trees and stones to gather wood and stone.", "Сбор", "Бейте деревья и камни, чтобы добыть дерево и камень."),
 			(EEncyclopediaCategories.enemies, "Zombie", "Slow, but hits hard. Keep your distance.", "Зомби", "Медленный, но бьёт сильно. Держите дистанцию."),
@@ -97,7 +98,7 @@ namespace Start
 			// The touch stick: it shows where the finger goes down and feeds the Horizontal and Vertical virtual axes.
 			stick = UI(canvas, "Stick", typeof(NonDrawingGraphic), typeof(IOStick));
 			stick.transform.position = new Vector3(300, 300, 0);
-			((RectTransform)stick.transform).sizeDelta = new Vector2(600, 600);
+			((RectTransform)stick.transform).sizeDelta = new Vector2(200, 200);
 			IOStick io = stick.GetComponent<IOStick>();
 			io.stickBaseTransform = UI(stick, "Base", typeof(Image)).transform;
 			((RectTransform)io.stickBaseTransform).sizeDelta = new Vector2(100, 100);
@@ -149,7 +150,7 @@ namespace Start
 		/// <summary>The encyclopedia window in the pause menu: its groups, their entries and the chosen entry's name and text.</summary>
 		void Encyclopedia()
 		{
-			encyclopediaWindow = UI(menu, "Encyclopedia", typeof(CUIEncyclopedia), typeof(CEncyclopedia));
+			encyclopediaWindow = UI(menu, "EncyclopediaWindow", typeof(CUIEncyclopedia), typeof(CEncyclopedia));
 			encyclopediaWindow.SetActive(false);
 			CUIEncyclopedia ui = encyclopediaWindow.GetComponent<CUIEncyclopedia>();
 			CEncyclopedia data = ui.encyclopedia = encyclopediaWindow.GetComponent<CEncyclopedia>();
