@@ -62,10 +62,9 @@ namespace Start
 			cpm.lockerHelp.SetActive(false);
 			if (cpm.shopStore == null) { cpm.shopStore = UI(canvas, "ShopStore"); cpm.shopStore.SetActive(false); }
 
-			// Unseen badges on the quests, map and blueprints buttons.
-			if (gm.unseenUpdatesQuests == null) gm.unseenUpdatesQuests = Badge("QuestsButton");
-			if (gm.unseenUpdatesMap == null) gm.unseenUpdatesMap = Badge("MapButton");
-			if (gm.unseenUpdatesBlueprints == null) gm.unseenUpdatesBlueprints = Badge("BlueprintsButton");
+			// Unseen badges on the quests and map buttons; opening the quests or the map clears them.
+			if (gm.unseenUpdatesQuests == null) gm.unseenUpdatesQuests = Badge("QuestsButton", gm.playerInventory.OpenQuests);
+			if (gm.unseenUpdatesMap == null) gm.unseenUpdatesMap = Badge("MapButton", cpm.OpenMap);
 
 			// Pop-up texts: FloatingTextController loads this prefab in GAMEMANAGER's Awake and puts copies on CanvasPlayer.
 			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
@@ -230,9 +229,9 @@ namespace Start
 		}
 
 		/// <summary>A button on the canvas with its unseen badge (count text and background).</summary>
-		CButtonUnseenUpdateManager Badge(string button)
+		CButtonUnseenUpdateManager Badge(string button, UnityEngine.Events.UnityAction open)
 		{
-			GameObject b = UI(canvas, button);
+			GameObject b = Button(canvas, button, open);
 			GameObject badge = UI(b, "Unseen", typeof(CButtonUnseenUpdateManager));
 			CButtonUnseenUpdateManager m = badge.GetComponent<CButtonUnseenUpdateManager>();
 			m.text = Text(badge, "Count");
