@@ -33,15 +33,15 @@ public class TestingFmod : MonoBehaviour {
 
 		// Присваиваем звуки каждой переменной
 		FMODEventInstance_click1  = FMODUnity.RuntimeManager.CreateInstance(FMODEvent_click1);
-		FMODEventInstance_click.start();
+		FMODEventInstance_click1.start();
 
 		// Присваиваем звуки каждой переменной
 		FMODEventInstance_click2 = FMODUnity.RuntimeManager.CreateInstance(FMODEvent_click2);
-		FMODEventInstance_click.start();
+		FMODEventInstance_click2.start();
 
 		// Присваиваем звуки каждой переменной
 		FMODEventInstance_click3 = FMODUnity.RuntimeManager.CreateInstance(FMODEvent_click3);
-		FMODEventInstance_click.start();
+		FMODEventInstance_click3.start();
     }
 
 	/// <summary>

@@ -169,7 +169,7 @@ namespace Telralix
 
             for (int i = begin; i <= end; i++)
             {
-                int indexNew = UnityEngine.Random.Range(begin, end);
+                int indexNew = UnityEngine.Random.Range(begin, end + 1);
                 T tmp = arr[i];
                 arr[i] = arr[indexNew];
                 arr[indexNew] = tmp;
@@ -192,7 +192,7 @@ namespace Telralix
 
             for (int i = begin; i <= end; i++)
             {
-                int indexNew = UnityEngine.Random.Range(begin, end);
+                int indexNew = UnityEngine.Random.Range(begin, end + 1);
                 T tmp = list[i];
                 list[i] = list[indexNew];
                 list[indexNew] = tmp;

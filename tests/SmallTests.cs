@@ -1,0 +1,121 @@
+// The small world components: timed switches, motion, torch, glow, level mesh, sound zone, the sound test room,
+// Telralix.Utils and the mail sender.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using FMODUnity;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class SmallTests : GameTest
+	{
+		[Fact]
+		public void SoundRoomPlaysEachSoundOnceOnStartAndOnMakeSound()
+		{
+			Load(FmodTestScene.Name);
+			string[] clicks = { "event:/UI/Click", "event:/UI/Click1", "event:/UI/Click2", "event:/UI/Click3" };
+			Assert.Equal(clicks.Append("event:/Ambience/emb_forest_night"), RuntimeManager.Started);
+			RuntimeManager.Started.Clear();
+			Do("click Canvas/MakeSound", "wait 0.1");
+			Assert.Equal(clicks, RuntimeManager.Started);
+
+			// Reloading the room releases the old instances (FMODInstancesDestroyer) and makes five new ones.
+			Do("click Canvas/ReloadRoom", "wait 0.1");
+			Assert.Equal(5, RuntimeManager.Instances.Count);
+		}
+
+		[Fact]
+		public void ShuffleKeepsItemsAndCanLeaveThemInPlace()
+		{
+			bool stayed = false, swapped = false;
+			for (int n = 0; n < 40; n++)
+			{
+				List<string> list = new List<string> { "a", "b" };
+				Telralix.Utils.ShuffleList(list);
+				stayed |= list[0] == "a";
+				swapped |= list[0] == "b";
+				Assert.Equal(new[] { "a", "b" }, list.OrderBy(x => x));
+			}
+			Assert.True(stayed && swapped);
+		}
+
+		[Fact]
+		public void MailGoesWithItsAttachmentAndAFailedSendCallsBackWithTheError()
+		{
+			string attach = Path.Combine(dataDir, "log.txt");
+			File.WriteAllText(attach, "log line one");
+			string inbox = Path.Combine(dataDir, "inbox");
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Task server = Task.Run(() => Smtp(listener, inbox));
+			SimpleEmailSender.server = "127.0.0.1";
+			SimpleEmailSender.port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			SimpleEmailSender.sender = "game@localhost";
+
+			Assert.Null(Send());
+			Assert.True(server.Wait(5000));
+			string mail = File.ReadAllText(Directory.GetFiles(inbox).Single());
+			Assert.Contains("To: player@localhost", mail);
+			Assert.Contains("Subject: Report", mail);
+			Assert.Contains("log.txt", mail);
+			Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("log line one")), mail);
+
+			// Nothing listens on the port now.
+			Assert.IsType<System.Net.Mail.SmtpException>(Send());
+
+			Exception Send()
+			{
+				AsyncCompletedEventArgs done = null;
+				ManualResetEventSlim called = new ManualResetEventSlim();
+				SimpleEmailSender.Send("player@localhost", "Report", "see the log", attach, (s, e) => { done = e; called.Set(); });
+				Assert.True(called.Wait(10000));
+				return done.Error;
+			}
+		}
+
+		/// <summary>The SMTP replacement: takes one mail on loopback into a file in the folder, then stops listening.</summary>
+		static void Smtp(TcpListener listener, string folder)
+		{
+			using (TcpClient client = listener.AcceptTcpClient())
+			using (StreamReader reader = new StreamReader(client.GetStream()))
+			using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+			{
+				listener.Stop();
+				client.ReceiveTimeout = 5000;
+				writer.WriteLine("220 localhost");
+				string line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					string verb = line.Split(' ')[0].ToUpperInvariant();
+					if (verb == "DATA")
+					{
+						writer.WriteLine("354 go on");
+						StringBuilder data = new StringBuilder();
+						while ((line = reader.ReadLine()) != null && line != ".")
+							data.AppendLine(line);
+						Directory.CreateDirectory(folder);
+						File.WriteAllText(Path.Combine(folder, "mail1.eml"), data.ToString());
+						writer.WriteLine("250 queued");
+					}
+					else if (verb == "QUIT")
+					{
+						writer.WriteLine("221 bye");
+						return;
+					}
+					else
+						writer.WriteLine("250 ok");
+				}
+			}
+		}
+	}
+}
