@@ -72,6 +72,9 @@ namespace Start
 			{
 				Vector3 p = go.transform.position;
 				parts.Add("at " + N(p.x) + " " + N(p.y) + " " + N(p.z));
+				MeshFilter filter = go.GetComponent<MeshFilter>();
+				if (filter != null && filter.sharedMesh != null)
+					parts.Add("mesh " + filter.sharedMesh.vertexCount + " vertices, " + filter.sharedMesh.triangles.Length / 3 + " triangles");
 			}
 			return parts.Count == 0 ? "" : ": " + string.Join(", ", parts);
 		}

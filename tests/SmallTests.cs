@@ -20,6 +20,47 @@ namespace Tests
 	public class SmallTests : GameTest
 	{
 		[Fact]
+		public void TimedSwitchesAndTheAnimationSequenceFireOnTime()
+		{
+			Load(WorldScene.Name);
+			Assert.True(Find("Intro/WelcomeBanner").activeInHierarchy);
+			Animator gulls = Find("Seagulls").GetComponent<Animator>();
+			Do("wait 2.1");
+			Assert.Equal(new[] { "TakeOff" }, gulls.Triggers);
+			Do("wait 1");
+			// CAutoDeactivate: the banner goes after 3 s, with its timer; the birds wait for the 8 s intro music.
+			Assert.False(Find("Intro").activeSelf);
+			Assert.Contains("Disable WelcomeBanner", output);
+			Assert.False(Find("Sky/Birds").activeSelf);
+			Do("wait 2");
+			Assert.Equal(new[] { "TakeOff", "Land" }, gulls.Triggers);
+			Do("wait 3");
+			Assert.True(Find("Sky/Birds").activeSelf);
+			Assert.False(Find("IntroMusic").activeSelf);
+			Do("wait 2");
+			Assert.False(Find("Seagulls").activeSelf);
+			Assert.False(Find("SeagullsTimer").activeSelf);
+		}
+
+		[Fact]
+		public void LevelGeneratorLaysTilesAndClosedVerticalWalls()
+		{
+			Load(WorldScene.Name);
+			Mesh walls = Find("LevelGenerator").GetComponent<MeshFilter>().mesh;
+			Assert.Same(walls, Find("LevelGenerator").GetComponent<MeshCollider>().sharedMesh);
+			Assert.Contains(Engine.Roots, r => r.name == "GroundTile(Clone)");
+			Vector3[] v = walls.vertices;
+			int[] t = walls.triangles;
+			Assert.NotEmpty(t);
+			// Every triangle is a real upright face: the vertex count kept in step with the vertices added.
+			for (int i = 0; i < t.Length; i += 3)
+			{
+				Vector3 n = Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]);
+				Assert.True(n.magnitude > 0.01f && Mathf.Abs(n.normalized.y) < 0.001f);
+			}
+		}
+
+		[Fact]
 		public void SoundRoomPlaysEachSoundOnceOnStartAndOnMakeSound()
 		{
 			Load(FmodTestScene.Name);
