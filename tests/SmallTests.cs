@@ -61,6 +61,57 @@ namespace Tests
 		}
 
 		[Fact]
+		public void PropsScrollMoveAndFaceTheirTargets()
+		{
+			Load(WorldScene.Name);
+			Do("wait 2");
+			Assert.Equal(0.1f, Find("Sea").GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x, 2);
+			Transform player = Find("Player").transform, scarecrow = Find("Scarecrow").transform, sign = Find("ChristmasHouse/Sign").transform;
+			player.position += new Vector3(-10f, 0f, 0f);
+			Do("wait 0.1");
+			Assert.True(Vector3.Angle(scarecrow.forward, player.position - scarecrow.position) < 1f);
+			Assert.True(Vector3.Angle(sign.forward, Camera.main.transform.position - sign.position) < 1f);
+			Do("wait 3", "wait 6");
+			Vector3 birds = Find("Sky/Birds").transform.position;
+			Do("wait 1");
+			Assert.Equal(birds.x + 3f, Find("Sky/Birds").transform.position.x, 1);
+		}
+
+		[Fact]
+		public void ChristmasMusicPlaysInsideTheHouseAndKnowsTheCage()
+		{
+			Load(WorldScene.Name);
+			Transform player = Find("Player").transform;
+			player.position = new Vector3(81f, 0f, 64f);
+			Do("wait 0.2");
+			Assert.Contains("sound: " + WorldScene.ChristmasMusic, output);
+			FMOD.Studio.EventInstance music = RuntimeManager.Instances.Single(i => i.path == WorldScene.ChristmasMusic);
+			float cage;
+			Assert.True(music.getParameterValue("ZombieCage", out cage) && cage == 0f);
+			player.position = new Vector3(86f, 0f, 64f);
+			Do("wait 1.1");
+			Assert.True(music.getParameterValue("ZombieCage", out cage) && cage == 1f);
+			player.position = new Vector3(64f, 0f, 64f);
+			Do("wait 0.2");
+			FMOD.Studio.PLAYBACK_STATE state;
+			music.getPlaybackState(out state);
+			Assert.Equal(FMOD.Studio.PLAYBACK_STATE.STOPPED, state);
+		}
+
+		[Fact]
+		public void MonumentPartTakesItsCellAndEmptySlotsGetTheDefaultObject()
+		{
+			Load(WorldScene.Name);
+			Assert.True(Find("Worlds/WorldHome").GetComponent<CWorld>().cells[20][20].monumentOccupied);
+			CWorldObjectBaseArray slots = Find("FenceSlots").GetComponent<CWorldObjectBaseArray>();
+			CWorldObjectBase fence = slots.worldObjects[0];
+			slots.FillEmptyItems();
+			Assert.Same(fence, slots.worldObjects[0]);
+			Assert.False(fence.fake);
+			Assert.All(slots.worldObjects.Skip(1), o => Assert.True(o != null && o.fake && o.name == "EmptyWorldObject(Clone)"));
+		}
+
+		[Fact]
 		public void SoundRoomPlaysEachSoundOnceOnStartAndOnMakeSound()
 		{
 			Load(FmodTestScene.Name);

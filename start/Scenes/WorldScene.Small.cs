@@ -59,6 +59,31 @@ namespace Start
 			level.cellHeight = 2f;
 			level.prefabGround = Engine.Prefab("GroundTile", typeof(MeshRenderer));
 
+			// The Christmas house plays its music while the player is inside and raises "ZombieCage" near the cage.
+			GameObject house = Root("ChristmasHouse", typeof(BoxCollider), typeof(SoundZone_Christmas));
+			house.transform.position = new Vector3(84f, 0f, 64f);
+			BoxCollider zone = house.GetComponent<BoxCollider>();
+			zone.isTrigger = true;
+			zone.size = new Vector3(10f, 4f, 10f);
+			SoundZone_Christmas christmas = house.GetComponent<SoundZone_Christmas>();
+			christmas.FMODEvent_music = ChristmasMusic;
+			christmas.player = player.transform;
+			christmas.pointOfZombie = Child(house, "ZombieCage").transform;
+			christmas.pointOfZombie.localPosition = new Vector3(3f, 0f, 0f);
+			Child(house, "Sign", typeof(LookAtCamera)).transform.localPosition = new Vector3(0f, 3f, -5f);
+			GameObject scarecrow = Root("Scarecrow", typeof(SimpleLookAt));
+			scarecrow.transform.position = new Vector3(70f, 0f, 56f);
+			scarecrow.GetComponent<SimpleLookAt>().lookAt = player.transform;
+
+			// A monument part marks its world cell as taken.
+			Child(worldObject, "MonumentPart", typeof(CMonumentPartItem)).transform.position = new Vector3(40f, 0f, 40f);
+			worldObject.transform.Find("MonumentPart").GetComponent<CMonumentPartItem>().prefab = Engine.Prefab("MonumentStone", typeof(MeshRenderer));
+
+			// The empty slots of a world object array take the game manager's default object.
+			gm.defaultCWOBPrefab = Engine.Prefab("EmptyWorldObject", typeof(CWorldObjectBase)).GetComponent<CWorldObjectBase>();
+			GameObject fence = Root("FenceSlots", typeof(CWorldObjectBaseArray));
+			fence.GetComponent<CWorldObjectBaseArray>().worldObjects = new[] { Child(fence, "Fence0", typeof(CWorldObjectBase)).GetComponent<CWorldObjectBase>(), null, null };
+
 			foreach (Vector3 at in new[] { new Vector3(20f, 0f, 20f), new Vector3(24f, 0f, 18f) })
 			{
 				GameObject rock = Root("Rock", typeof(CSpawnableObject));
