@@ -78,6 +78,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TorchGlowsWhileThePlayerIsNear()
+		{
+			Load(WorldScene.Name);
+			Material glow = Find("Torch/Graphic").GetComponent<Renderer>().material;
+			Do("wait 2.1");
+			Assert.Equal(0f, glow.GetColor("_XRayColor").a);
+			Find("Player").transform.position = new Vector3(67f, 0f, 64f);
+			Do("wait 2");
+			Assert.Equal(1f, glow.GetColor("_XRayColor").a);
+			Find("Player").transform.position = new Vector3(64f, 0f, 64f);
+			Do("wait 2");
+			Assert.Equal(0f, glow.GetColor("_XRayColor").a);
+		}
+
+		[Fact]
 		public void ChristmasMusicPlaysInsideTheHouseAndKnowsTheCage()
 		{
 			Load(WorldScene.Name);
