@@ -14,6 +14,7 @@ namespace Start
 			Engine.RegisterScene(WorldScene.Name, WorldScene.Load);
 			Engine.RegisterScene(WorldScene.IslandName, WorldScene.LoadIsland);
 			Engine.RegisterScene(LoadingScene.Name, LoadingScene.Load);
+			Engine.RegisterScene(FmodTestScene.Name, FmodTestScene.Load);
 		}
 
 		/// <summary>The menu: Continue and New game open the five save slots on MAINMENU, which is kept into the game.</summary>
