@@ -9,7 +9,7 @@ public class CUIInventoryInformation : MonoBehaviour {
 	public void LoadInfo(CCraftingRecipe item){
 		// Shows the quoted name, then the description, then one "name x count" line per
 		// ingredient. A null ingredient list shows only the header.
-		uiItemDescriptionText.text = " \" " + item.textName + " \" \n" + item.textDescription + " \" \n";
+		uiItemDescriptionText.text = " \" " + item.textName + " \" \n" + item.textDescription + " \n";
 		if(item.ingredients != null){
 			foreach (var ingredient in item.ingredients){
 				uiItemDescriptionText.text +=  ingredient.itemName +" x "+ ingredient.count + " \n";

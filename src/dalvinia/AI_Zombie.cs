@@ -351,8 +351,8 @@ namespace dalvinia
 
                 yield return new WaitForSeconds(attackTime/2);
 
-                // Range is checked again because the target may have moved during the wind-up.
-                if ( !isDead && Vector3.Distance( currentTarget.transform.position, transform.position ) < attackDistance )
+                // Range is checked again because the target may have moved or been dropped during the wind-up.
+                if ( currentTarget && !isDead && Vector3.Distance( currentTarget.transform.position, transform.position ) < attackDistance )
                 {
                     currentTargetWorldObject.AddHealth( -attackDamage, gameObject );
                 }
@@ -654,7 +654,7 @@ namespace dalvinia
             float minDistance = 9999;
             float currentDistance = 0f;
 
-            Collider[] hitColliders = Physics.OverlapSphere ( transform.position + (transform.position - prevTarget.transform.position), range, buildingLayerMask);
+            Collider[] hitColliders = Physics.OverlapSphere ( transform.position + (prevTarget.transform.position - transform.position), range, buildingLayerMask);
             for( int i = 0; i < hitColliders.Length; ++i)
             {
                 var newTarget = hitColliders [i].gameObject;

@@ -92,14 +92,14 @@ namespace dalvinia
             hA = CrossPlatformInputManager.GetAxisRaw(horizontalAttackAxisName);
             vA = CrossPlatformInputManager.GetAxisRaw(verticalAttackAxisName);
 
-            // Start and end events fire only on changes. Start needs both axes at 0.2 or more and
-            // end needs both below 0.2, so a push along one axis alone raises neither.
+            // Start and end events fire only on changes. Start needs either axis at 0.2 or more and
+            // end needs both below 0.2.
             if (Mathf.Abs(vA) < 0.2f && Mathf.Abs(hA) < 0.2f && isAttackJoysitckStart)
             {
                 isAttackJoysitckStart = false;
                 eventAttackJoystickEnd.Invoke();
             }
-            else if (Mathf.Abs(vA) >= 0.2f && Mathf.Abs(hA) >= 0.2f && !isAttackJoysitckStart)
+            else if ((Mathf.Abs(vA) >= 0.2f || Mathf.Abs(hA) >= 0.2f) && !isAttackJoysitckStart)
             {
                 isAttackJoysitckStart = true;
                 eventAttackJoystickStart.Invoke();

@@ -12,6 +12,7 @@ namespace Start
 		{
 			Engine.RegisterScene(First, MainMenu);
 			Engine.RegisterScene(WorldScene.Name, WorldScene.Load);
+			Engine.RegisterScene(OldSystemsScene.Name, OldSystemsScene.Load);
 		}
 
 		/// <summary>A new object under parent (a root when null) with the given components.</summary>

@@ -41,7 +41,7 @@ namespace dalvinia.QuestSystem
         public bool AddQuest(int id, QuestStatus status = QuestStatus.inProgress)
         {
             // For an existing entry, notStarted goes to inProgress, and notStarted or inProgress
-            // goes to Complete. Any other case falls through to the database search below.
+            // goes to Complete. Any other case leaves the entry as it is and returns false.
             for(int i = 0, length = quests.Count; i< length; i++)
             {
                 if (quests[i].id == id)
@@ -62,6 +62,7 @@ namespace dalvinia.QuestSystem
                             return true;
                         }
                     }
+                    return false;
                 }
             }
 
