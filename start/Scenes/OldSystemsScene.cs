@@ -30,6 +30,7 @@ namespace Start
 			OldSystemsScene s = new OldSystemsScene();
 			s.World();
 			s.Inventory();
+			s.CPlayer();
 			s.ZPlayer();
 			s.Dalvinia();
 			s.Quests();
@@ -167,6 +168,99 @@ namespace Start
 			return l;
 		}
 
+		// ---- CPlayerMovement ----
+
+		static BITemContainer Container(GameObject parent, string name, int slots)
+		{
+			BITemContainer c = Child(parent, name, typeof(BITemContainer)).GetComponent<BITemContainer>();
+			c.DefaultContentIDs = new BIITemShort[slots];
+			for (int i = 0; i < slots; i++)
+				c.DefaultContentIDs[i] = new BIITemShort();
+			c.uiContainerAlts = new BIUIItemContainer[0];
+			c.eventContentUpdated = new UnityEvent();
+			return c;
+		}
+
+		/// <summary>"CPlayer" (tag Player): the first controller on the player's inventory (backpack, quickbar and
+		/// tool bar), with QUEST_BASE, the ground, a tree ("CTree") beside it and the canvas "CanvasCPlayer" (backpack
+		/// cells, the pick button that shows when something is near, the move-speed button).</summary>
+		void CPlayer()
+		{
+			CQuestDataBase qb = Root("QUEST_BASE", typeof(CQuestDataBase)).GetComponent<CQuestDataBase>();
+			qb.questsBase = new List<CQuest>(); qb.questsActive = new List<CQuest>(); qb.questsDone = new List<CQuest>();
+			qb.FMODEvent_new_quest_sound = qb.FMODEvent_done_quest_sound = "";
+
+			GameObject ground = Root("Ground", typeof(BoxCollider));
+			ground.layer = LayerMask.NameToLayer("Navigation");
+			ground.transform.position = CPlayerAt + new Vector3(0, -0.6f, 0);
+			ground.GetComponent<BoxCollider>().size = new Vector3(50, 1, 50);
+
+			GameObject p = Root("CPlayer", typeof(Rigidbody), typeof(CapsuleCollider), typeof(ZPlayerInteraction), typeof(CPlayerInventory),
+				typeof(CPlayerMovement));
+			p.tag = "Player";
+			p.layer = LayerMask.NameToLayer("Player");
+			p.transform.position = CPlayerAt;
+			p.GetComponent<CapsuleCollider>().radius = 0.4f;
+			// The newer interaction sits switched off on the player; the inventory reads its pick radius.
+			p.GetComponent<ZPlayerInteraction>().enabled = false;
+			CGameManager g = gm.GetComponent<CGameManager>();
+			g.playerObject = p;
+			g.playerInteraction = p.GetComponent<ZPlayerInteraction>();
+			g.playerInventory = p.GetComponent<CPlayerInventory>();
+
+			CPlayerMovement m = p.GetComponent<CPlayerMovement>();
+			m.graphicModel = Child(p, "Model");
+			m.animController = Anim(m.graphicModel, "Idle", "idle");
+
+			GameObject canvas = Root("CanvasCPlayer", typeof(RectTransform), typeof(Canvas));
+			CPlayerInventory inv = p.GetComponent<CPlayerInventory>();
+			inv.inventoryBackpack = Container(p, "Backpack", 8);
+			inv.inventoryQuickbar = Container(p, "Quickbar", 4);
+			inv.inventoryQuickbarTool = Container(p, "QuickbarTool", 1);
+			inv.uiQuickbar = Bar(canvas, "Quickbar", inv.inventoryQuickbar);
+			Bar(canvas, "QuickbarTool", inv.inventoryQuickbarTool);
+			Bar(canvas, "Backpack", inv.inventoryBackpack);
+			GameObject marker = Child(p, "BuildMarker", typeof(CDraggableBuildMarker));
+			marker.GetComponent<CDraggableBuildMarker>().contentTransform = Child(marker, "Content").transform;
+			inv.buildingMarkerObject = marker;
+			inv.uiPlacement = UI(canvas, "Placement");
+			inv.uiQuests = UI(canvas, "Quests");
+			inv.uiPickButton = Button(canvas, "PickButton", m.PlayerCollectItems);
+			inv.pickButton = inv.uiPickButton.AddComponent<CInteractionButton>();
+			inv.pickButton.buttonImage = inv.uiPickButton.GetComponent<Image>();
+			inv.pickButton.sprites = new[] { new Sprite { name = "btn_pick" }, new Sprite { name = "btn_use" }, new Sprite { name = "btn_open" },
+				new Sprite { name = "btn_speak" }, new Sprite { name = "btn_look" } };
+			inv.uiPickButton.SetActive(false);
+			m.uiCroachText = Text(Button(canvas, "MoveSpeed", m.CycleMoveSpeed), "Text", "walk");
+
+			// A tree within reach to the right: each hit breaks a chunk that drops a piece of wood.
+			Tree("CTree", CPlayerAt + new Vector3(1.5f, 0, 0), 3, 1);
+		}
+
+		/// <summary>An item bar of the inventory: cells for each slot of the container.</summary>
+		BIUIItemContainer Bar(GameObject canvas, string name, BITemContainer items)
+		{
+			GameObject go = UI(canvas, name, typeof(BIUIItemContainer));
+			BIUIItemContainer c = go.GetComponent<BIUIItemContainer>();
+			c.itemContainer = items;
+			items.uiContainer = c;
+			c.containersForDeselection = new BIUIItemContainer[0];
+			if (name != "Backpack")
+				return c;
+			GameObject cell = Engine.Prefab("Cell", typeof(RectTransform), typeof(BIUICell));
+			BIUICell bc = cell.GetComponent<BIUICell>();
+			bc.selectionImage = UI(cell, "Selection", typeof(Image)).GetComponent<Image>();
+			bc.contentsImage = UI(cell, "Item", typeof(Image)).GetComponent<Image>();
+			bc.counterText = Text(cell, "Count");
+			bc.defaultContentSprite = new Sprite { name = "cell_empty" };
+			c.cellPrefab = bc;
+			c.viewportContent = UI(go, "Content").transform;
+			GameObject drag = UI(go, "Drag", typeof(BIUIDrag));
+			drag.SetActive(false);
+			c.dragCell = drag.GetComponent<BIUIDrag>();
+			return c;
+		}
+
 		// ---- ZPlayerMovement ----
 
 		/// <summary>"ZPlayer": the twin-stick controller with its model and aiming arrow.</summary>
@@ -269,12 +363,17 @@ namespace Start
 			zwo.eventHealthChanged.AddListener(ai.HealthChanged);
 
 			// A tree to the player's left (-x): three chunks of wood, any tool.
-			GameObject t = Root("Tree", typeof(BoxCollider), typeof(CGatherableObject));
-			t.transform.position = DalviniaAt + new Vector3(-3, 0, 0);
+			Tree("Tree", DalviniaAt + new Vector3(-3, 0, 0), 3, 10);
+		}
+
+		GameObject Tree(string name, Vector3 at, float chunks, float chunkHealth)
+		{
+			GameObject t = Root(name, typeof(BoxCollider), typeof(CGatherableObject));
+			t.transform.position = at;
 			t.layer = LayerMask.NameToLayer("Gatherable");
 			CGatherableObject g = t.GetComponent<CGatherableObject>();
-			g.parameters.health = 3;
-			g.resourceId = WoodId; g.resourceAmount = 1; g.resourceChunkHealth = 10;
+			g.parameters.health = chunks;
+			g.resourceId = WoodId; g.resourceAmount = 1; g.resourceChunkHealth = chunkHealth; g.spawnRange = 0.5f;
 			g.toolNeeded = EBIItemGatheringGroup.Any;
 			g.lootTable = new List<CGatherableObjectLoot>();
 			g.objectForShake = Child(t, "Model");
@@ -282,6 +381,7 @@ namespace Start
 			g.objectHarvestedState = Child(g.objectForShake, "Stump");
 			g.FMODEvent_gathering_sound = "event:/env/gathering"; g.FMODEvent_gathering_wrong_sound = "event:/env/gathering_wrong";
 			g.FMODEvent_gathered_sound = "event:/env/gathered";
+			return t;
 		}
 
 		// ---- dalvinia quests ----
