@@ -68,6 +68,27 @@ namespace UnityEngine
         /// <summary>A [Serializable] class or struct of the game (not a System collection).</summary>
         internal static bool UserSerializable(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !(t.Namespace ?? "").StartsWith("System");
 
+        /// <summary>What Unity's serializer does to a component made in the editor: its serialized fields
+        /// (public or [SerializeField]) of strings, arrays, lists, UnityEvents and [Serializable] classes are
+        /// never null.</summary>
+        internal static void FillSerialized(object obj, int depth = 0)
+        {
+            for (var t = obj.GetType(); t != null && t.Assembly != typeof(Cloner).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(Inst))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    var ft = f.FieldType;
+                    var v = f.GetValue(obj);
+                    if (v != null) { }
+                    else if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && UserSerializable(ft)) f.SetValue(obj, v = New(ft));
+                    if (v != null && ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && UserSerializable(ft) && depth < 7)
+                        FillSerialized(v, depth + 1);
+                }
+        }
+
         static object New(Type t)
         {
             try { return Activator.CreateInstance(t, true); }
