@@ -16,6 +16,99 @@ namespace Tests
 		static float Health(string path) => Find(path).GetComponent<CWorldObjectBase>().parameters.health;
 		static Vector3 At(string path) => Find(path).transform.position;
 
+		// ---- the first inventory ----
+
+		const string BackpackCell = "CanvasOld/Backpack/ScrollView/Panel/ItemCell(Clone)", ChestCell = "CanvasOld/Chest/ScrollView/Panel/ItemCell(Clone)";
+		static string Shown(string list) => string.Join(",", System.Array.ConvertAll(
+			Find("CanvasOld/" + list + "/ScrollView/Panel").GetComponentsInChildren<CUIInventoryItem>(), c => c.item.itemName + " " + c.counterText.text));
+		static string Info => Find("CanvasOld/ItemInfo/Text").GetComponent<Text>().text;
+
+		[Fact]
+		public void OldInventoryListsItsItemsInAGrid()
+		{
+			Assert.Equal("Axe 1,Apple 3", Shown("Backpack"));
+			Assert.Equal("Stone 5", Shown("Chest"));
+			Assert.Equal("axe", Find(BackpackCell + "/Main").GetComponent<Image>().sprite.name);
+			// Cells of a 300 wide view: four columns of 64 from 8 in.
+			Vector3[] at = System.Array.ConvertAll(Find("CanvasOld/Backpack/ScrollView/Panel").GetComponentsInChildren<CUIInventoryItem>(true), c => c.transform.localPosition);
+			Assert.Equal(new Vector3(-142, -8, 0), at[0]);
+			Assert.Equal(new Vector3(-78, -8, 0), at[1]);
+			Assert.Equal(new Vector3(-142, -72, 0), at[4]);
+		}
+
+		[Fact]
+		public void DraggingMovesAnItemBetweenLists()
+		{
+			Do("drag " + BackpackCell + " CanvasOld/Chest/ScrollView/Panel", "wait 0.1");
+			Assert.Equal("Apple 3", Shown("Backpack"));
+			Assert.Equal("Stone 5,Axe 1", Shown("Chest"));
+			Assert.False(Find("CanvasOld/DragItem").activeSelf);
+			// Onto an item of another kind: the two change places.
+			Do("drag " + BackpackCell + " " + ChestCell, "wait 0.1");
+			Assert.Equal("Stone 5", Shown("Backpack"));
+			Assert.Equal("Apple 3,Axe 1", Shown("Chest"));
+		}
+
+		[Fact]
+		public void SelectingShowsNameAndDescription()
+		{
+			Do("click " + BackpackCell, "wait 0.1");
+			Assert.Equal(" \" Axe \" \nChops trees. \n\n fight damage : 5 \n gathering damage : 10", Info);
+			Assert.Equal("cell_frame_selected", Find(BackpackCell + "/Foreground").GetComponent<Image>().sprite.name);
+			Assert.Equal(0, Find("CanvasOld/Backpack").GetComponent<CInventoryContainer>().currentSelection);
+			// A recipe of the recipe base: name, description, then its ingredients, with no stray quote.
+			CCraftingRecipe r = Find("OLD_ITEMS").GetComponent<CRecipeBase>().GetItemByName("StoneAxe");
+			Find("CanvasOld/ItemInfo").GetComponent<CUIInventoryInformation>().LoadInfo(r);
+			Assert.Equal(" \" Stone axe \" \nA rough axe. \nStone x 2 \n", Info);
+			Assert.Null(Find("OLD_ITEMS").GetComponent<CRecipeBase>().GetItemByName("stoneaxe"));
+			Assert.Equal("item_default", Find("OLD_ITEMS").GetComponent<CPickableObjectsBase>().GetItemByName("Stone").sprite.name);
+		}
+
+		// ---- CPlayerMovement ----
+
+		[Fact]
+		public void CPlayerWalksAndTurnsWithTheAxes()
+		{
+			Do("axis Horizontal 1", "wait 1", "axis Horizontal 0", "wait 0.1");
+			Assert.Equal(4f, At("CPlayer").x, 1);
+			// The view axis turns the body; forward then walks along the turned heading.
+			Do("axis HorizontalView -1", "wait 0.9", "axis HorizontalView 0", "axis Vertical 1", "wait 1", "axis Vertical 0", "wait 0.1");
+			Assert.Equal(0f, At("CPlayer").x, 0);
+			Assert.Equal(0f, At("CPlayer").z, 0);
+		}
+
+		[Fact]
+		public void CPlayerHitsTheTreeAndPicksUpTheWood()
+		{
+			Do("wait 0.5", "button Fire1", "wait 0.5");
+			Assert.Equal(3f, Find("CTree").GetComponent<CGatherableObject>().parameters.health);
+			Do("wait 0.2");
+			Assert.Equal(2f, Find("CTree").GetComponent<CGatherableObject>().parameters.health);
+			Do("wait 1", "button PickItems", "wait 1.5");
+			Assert.Null(GameObject.Find("Wood(Clone)"));
+			BIItem got = Find("CPlayer/Backpack").GetComponent<BITemContainer>().Content[0];
+			Assert.Equal((OldSystemsScene.WoodId, 1), (got.id, got.count));
+			Assert.Equal("1", Find("CanvasCPlayer/Backpack/Content/Cell(Clone)/Count").GetComponent<Text>().text);
+		}
+
+		// ---- ZPlayerMovement ----
+
+		[Fact]
+		public void ZPlayerWalksAndAimsWithTheSecondStick()
+		{
+			Do("axis Horizontal 1", "wait 1", "axis Horizontal 0", "wait 0.1");
+			Assert.Equal(104f, At("ZPlayer").x, 1);
+			Animator a = Find("ZPlayer/Model").GetComponent<Animator>();
+			Do("axis HorizontalA 1", "wait 0.2");
+			Assert.True(Find("ZPlayer/Arrow").activeSelf);
+			Assert.False(a.GetBool("Attack"));
+			// Letting the stick go strikes where it aimed.
+			Do("axis HorizontalA 0", "wait 0.1");
+			Assert.False(Find("ZPlayer/Arrow").activeSelf);
+			Assert.True(a.GetBool("Attack"));
+			Assert.Equal(3, a.GetInteger("AttackType"));
+		}
+
 		// ---- dalvinia ----
 
 		[Fact]

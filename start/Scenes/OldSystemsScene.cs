@@ -61,6 +61,7 @@ namespace Start
 		{
 			BIItem i = new BIItem();
 			i.id = id; i.name = name; i.itemType = type; i.stackMaxSize = stack; i.count = 1;
+			i.cellSprite = new Sprite { name = name.ToLower() };
 			i.worldRepresentationPrefab = prefab;
 			return i;
 		}
@@ -79,9 +80,6 @@ namespace Start
 			BIItem axe = Item(AxeId, "Axe", EBIItemType.Weapon, 1, null);
 			axe.damageFight = 25; axe.damageGathering = 10; axe.itemGatheringGroup = EBIItemGatheringGroup.Axe;
 			c.weaponsCollection = new[] { axe };
-			c.structuresCollection = c.recipesCollection = c.questItemsCollection = c.petItemsCollection =
-				c.clothesItemsCollection = c.currencyItemsCollection = new BIItem[0];
-			c.researchedIDs = new List<int>();
 
 			gm = Root("GAMEMANAGER", typeof(CGameManager));
 			gm.GetComponent<CGameManager>().objectsCollection = c;
@@ -176,8 +174,6 @@ namespace Start
 			c.DefaultContentIDs = new BIITemShort[slots];
 			for (int i = 0; i < slots; i++)
 				c.DefaultContentIDs[i] = new BIITemShort();
-			c.uiContainerAlts = new BIUIItemContainer[0];
-			c.eventContentUpdated = new UnityEvent();
 			return c;
 		}
 
@@ -186,9 +182,7 @@ namespace Start
 		/// cells, the pick button that shows when something is near, the move-speed button).</summary>
 		void CPlayer()
 		{
-			CQuestDataBase qb = Root("QUEST_BASE", typeof(CQuestDataBase)).GetComponent<CQuestDataBase>();
-			qb.questsBase = new List<CQuest>(); qb.questsActive = new List<CQuest>(); qb.questsDone = new List<CQuest>();
-			qb.FMODEvent_new_quest_sound = qb.FMODEvent_done_quest_sound = "";
+			Root("QUEST_BASE", typeof(CQuestDataBase));
 
 			GameObject ground = Root("Ground", typeof(BoxCollider));
 			ground.layer = LayerMask.NameToLayer("Navigation");
@@ -244,7 +238,6 @@ namespace Start
 			BIUIItemContainer c = go.GetComponent<BIUIItemContainer>();
 			c.itemContainer = items;
 			items.uiContainer = c;
-			c.containersForDeselection = new BIUIItemContainer[0];
 			if (name != "Backpack")
 				return c;
 			GameObject cell = Engine.Prefab("Cell", typeof(RectTransform), typeof(BIUICell));
@@ -310,22 +303,16 @@ namespace Start
 
 			Player_Movement mv = p.GetComponent<Player_Movement>();
 			mv.worldObject = wo; mv.modelObject = model; mv.playerRigidBody = p.GetComponent<Rigidbody>();
-			mv.eventMoveStart = new UnityEvent(); mv.eventMoveEnd = new UnityEvent();
 			mv.eventMoveStart.AddListener(an.MoveStart);
 			mv.eventMoveEnd.AddListener(an.MoveStop);
 
 			Player_Gathering ga = p.GetComponent<Player_Gathering>();
 			ga.modelObject = model;
-			ga.eventAttackImpact = new UnityEvent();
 
 			Player_Combat co = p.GetComponent<Player_Combat>();
 			co.worldObject = wo; co.modelObject = model;
 			co.attackTimes = new[] { new AttackTypeTime { attackType = EPlayer_AttackType.swing_fast, timeForAttack = 0.5f } };
-			co.eventAttackJoystickStart = new UnityEvent(); co.eventAttackJoystickEnd = new UnityEvent();
-			co.eventAttackImpact = new UnityEvent();
-			co.eventAttack = new MyAttackEvent();
 			co.eventAttack.AddListener(an.Attack);
-			co.eventAttackGathering = new MyGatheringEvent();
 			co.eventAttackGathering.AddListener(ga.Gathering);
 
 			GameObject ui = Root("CanvasDalvinia", typeof(RectTransform), typeof(Canvas));
@@ -350,10 +337,6 @@ namespace Start
 			za.animController = Anim(Child(z, "Model"), "Idle", "idle");
 			za.graphicObject = za.animController.gameObject;
 			za.movement = ai.movement;
-			ai.eventEnemySpotted = new UnityEvent(); ai.eventQuestion = new UnityEvent(); ai.eventEat = new UnityEvent();
-			ai.eventAttack = new UnityEvent(); ai.eventDeath = new UnityEvent(); ai.eventTakeDamageStagger = new MyFloatEvent();
-			ai.eventKnockdownDown = new UnityEvent(); ai.eventKnockdownUp = new UnityEvent(); ai.eventTakeDamage = new UnityEvent();
-			ai.eventStaggerShort = new UnityEvent();
 			ai.eventAttack.AddListener(za.AnimateAttack);
 			ai.eventDeath.AddListener(za.AnimateDeath);
 			ai.eventEat.AddListener(za.AnimateEat);
@@ -375,7 +358,6 @@ namespace Start
 			g.parameters.health = chunks;
 			g.resourceId = WoodId; g.resourceAmount = 1; g.resourceChunkHealth = chunkHealth; g.spawnRange = 0.5f;
 			g.toolNeeded = EBIItemGatheringGroup.Any;
-			g.lootTable = new List<CGatherableObjectLoot>();
 			g.objectForShake = Child(t, "Model");
 			g.objectFullState = Child(g.objectForShake, "Full");
 			g.objectHarvestedState = Child(g.objectForShake, "Stump");
@@ -400,9 +382,6 @@ namespace Start
 			GameObject q = Root("QUESTS", typeof(Player_Quests));
 			Player_Quests pq = q.GetComponent<Player_Quests>();
 			pq.dataBase = db;
-			pq.quests = new List<QuestShort>();
-			pq.eventQuestDone = new MyIntEvent();
-			pq.eventQuestInProgress = new MyIntEvent();
 
 			GameObject canvas = Root("CanvasQuests", typeof(RectTransform), typeof(Canvas));
 			Text state = Text(canvas, "QuestEvent");
