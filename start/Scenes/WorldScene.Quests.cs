@@ -240,10 +240,6 @@ namespace Start
 				new TextAutoTranslateParameters { languageTag = TextAutoTranslateLanguageTag.EN, name = en, description = enDesc },
 				new TextAutoTranslateParameters { languageTag = TextAutoTranslateLanguageTag.RU, name = ru, description = ruDesc } } };
 
-		static TextAutoTranslatePair[] Pairs(string en, string ru) => new[] {
-			new TextAutoTranslatePair { languageTag = TextAutoTranslateLanguageTag.EN, text = en },
-			new TextAutoTranslatePair { languageTag = TextAutoTranslateLanguageTag.RU, text = ru } };
-
 		static TextAutoTranslate Translated(GameObject parent, string name, string en, string ru)
 		{
 			TextAutoTranslate t = Child(parent, name, typeof(TextAutoTranslate)).GetComponent<TextAutoTranslate>();
@@ -271,7 +267,7 @@ namespace Start
 		{
 			GameObject z = Root(name, typeof(BoxCollider));
 			foreach (Type t in types)
-				Serialized(z.AddComponent(t));
+				z.AddComponent(t);
 			z.transform.position = at;
 			BoxCollider box = z.GetComponent<BoxCollider>();
 			(box.isTrigger, box.size) = (true, new Vector3(2 * r, 4, 2 * r));
