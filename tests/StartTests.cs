@@ -198,5 +198,17 @@ namespace Tests
 			Do("click CanvasPlayer/Controls/LeaveButton", "wait 3");
 			Assert.DoesNotContain(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2);
 		}
+
+		[Fact]
+		public void AnUnreadableSaveSaysSoAndTheGameGoesOn()
+		{
+			PlaySlot(1);
+			SaveAndMenu();
+			File.WriteAllText(Path.Combine(Slot(1), "quick_WorldHome.zip"), "not a zip");
+			Do("click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Assert.True(GM.uiOopsSavesAreDeleted.activeSelf);
+			Assert.False(GM.uiLoadingScreen.activeSelf);
+			Assert.True(GM.playerControlUI.activeSelf);
+		}
 	}
 }

@@ -54,7 +54,10 @@ namespace Start
 			Text(gm.uiSavingMessage, "Text", "Saving...");
 			gm.uiSavingMessage.SetActive(false);
 			gm.uiOopsSavesAreDeleted = UI(canvas, "OopsSavesAreDeleted");
-			gm.uiOopsSavesAreDeleted.SetActive(false);
+			Text(gm.uiOopsSavesAreDeleted, "Text", "Oops! The save could not be read.");
+			GameObject oops = gm.uiOopsSavesAreDeleted;
+			Button(oops, "OK", () => oops.SetActive(false));
+			oops.SetActive(false);
 			GameObject map = UI(canvas, "Map", typeof(CMapDrawer));
 			gm.uiMap = map;
 			map.SetActive(false);
