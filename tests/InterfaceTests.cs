@@ -77,7 +77,8 @@ namespace Tests
 		[Fact]
 		public void TheVolumeSliderSetsTheMasterVolumeAndOnlySavingKeepsIt()
 		{
-			World();
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 3");
 			Do("key Escape", "wait 0.1", "click CanvasPlayer/Menu/Settings", "wait 0.1");
 			Assert.Equal(": value 100", Shown("CanvasPlayer/Settings/Volume"));
 			Slider volume = Find("CanvasPlayer/Settings/Volume").GetComponent<Slider>();
@@ -92,6 +93,7 @@ namespace Tests
 			volume.value = 70;
 			Do("click CanvasPlayer/Settings/Close", "wait 0.1", "click CanvasPlayer/Menu/Settings", "wait 0.1");
 			Assert.Equal(": value 40", Shown("CanvasPlayer/Settings/Volume"));
+			Assert.Equal(0.4f, FMODUnity.RuntimeManager.MasterVolume, 3);
 			Assert.Equal(40, PlayerPrefs.GetInt("Volume"));
 		}
 
