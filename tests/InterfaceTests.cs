@@ -105,13 +105,13 @@ namespace Tests
 			Assert.Equal(": \"Продолжить\"", Shown("CanvasPlayer/Menu/Continue/Label"));
 			Assert.Equal(": \"Ходьба: W A S D\"", Shown("CanvasPlayer/Hints/Movement"));
 			Assert.StartsWith(": \"Родной остров\"", Shown("Worlds/WorldHome/Sign"));
-			Assert.Equal("опыта", CGameManager.manager.translations.GetTranslationNameFor(29));
+			Assert.Equal("Снова жив...", CGameManager.manager.translations.GetTranslationNameFor(30));
 			Assert.Equal("RU", PlayerPrefs.GetString("Language"));
 
 			Do("click CanvasPlayer/Settings/English", "wait 0.1");
 			Assert.Equal(": \"Continue\"", Shown("CanvasPlayer/Menu/Continue/Label"));
 			Assert.StartsWith(": \"Home island\"", Shown("Worlds/WorldHome/Sign"));
-			Assert.Equal("exp.", CGameManager.manager.translations.GetTranslationNameFor(29));
+			Assert.Equal("Alive again...", CGameManager.manager.translations.GetTranslationNameFor(30));
 		}
 
 		[Fact]
@@ -160,13 +160,13 @@ namespace Tests
 		public void TheUnseenBadgeCountsNewEntriesAndClearsWhenSeen()
 		{
 			World();
-			CGameManager.manager.unseenUpdatesQuests.UnseenAdded();
-			CGameManager.manager.unseenUpdatesQuests.UnseenAdded();
-			Assert.Equal(": \"2\"", Shown("CanvasPlayer/QuestsButton/Unseen/Count"));
-			Assert.True(Open("CanvasPlayer/QuestsButton/Unseen/Background"));
-			Do("click CanvasPlayer/QuestsButton", "wait 0.1");
-			Assert.Equal(": \"\"", Shown("CanvasPlayer/QuestsButton/Unseen/Count"));
-			Assert.False(Open("CanvasPlayer/QuestsButton/Unseen/Background"));
+			CGameManager.manager.unseenUpdatesMap.UnseenAdded();
+			CGameManager.manager.unseenUpdatesMap.UnseenAdded();
+			Assert.Equal(": \"2\"", Shown("CanvasPlayer/MapButton/Unseen/Count"));
+			Assert.True(Open("CanvasPlayer/MapButton/Unseen/Background"));
+			Do("click CanvasPlayer/MapButton", "wait 0.1");
+			Assert.Equal(": \"\"", Shown("CanvasPlayer/MapButton/Unseen/Count"));
+			Assert.False(Open("CanvasPlayer/MapButton/Unseen/Background"));
 		}
 
 		[Fact]

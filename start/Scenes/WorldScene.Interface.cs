@@ -62,16 +62,13 @@ namespace Start
 			cpm.lockerHelp.SetActive(false);
 			if (cpm.shopStore == null) { cpm.shopStore = UI(canvas, "ShopStore"); cpm.shopStore.SetActive(false); }
 
-			// Unseen badges on the quests and map buttons; opening the quests or the map clears them.
+			// Unseen badges on the quests and map buttons (where no other part laid them); opening the quests or the map clears them.
 			if (gm.unseenUpdatesQuests == null) gm.unseenUpdatesQuests = Badge("QuestsButton", gm.playerInventory.OpenQuests);
 			if (gm.unseenUpdatesMap == null) gm.unseenUpdatesMap = Badge("MapButton", cpm.OpenMap);
 
 			// Pop-up texts: FloatingTextController loads this prefab in GAMEMANAGER's Awake and puts copies on CanvasPlayer.
-			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
-			GameObject popupText = UI(popup, "PopupText", typeof(Animator), typeof(TextMeshProUGUI));
-			Animator animator = popup.GetComponent<FloatingText>().animator = popupText.GetComponent<Animator>();
-			animator.SetState("PopupRise", null, new AnimationClip { name = "PopupRise", length = 1f });
-			Engine.RegisterResource("PopupTextParent", popup);
+			if (Resources.Load<FloatingText>("PopupTextParent") == null)
+				PopupPrefab();
 
 			// The loading screen's hints (a new one every 0.2 s) and its tooltip.
 			LoadingTexts(loadingScreen, gm.translations);
@@ -110,6 +107,15 @@ namespace Start
 			foreach ((string name, float x, float y) in new[] { ("Right", 500f, 300f), ("Left", 100f, 300f), ("Up", 300f, 500f), ("Down", 300f, 100f) })
 				UI(stick, name).transform.position = new Vector3(x, y, 0);
 			EventSystemObject();
+		}
+
+		static void PopupPrefab()
+		{
+			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
+			GameObject popupText = UI(popup, "PopupText", typeof(Animator), typeof(TextMeshProUGUI));
+			Animator animator = popup.GetComponent<FloatingText>().animator = popupText.GetComponent<Animator>();
+			animator.SetState("PopupRise", null, new AnimationClip { name = "PopupRise", length = 1f });
+			Engine.RegisterResource("PopupTextParent", popup);
 		}
 
 		/// <summary>The settings window (volume, graphics, filters, language, save and close) and the controls window.</summary>
