@@ -58,9 +58,9 @@ public class BIItem
     public int[] craftingIngridients2;				//recipe for crafting table (serializable)
 
 	[FMODUnity.EventRef]
-	public string FMODEvent_sound;
+	public string FMODEvent_sound = string.Empty;
 	[FMODUnity.EventRef]
-	public string FMODEvent_sound2;
+	public string FMODEvent_sound2 = string.Empty;
 
 	public EBIItemClothesType clothesType;			// hat, oufit or proctecion
 

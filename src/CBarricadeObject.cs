@@ -80,5 +80,6 @@ public class CBarricadeObject : MonoBehaviour
             objectForShake.transform.position = savedPos + rndshift;
             yield return new WaitForSeconds(0.02f);
         }
+        objectForShake.transform.position = savedPos;
     }
 }

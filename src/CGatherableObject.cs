@@ -137,9 +137,9 @@ public class CGatherableObject : CWorldObjectBase
         int max = 0;
 
         // Leftover damage carries into the next chunk. With chunk health 10 and a hit of 25, two
-        // chunks break, health drops by 2 and 5 is left on the third chunk. The cap of 100 bounds
-        // one hit to 100 chunks.
-        while (damage.damage > 0f && max < 100)
+        // chunks break, health drops by 2 and 5 is left on the third chunk. It stops at health 0;
+        // the cap of 100 bounds one hit to 100 chunks.
+        while (damage.damage > 0f && max < 100 && this.parameters.health > 0f)
         {
             max += 1;
 
@@ -283,6 +283,7 @@ public class CGatherableObject : CWorldObjectBase
 
             yield return new WaitForSeconds(0.02f);
         }
+        objectForShake.transform.position = savedPos;
     }
 
     /// <summary>
@@ -300,6 +301,9 @@ public class CGatherableObject : CWorldObjectBase
         currentChunkHealth = this.resourceChunkHealth;
 
         objectFullState.SetActive(true);
+        if (objectFullStateAdditional != null)
+            foreach (GameObject go in objectFullStateAdditional)
+                go.SetActive(true);
 
         objectFullState.transform.localScale = new Vector3(0f, 0f, 0f);
 

@@ -130,5 +130,6 @@ public class CGatherableObjectSimple : CWorldObjectBase
 
             yield return new WaitForSeconds(0.02f);
         }
+        objectForShake.transform.position = savedPos;
     }
 }

@@ -810,15 +810,14 @@ public class ZPlayerInteraction : MonoBehaviour
             {
                 if (!collider.CompareTag("Player") && !CheckCollisionsBetweenPlayerAndEnemy(collider.gameObject))
                 {
+                    CWorldObjectBase animal = collider.gameObject.GetComponent<CWorldObjectBase>();
+                    // Health is read before the hit, so a killing hit counts too.
+                    bool alive = animal && animal.parameters.health > 0f;
+
                     // Damage grows with the same charge, so 10 at growCurrent 0.5 gives 15.
                     collider.SendMessage("TakeDamage", new CDamage(Mathf.RoundToInt(attackDamage + (attackDamage * AttackArrowObject.growCurrent)), this.gameObject));
 
-                    CWorldObjectBase animal = collider.gameObject.GetComponent<CWorldObjectBase>();
-
-                    // SendMessage runs TakeDamage before this check, so health is read after the
-                    // hit. A hit that leaves health at 0 or below does not set damageproc, and the
-                    // swing falls through to the gatherable search.
-                    if (animal && animal.parameters.health > 0f)
+                    if (alive)
                     {
                         damageproc = true;
                         var ai = collider.gameObject.GetComponent<CAIBase>();
@@ -973,6 +972,7 @@ public class ZPlayerInteraction : MonoBehaviour
         {
             attackRadius = 0.5f;
         }
+        attackRadius = 0.5f;
 
         if (item != null)
         {
@@ -1142,9 +1142,9 @@ public class ZPlayerInteraction : MonoBehaviour
                     projectile.speed = 25;
                     projectile.damage = attackDamage;
                     projectile.direction = graphicModel.transform.forward;
-                    // Each pellet gets up to ±15° of offset. Up to sin(15°) ≈ 0.26 is added on
-                    // world X and Y, not relative to facing, before normalizing.
-                    projectile.direction += AddNoiseOnAngle(-15f, 15f);
+                    // Each pellet gets up to ±15° of offset. Up to sin(15°) ≈ 0.26 is added
+                    // sideways and up, turned with the facing, before normalizing.
+                    projectile.direction += graphicModel.transform.rotation * AddNoiseOnAngle(-15f, 15f);
                     tempProjectile.transform.rotation = Quaternion.LookRotation(projectile.direction);
                     projectile.direction.Normalize();
                     projectile.damageSender = this.gameObject;
