@@ -92,6 +92,7 @@ public class CGatherableObjectSimple : CWorldObjectBase
             // again.
             colliderB.enabled = false;
             parameters.health = 0f;
+            parameters.time = Time.timeSinceLevelLoad + CGameManager.manager.dayNightCycle.timeFromGameStart;
             graphicNormal.gameObject.SetActive(false);
             graphicGathered.gameObject.SetActive(true);
 

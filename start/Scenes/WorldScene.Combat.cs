@@ -30,6 +30,9 @@ namespace Start
 			pi.particleSystemSlash02 = Child(model, "Slash02", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			pi.particleSystemSlash03 = Child(model, "Slash03", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			pi.FMODEvent_env_break_item = "event:/Player/ItemBreak";
+			// The tool cell beside the quickbar: with neither selected the player fights with bare hands.
+			if (gm.playerInventory.inventoryQuickbarTool.uiContainer == null)
+				View(gm.uiQuickbarContainer, "QuickbarToolView", gm.playerInventory.inventoryQuickbarTool);
 
 			// The bullet: a small trigger that flies on its own.
 			GameObject bullet = Engine.Prefab("Bullet", typeof(SphereCollider), typeof(Rigidbody), typeof(CProjectile));
@@ -95,7 +98,7 @@ namespace Start
 			b.parameters.health = 1f;
 			b.objectForSpawn = Resources.Load<GameObject>("Items/World/Berries");
 			b.spawnCount = 2;
-			b.respawnTime = 60f;
+			b.respawnTime = 30f;
 			b.graphicNormal = Child(bush, "Berries");
 			b.graphicGathered = Child(bush, "Picked");
 			b.needToShake = true;
@@ -107,13 +110,14 @@ namespace Start
 			pigeon.layer = attackable;
 			pigeon.transform.position = new Vector3(76f, 0f, 58f);
 			CAIPigeon p = pigeon.GetComponent<CAIPigeon>();
-			p.parameters.health = 20f;
+			p.parameters.health = 40f;
 			p.experienceForKill = 5;
 			p.FMODEvent_impact_sharp = "event:/Creatures/ImpactSharp";
 			p.FMODEvent_impact_blunt = "event:/Creatures/ImpactBlunt";
 			GameObject wing = Child(pigeon, "Wing", typeof(BoxCollider), typeof(CDamageResender));
 			wing.layer = attackable;
-			wing.transform.localPosition = new Vector3(0.6f, 0f, 0f);
+			wing.transform.localPosition = new Vector3(0f, 0f, -1.5f);
+			wing.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
 			wing.GetComponent<CDamageResender>().resendTo = pigeon;
 
 			shootingTarget = Child(worldObject, "ShootingTarget", typeof(BoxCollider), typeof(MeshRenderer), typeof(ShootingTarget));
