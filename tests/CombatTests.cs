@@ -228,7 +228,7 @@ namespace Tests
 			CProjectile[] pellets = Engine.Roots.Where(g => g.name == "Bullet(Clone)").Select(g => g.GetComponent<CProjectile>()).ToArray();
 			Assert.Equal(4, pellets.Length);
 			Assert.All(pellets, b => Assert.True(b.direction.x > 0.9f));
-			Assert.True(pellets.Select(b => b.direction.z).Distinct().Count() > 1);
+			Assert.InRange(pellets.Max(b => b.direction.z) - pellets.Min(b => b.direction.z), 0.1f, 0.6f);
 			Assert.All(pellets, b => Assert.Equal(15f, b.damage));
 		}
 
