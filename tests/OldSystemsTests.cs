@@ -169,6 +169,57 @@ namespace Tests
 			Assert.True(Find("Zombie/Model").GetComponent<Animator>().GetBool("isDead"));
 		}
 
+		[Fact]
+		public void ZombieSwingsAgainAfterItsTargetFellMidSwing()
+		{
+			// A slow swing: think ticks fall within the wind-up.
+			AI_Zombie ai = Find("Zombie").GetComponent<AI_Zombie>();
+			ai.attackTime = 5;
+			int swings = 0;
+			ai.eventAttack.AddListener(() => swings++);
+			while (swings == 0)
+				Engine.Frame();
+			// The player falls during the wind-up and is eaten, then is up again before the zombie.
+			CWorldObjectBase player = Find("DalviniaPlayer").GetComponent<CWorldObjectBase>();
+			player.AddHealth(-100, null);
+			Do("wait 3");
+			player.AddHealth(100, null);
+			Find("DalviniaPlayer").transform.position = At("Zombie") + Find("Zombie").transform.forward * 3;
+			Do("wait 8");
+			Assert.True(swings > 1);
+			Assert.DoesNotContain(output, l => l.Contains("Exception"));
+		}
+
+		[Fact]
+		public void ZombieTurnsOnAWallThatBlocksItsTarget()
+		{
+			AI_Zombie ai = Find("Zombie").GetComponent<AI_Zombie>();
+			ai.attackDistance = 5;
+			int swings = 0;
+			ai.eventAttack.AddListener(() => swings++);
+			while (swings == 0)
+				Engine.Frame();
+			// A wall goes up just before the player: the swing begun lands, then the zombie strikes the wall instead.
+			Vector3 mid = At("DalviniaPlayer") + (At("Zombie") - At("DalviniaPlayer")).normalized;
+			GameObject wall = new GameObject("Wall", typeof(BoxCollider), typeof(CWorldObjectBase));
+			wall.layer = LayerMask.NameToLayer("Building");
+			wall.transform.position = mid;
+			wall.GetComponent<BoxCollider>().size = new Vector3(4, 3, 0.5f);
+			wall.GetComponent<CWorldObjectBase>().parameters.health = 100;
+			Do("wait 8");
+			Assert.True(wall.GetComponent<CWorldObjectBase>().parameters.health < 100);
+			Assert.Equal(80f, Health("DalviniaPlayer"), 0);
+		}
+
+		[Fact]
+		public void AttackStickPushedOneWayStartsTheAim()
+		{
+			int starts = 0;
+			Find("DalviniaPlayer").GetComponent<Player_Combat>().eventAttackJoystickStart.AddListener(() => starts++);
+			Do("axis VerticalA 1", "wait 0.1");
+			Assert.Equal(1, starts);
+		}
+
 		// ---- dalvinia quests ----
 
 		[Fact]
