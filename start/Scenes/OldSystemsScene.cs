@@ -21,9 +21,9 @@ namespace Start
 		/// <summary>Where each controller stands, far enough apart that none sees another.</summary>
 		public static readonly Vector3 CPlayerAt = new Vector3(0, 0, 0), ZPlayerAt = new Vector3(100, 0, 0), DalviniaAt = new Vector3(200, 0, 0);
 
-		public const int WoodId = 1, AxeId = 2;
+		public const int WoodId = 1;
 
-		GameObject gm, collection;
+		GameObject gm;
 
 		public static void Load()
 		{
@@ -74,12 +74,8 @@ namespace Start
 			wood.layer = LayerMask.NameToLayer("PickableItems");
 			wood.GetComponent<CPickableItem>().itemId = WoodId;
 
-			collection = Root("OBJECTS_COLLECTION", typeof(BIItemCollection));
-			BIItemCollection c = collection.GetComponent<BIItemCollection>();
+			BIItemCollection c = Root("OBJECTS_COLLECTION", typeof(BIItemCollection)).GetComponent<BIItemCollection>();
 			c.pickableCollection = new[] { Item(WoodId, "Wood", EBIItemType.Resource, 20, wood) };
-			BIItem axe = Item(AxeId, "Axe", EBIItemType.Weapon, 1, null);
-			axe.damageFight = 25; axe.damageGathering = 10; axe.itemGatheringGroup = EBIItemGatheringGroup.Axe;
-			c.weaponsCollection = new[] { axe };
 
 			gm = Root("GAMEMANAGER", typeof(CGameManager));
 			gm.GetComponent<CGameManager>().objectsCollection = c;
