@@ -1306,7 +1306,7 @@ public class CPlayerInventory : MonoBehaviour
 
 	/// <summary>
 	/// Nothing is consumed unless every ingredient is present and techType is 0 or matches the tech
-	/// level around the player. Otherwise the method returns without sound or message.
+	/// level around the player. Otherwise only the cannot-craft sound plays.
 	/// </summary>
 	public void CraftItem(RectTransform re)
 	{
@@ -1333,7 +1333,7 @@ public class CPlayerInventory : MonoBehaviour
 			}
 		}
 
-		if (recipeGood)
+		if (recipeGood && (selectedRecipe.techType == 0 || selectedRecipe.techType == gameManager.playerInteraction.techLevelAround))
 		{
 			if (selectedRecipe.techType == 0 || selectedRecipe.techType == gameManager.playerInteraction.techLevelAround)
 			{
@@ -1378,11 +1378,11 @@ public class CPlayerInventory : MonoBehaviour
 					FloatingTextController.CreateFloatingText("+ 10 " + CGameManager.manager.translations.GetTranslationNameFor(29),
 						CGameManager.manager.playerObjectTransform, Vector3.zero, CGameManager.manager.colorExperienceRecieved);
 				}
-				else
-				{
-					FMODEventInstance_pl_craft_cannot.start();
-				}
 			}
+		}
+		else
+		{
+			FMODEventInstance_pl_craft_cannot.start();
 		}
 	}
 
@@ -1435,7 +1435,7 @@ public class CPlayerInventory : MonoBehaviour
 			return;
 		}
 
-		if (uiBuildingInventoryBackpackUI.currentSelectionAlt > 0 &&
+		if (uiBuildingInventoryBackpackUI.currentSelectionAlt >= 0 &&
 		    inventoryBackpack.Content[uiBuildingInventoryBackpackUI.currentSelectionAlt].count > 0 &&
 		    inventoryBackpack.Content[uiBuildingInventoryBackpackUI.currentSelectionAlt].itemType == EBIItemType.Building)
 		{
@@ -1485,7 +1485,7 @@ public class CPlayerInventory : MonoBehaviour
 			return;
 		}
 
-		if (uiPlacementRecepies.currentSelectionAlt > 0)
+		if (uiPlacementRecepies.currentSelectionAlt >= 0)
 		{
 			if (inventoryRecepies.Content[uiPlacementRecepies.currentSelectionAlt].itemType == EBIItemType.Building ||
 			    inventoryRecepies.Content[uiPlacementRecepies.currentSelectionAlt].itemType == EBIItemType.Recipe ||
