@@ -41,8 +41,8 @@ namespace Start
 			Engine.RegisterResource("PopupTextParent", popup);
 
 			// Backpack food spoils against this stamp (BITemContainer.UpdateFoodDurability).
-			SceneBuilder.Serialized(inv.inventoryBackpack.gameObject.AddComponent<CWorldObjectBase>());
-			SceneBuilder.Serialized(inv.inventoryQuickbar.gameObject.AddComponent<CWorldObjectBase>());
+			inv.inventoryBackpack.gameObject.AddComponent<CWorldObjectBase>();
+			inv.inventoryQuickbar.gameObject.AddComponent<CWorldObjectBase>();
 
 			// The cell prefab: selection, item image, counter, durability bar and broken mark; an EventTrigger calls the cell.
 			GameObject cell = Engine.Prefab("Cell", typeof(RectTransform), typeof(BIUICell), typeof(EventTrigger));
