@@ -31,6 +31,7 @@ namespace Tests
 		public void InteractPicksUpItemsIntoBackpackAndQuickbarWithText()
 		{
 			Start();
+			Assert.Equal("Pick", Find("CanvasPlayer/PickButton").GetComponent<Image>().sprite.name);
 			Do("button Interact", "wait 0.5");
 			Assert.Contains(Engine.Roots.First(r => r.name == "CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "+ 5 Wood");
 			Do("wait 1");
@@ -50,6 +51,15 @@ namespace Tests
 			Assert.Equal(EBIItemGatheringGroup.Axe, c.GetItemById(200).itemGatheringGroup);
 			Assert.Equal(100f, c.GetItemById(200).durabilityCurrent);
 			Assert.NotNull(c.GetItemById(28).worldRepresentationPrefab.GetComponent<CPickableItem>());
+		}
+
+		[Fact]
+		public void ItemNamesFollowTheChosenLanguage()
+		{
+			PlayerPrefsX.SetString(LocalizationManager.LANG_KEY, "RU");
+			Start();
+			Assert.Equal("Дерево", CGameManager.manager.objectsCollection.GetItemById(2).name);
+			Assert.Equal("Каменный топор", CGameManager.manager.objectsCollection.GetItemById(400).name);
 		}
 
 		[Fact]
@@ -137,6 +147,7 @@ namespace Tests
 			Do("wait 0.2", "click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2",
 				"click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2");
 			Assert.Equal(700, Inv.inventoryHat.Content[0].id);
+			Assert.Equal(1, Inv.HeadTransform.transform.childCount);
 			Assert.Equal(0, Count(Inv.inventoryClothes, 700));
 		}
 
@@ -197,6 +208,37 @@ namespace Tests
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
 			Assert.Equal(3, Count(Inv.inventoryBackpack, 28));
 			Assert.Equal(2, Count(fridge, 10));
+		}
+
+		[Fact]
+		public void AWornOutToolIsRemovedWithTheBrokenRemark()
+		{
+			Start();
+			CSpeech speech = CGameManager.manager.speechPlayer;
+			if (speech == null)
+			{
+				speech = CGameManager.manager.speechPlayer = new GameObject("Speech").AddComponent<CSpeech>();
+				speech.speechController = speech.gameObject;
+				speech.speechText = new GameObject("SpeechText").AddComponent<Text>();
+			}
+			BIItem torch = Item(1, 1);
+			torch.durabilityCurrent = 0;
+			Inv.inventoryQuickbar.PutItem(torch, 0);
+			Inv.inventoryQuickbar.UpdateUI();
+			Assert.Equal(0, Count(Inv.inventoryQuickbar, 1));
+			Assert.Equal("My tool is broken!", speech.speechText.text);
+		}
+
+		[Fact]
+		public void QuestItemsGoToTheirContainerAndShow()
+		{
+			Start();
+			Inv.Additem(Item(500, 1));
+			Assert.Equal(1, Count(Inv.inventoryQuest, 500));
+			Assert.Contains("Old key", Text("CanvasPlayer/QuestItemCollected/Text"));
+			Inv.inventoryBackpack.PutItem(Item(501, 2), false);
+			Assert.Equal(2, Count(Inv.inventoryQuest, 501));
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 501));
 		}
 
 		[Fact]
