@@ -241,9 +241,9 @@ public class BISimpleSelectionInfo : MonoBehaviour
 				// The requirement counts as met only when the player's surrounding tech level
 				// equals the item's tech type.
 				if (gameManager.playerInteraction.techLevelAround == item.techType)
-					this.infoText.text += "\n\n\n Нужен <color=yellow>"+translations.GetTranslationNameFor(13)+"</color>";
+					this.infoText.text += "\n\n\n "+translations.GetTranslationNameFor(21)+" <color=yellow>"+translations.GetTranslationNameFor(13)+"</color>";
 				else
-					this.infoText.text += "\n\n\n Нужен <color=red>"+translations.GetTranslationNameFor(13)+"</color>";
+					this.infoText.text += "\n\n\n "+translations.GetTranslationNameFor(21)+" <color=red>"+translations.GetTranslationNameFor(13)+"</color>";
 			}
 			
 		
@@ -273,9 +273,9 @@ public class BISimpleSelectionInfo : MonoBehaviour
 			{
 
 				if (gameManager.playerInteraction.techLevelAround == item.techType)
-					this.infoText.text += "\n\n\n Нужен <color=yellow>"+translations.GetTranslationNameFor(13)+"</color>";
+					this.infoText.text += "\n\n\n "+translations.GetTranslationNameFor(21)+" <color=yellow>"+translations.GetTranslationNameFor(13)+"</color>";
 				else
-					this.infoText.text += "\n\n\n Нужен <color=red>"+translations.GetTranslationNameFor(13)+"</color>";
+					this.infoText.text += "\n\n\n "+translations.GetTranslationNameFor(21)+" <color=red>"+translations.GetTranslationNameFor(13)+"</color>";
 			}
 			if (typeText!=null)
 				this.typeText.text = ""+translations.GetTranslationNameFor(14)+"";

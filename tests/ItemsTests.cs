@@ -79,6 +79,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RecipeInfoColoursIngredientsAndNeedsTheWorkbenchInEnglish()
+		{
+			Start();
+			Inv.Additem(Item(2, 5));
+			Do("button Inventory", "wait 0.2");
+			Find(Bag + "ItemInfo").SetActive(true);
+			BISimpleSelectionInfo info = Find(Bag + "ItemInfo").GetComponent<BISimpleSelectionInfo>();
+			info.itemType = ESelectionInfoType.recipe;
+			info.SelectedCellWithItem(Item(401, 1));
+			Assert.Contains("Iron ingot x 3 (<color=red>0</color>)", info.infoText.text);
+			Assert.Contains("Wood x 1 (<color=yellow>5</color>)", info.infoText.text);
+			Assert.Contains("Need <color=red>workbench</color>", info.infoText.text);
+		}
+
+		[Fact]
 		public void SplitMakesTwoStacksAndDragMergesThemBack()
 		{
 			Start();

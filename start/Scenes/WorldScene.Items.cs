@@ -30,6 +30,9 @@ namespace Start
 			items.gameDataFileName = ItemsFile;
 			items.itemsTranslations = items.gameObject.AddComponent<BIItemCollectionTranslations>();
 			items.itemsTranslations.setsOfTranslations = Sets((2, "Wood", "Дерево"), (3, "Stone", "Камень"), (10, "Berries", "Ягоды"), (200, "Stone axe", "Каменный топор"));
+			string[] about = { "Logs for building.", "Бревна для строительства.", "A rough stone.", "Грубый камень.", "Sweet forest berries.", "Сладкие лесные ягоды.", "Chops trees.", "Рубит деревья." };
+			for (int i = 0; i < about.Length; i++)
+				items.itemsTranslations.setsOfTranslations[i / 2].translations[i % 2].description = about[i];
 			ItemPrefabs();
 			gm.translations.setsOfTranslations.AddRange(Sets((9, "My tool is broken!", "Мой инструмент сломался!"), (21, "Storage", "Хранилище"),
 				(29, "XP", "опыта"), (31, "Recipe learned:", "Изучен рецепт")));
@@ -105,7 +108,7 @@ namespace Start
 			infoTable.setsOfTranslations = Sets((1, "max", "макс"), (2, "Health", "Здоровье"), (3, "Food", "Еда"), (4, "Water", "Вода"), (5, "Food", "Еда"),
 				(6, "Damage", "Урон"), (7, "Gathering", "Добыча"), (8, "Weapon", "Оружие"), (9, "Building", "Постройка"), (10, "Quest item", "Квестовый предмет"),
 				(11, "Resource", "Ресурс"), (12, "Recipe", "Рецепт"), (13, "workbench", "верстак"), (14, "Recipe", "Рецепт"), (15, "Item", "Предмет"),
-				(16, "Durability", "Прочность"), (17, "Repairs", "Ремонтов"), (18, "Cannot be repaired", "Нельзя починить"), (19, "Freshness", "Свежесть"), (20, "left", "осталось"));
+				(16, "Durability", "Прочность"), (17, "Repairs", "Ремонтов"), (18, "Cannot be repaired", "Нельзя починить"), (19, "Freshness", "Свежесть"), (20, "left", "осталось"), (21, "Need", "Нужен"));
 			GameObject info = UI(inventory, "ItemInfo", typeof(BISimpleSelectionInfo));
 			itemInfo = info.GetComponent<BISimpleSelectionInfo>();
 			itemInfo.translations = infoTable;
