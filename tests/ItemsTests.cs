@@ -31,6 +31,7 @@ namespace Tests
 		public void InteractPicksUpItemsIntoBackpackAndQuickbarWithText()
 		{
 			Start();
+			Do("axis Horizontal 1", "wait 3.5", "axis Horizontal 0", "wait 0.5");
 			Assert.Equal("Pick", Find("CanvasPlayer/PickButton").GetComponent<Image>().sprite.name);
 			Do("button Interact", "wait 0.5");
 			Assert.Contains(Engine.Roots.First(r => r.name == "CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "+ 5 Wood");
@@ -146,7 +147,7 @@ namespace Tests
 			Start();
 			for (int i = 0; i < 27; i++)
 				Inv.Additem(Item(3, 50));
-			Do("button Interact", "wait 2");
+			Do("axis Horizontal 1", "wait 3.5", "axis Horizontal 0", "button Interact", "wait 2");
 			CPickableItem left = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).FirstOrDefault(p => p != null && p.itemId == 2);
 			Assert.NotNull(left);
 			Assert.Equal(5, left.GetItem().count);

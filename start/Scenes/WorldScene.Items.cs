@@ -237,9 +237,9 @@ namespace Start
 			inv.uiQuestDiamondRewardObject.SetActive(false);
 			inv.inventoryBackpack.questItemsContainer = inv.inventoryQuest;
 
-			// Loot lying around the home world's landing point.
+			// Loot lying 8 u east of the home world's landing point.
 			if (worldObject != null)
-				foreach (var (id, count, x, z) in new[] { (2, 5, 66f, 62f), (10, 3, 62f, 62f), (801, 5, 66f, 66f), (200, 1, 62f, 66f), (26, 1, 67f, 64f), (21, 2, 61f, 64f) })
+				foreach (var (id, count, x, z) in new[] { (2, 5, 73f, 63f), (10, 3, 71f, 63f), (801, 5, 73f, 65f), (200, 1, 71f, 65f), (26, 1, 74f, 64f), (21, 2, 70f, 64f) })
 				{
 					GameObject p = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider));
 					p.tag = "PickableItem";
