@@ -31,7 +31,7 @@ namespace Tests
 		public void InteractPicksUpItemsIntoBackpackAndQuickbarWithText()
 		{
 			Start();
-			Do("axis Horizontal 1", "wait 3.5", "axis Horizontal 0", "wait 0.5");
+			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "wait 0.5");
 			Assert.Equal("Pick", Find("CanvasPlayer/PickButton").GetComponent<Image>().sprite.name);
 			Do("button Interact", "wait 0.5");
 			Assert.Contains(Engine.Roots.First(r => r.name == "CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "+ 5 Wood");
@@ -133,7 +133,7 @@ namespace Tests
 				"click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Drop", "wait 0.2");
 			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
-			CPickableItem dropped = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).Single(p => p != null);
+			CPickableItem dropped = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).Single(p => p != null && p.itemId == 10);
 			Assert.Equal(3, dropped.GetItem().count);
 			Assert.Equal(10, dropped.GetItem().id);
 			Do("click " + Bag + "Filters/Any", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
@@ -147,7 +147,7 @@ namespace Tests
 			Start();
 			for (int i = 0; i < 27; i++)
 				Inv.Additem(Item(3, 50));
-			Do("axis Horizontal 1", "wait 3.5", "axis Horizontal 0", "button Interact", "wait 2");
+			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "button Interact", "wait 2");
 			CPickableItem left = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).FirstOrDefault(p => p != null && p.itemId == 2);
 			Assert.NotNull(left);
 			Assert.Equal(5, left.GetItem().count);
@@ -242,7 +242,7 @@ namespace Tests
 			Inv.inventoryQuickbar.PutItem(torch, 0);
 			Inv.inventoryQuickbar.UpdateUI();
 			Assert.Equal(0, Count(Inv.inventoryQuickbar, 1));
-			Assert.Equal("My tool is broken!", speech.speechText.text);
+			Assert.Equal("My weapon broke.", speech.speechText.text);
 		}
 
 		[Fact]

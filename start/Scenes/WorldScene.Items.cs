@@ -34,8 +34,6 @@ namespace Start
 			for (int i = 0; i < about.Length; i++)
 				items.itemsTranslations.setsOfTranslations[i / 2].translations[i % 2].description = about[i];
 			ItemPrefabs();
-			gm.translations.setsOfTranslations.AddRange(Sets((9, "My tool is broken!", "Мой инструмент сломался!"), (21, "Storage", "Хранилище"),
-				(29, "XP", "опыта"), (31, "Recipe learned:", "Изучен рецепт")));
 			gm.colorCollectedItem = Color.white;
 			// The "+n name" pop-up of a pick-up (the interface part lays out the same prefab).
 			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
