@@ -33,12 +33,14 @@ namespace Tests
 			Start();
 			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "wait 0.5");
 			Assert.Equal("Pick", Find("CanvasPlayer/PickButton").GetComponent<Image>().sprite.name);
+			int diamonds = CGameManager.manager.playerStats.parameters.diamonds;
 			Do("button Interact", "wait 0.5");
 			Assert.Contains(Engine.Roots.First(r => r.name == "CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "+ 5 Wood");
 			Do("wait 1");
 			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(3, Count(Inv.inventoryBackpack, 10));
 			Assert.Equal(1, Count(Inv.inventoryQuickbar, 200));
+			Assert.Equal(diamonds + 5, CGameManager.manager.playerStats.parameters.diamonds);
 			Assert.Equal("The key is under the old boat.", Text("CanvasPlayer/Note/Text"));
 		}
 
@@ -121,6 +123,18 @@ namespace Tests
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 21));
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 20));
 			Assert.True(CGameManager.manager.playerStats.parameters.waterCurrent > food);
+		}
+
+		[Fact]
+		public void TheEatButtonEatsTheSelectedQuickbarFood()
+		{
+			Start();
+			Inv.inventoryQuickbar.PutItem(Item(10, 3), 0);
+			CGameManager.manager.playerStats.parameters.foodCurrent = 20;
+			Do("button QuickBar1", "wait 0.2", "click CanvasPlayer/Controls/EatButton", "wait 0.2");
+			Assert.Equal(2, Count(Inv.inventoryQuickbar, 10));
+			Assert.Equal(30, CGameManager.manager.playerStats.parameters.foodCurrent);
+			Assert.Contains("sound: event:/Player/Eat", output);
 		}
 
 		[Fact]

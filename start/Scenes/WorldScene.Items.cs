@@ -41,6 +41,15 @@ namespace Start
 			animator.SetState("PopupRise", null, new AnimationClip { name = "PopupRise", length = 1f });
 			Engine.RegisterResource("PopupTextParent", popup);
 
+			inv.FMODEvent_pl_eat = "event:/Player/Eat";
+			inv.FMODEvent_pl_drink = "event:/Player/Drink";
+			inv.FMODEvent_pl_craft = "event:/Player/Craft";
+			inv.FMODEvent_drop_item = "event:/UI/DropItem";
+			inv.FMODEvent_destroy_item = "event:/UI/DestroyItem";
+			inv.FMODEvent_env_open_backpack = "event:/UI/OpenBackpack";
+			inv.FMODEvent_env_close_backpack = "event:/UI/CloseBackpack";
+			inv.FMODEvent_action_cancelled = "event:/UI/Cancel";
+			inv.inventoryQuickbar.FMODEvent_durability_lost = "event:/Player/ToolBroke";
 			// Backpack food spoils against this stamp (BITemContainer.UpdateFoodDurability).
 			inv.inventoryBackpack.gameObject.AddComponent<CWorldObjectBase>();
 			inv.inventoryQuickbar.gameObject.AddComponent<CWorldObjectBase>();
