@@ -39,6 +39,12 @@ namespace Tests
 			Do("click CanvasPlayer/Controls/MoveStyle", "wait 0.1");
 			Assert.Equal("Run", Sprite("CanvasPlayer/Controls/MoveStyle"));
 			Assert.InRange(Walk("Horizontal"), 7.6f, 8.2f);
+			// Enemies hear the speed.
+			ZPlayerInteraction pi = Find("Player").GetComponent<ZPlayerInteraction>();
+			Do("axis Vertical 1", "wait 0.2");
+			Assert.Equal(8f, pi.noiseLevel);
+			Do("axis Vertical 0", "wait 0.1");
+			Assert.Equal(0f, pi.noiseLevel);
 		}
 
 		[Fact]
@@ -165,6 +171,31 @@ namespace Tests
 			Do("axis Horizontal 1", "wait 2", "axis Horizontal 0", "key F", "wait 3");
 			Assert.Contains("sound: event:/Player/Whistle", output);
 			Assert.InRange(Vector3.Distance(wolf.position, PlayerAt), 0f, 0.5f);
+		}
+
+		[Fact]
+		public void InteractNextToAPlacedContainerTurnsThePlayerToIt()
+		{
+			GameObject chest = new GameObject("Chest", typeof(BoxCollider));
+			chest.tag = "BuildableItem";
+			chest.layer = LayerMask.NameToLayer("InteractiveContainers");
+			chest.transform.position = new Vector3(64, 0, 67);
+			Do("mouse 1900 540", "wait 0.1");
+			Vector3 before = Find("Player").transform.forward;
+			Do("button Interact", "wait 0.03");
+			Assert.Equal(0f, Vector3.Distance(Vector3.forward, Find("Player").transform.forward), 3);
+			Assert.NotEqual(0f, Vector3.Distance(Vector3.forward, before), 3);
+		}
+
+		[Fact]
+		public void AClickOnAWorldObjectReachesItOnlyWhileTheBuildMarkerIsOut()
+		{
+			CanvasPlayerManager.Instance.SaveState(CanvasPlayerManager.GameState.BuildPlacement);
+			Do("click Worlds/WorldHome/Ladder", "wait 0.1");
+			Assert.Equal(new Vector3(64, 0, 64), PlayerAt);
+			Find("Player/BuildMarker").SetActive(true);
+			Do("click Worlds/WorldHome/Ladder", "wait 0.1");
+			Assert.Equal(new Vector3(70, 4, 73), PlayerAt);
 		}
 	}
 }
