@@ -18,12 +18,11 @@ namespace Start
 			ZPlayerInteraction pi = gm.playerInteraction;
 			GameObject model = pi.graphicModel;
 
-			// Movement: speeds, the model's animator, shadow, cursors and the move-style button's sprites.
+			// Movement: speeds, shadow, cursors and the move-style button's sprites.
 			pi.croachSpeed = 2f;
 			pi.walkSpeed = 4f;
 			pi.runSpeed = 8f;
 			pi.movementType = CPlayerMovementType.walk;
-			pi.animationController = model.AddComponent<Animator>();
 			pi.shadowObject = Child(player, "Shadow");
 			pi.inGameCursor = new Texture2D(32, 32) { name = "CursorGame" };
 			pi.inMenuCursor = new Texture2D(32, 32) { name = "CursorMenu" };
