@@ -159,16 +159,17 @@ namespace Tests
 		[Fact]
 		public void CallPetBringsTheSpawnedPetBackToThePlayer()
 		{
-			PetSystem pets = Find("PetSystem").GetComponent<PetSystem>();
-			pets.containerPets.PutItem(new BIItem { id = 601, count = 1, worldRepresentationPrefab = Resources.Load<GameObject>("Items/World/Whitewolf") });
-			pets.uiContainerPets.currentSelection = pets.uiContainerPets.currentSelectionAlt = 0;
-			pets.SpawnPet();
-			Do("wait 0.1");
+			// A bought white wolf waits in the pets container; the player spawns it from the pets window.
+			BIItem bought = new BIItem(CGameManager.manager.objectsCollection.GetItemById(601));
+			bought.count = 1;
+			Find("PetSystem").GetComponent<PetSystem>().containerPets.PutItem(bought);
+			Do("key I", "wait 0.1", "click CanvasPlayer/InventoryMenu/PetsTab", "wait 0.1", "click CanvasPlayer/Pets/PetsView/Viewport/Cell(Clone)",
+				"click CanvasPlayer/Pets/Spawn", "wait 0.1", "key I", "wait 0.1");
 			Assert.True(Find("CanvasPlayer/PetCall").activeSelf);
 			Transform wolf = Find("White wolf(Clone)").transform;
 			Assert.Equal(new Vector3(62, 0, 64), wolf.position);
 
-			Do("axis Horizontal 1", "wait 2", "axis Horizontal 0", "key F", "wait 3");
+			Do("axis Vertical 1", "wait 2", "axis Vertical 0", "key F", "wait 3");
 			Assert.Contains("sound: event:/Player/Whistle", output);
 			Assert.InRange(Vector3.Distance(wolf.position, PlayerAt), 0f, 0.5f);
 		}
@@ -179,12 +180,12 @@ namespace Tests
 			GameObject chest = new GameObject("Chest", typeof(BoxCollider));
 			chest.tag = "BuildableItem";
 			chest.layer = LayerMask.NameToLayer("InteractiveContainers");
-			chest.transform.position = new Vector3(64, 0, 67);
-			Do("mouse 1900 540", "wait 0.1");
+			chest.transform.position = new Vector3(67, 0, 72);
+			Do("mouse 1900 540", "axis Vertical 1", "wait 2", "axis Vertical 0", "wait 0.1");
 			Vector3 before = Find("Player").transform.forward;
 			Do("button Interact", "wait 0.03");
-			Assert.Equal(0f, Vector3.Distance(Vector3.forward, Find("Player").transform.forward), 3);
-			Assert.NotEqual(0f, Vector3.Distance(Vector3.forward, before), 3);
+			Assert.Equal(0f, Vector3.Distance(Vector3.right, Find("Player").transform.forward), 3);
+			Assert.NotEqual(0f, Vector3.Distance(Vector3.right, before), 3);
 		}
 
 		[Fact]

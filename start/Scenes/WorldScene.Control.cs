@@ -96,19 +96,15 @@ namespace Start
 			sel.uiButtonRightSelect = Button(skins, "Right", sel.NextSkin);
 			Button(skins, "Save", sel.SaveSelectedPlayerSkin);
 
-			// Pets: the bought pets' container and its window with a spawn button; the pet-call UI shows while a pet is out,
+			// Pets: the bought pets' container, shown in the pets window with a spawn button; the pet-call UI shows while a pet is out,
 			// and "CallPet" (or its button) brings the pet back.
 			if (string.IsNullOrEmpty(gm.playerInventory.FMODEvent_whistle))
 				gm.playerInventory.FMODEvent_whistle = "event:/Player/Whistle";
 			GameObject pets = Root("PetSystem", typeof(PetSystem));
 			petSystem = pets.GetComponent<PetSystem>();
 			petSystem.containerPets = Container(pets, "PetsContainer", 1);
-			GameObject petsWindow = UI(canvas, "PetsWindow", typeof(BIUIItemContainer));
-			petsWindow.SetActive(false);
-			petSystem.uiContainerPets = petsWindow.GetComponent<BIUIItemContainer>();
-			petSystem.uiContainerPets.itemContainer = petSystem.containerPets;
-			petSystem.containerPets.uiContainer = petSystem.uiContainerPets;
-			Button(petsWindow, "Spawn", petSystem.SpawnPet);
+			petSystem.uiContainerPets = View(gm.uiPets, "PetsView", petSystem.containerPets);
+			Button(gm.uiPets, "Spawn", petSystem.SpawnPet);
 			GameObject call = petSystem.uiButtonPet = Button(canvas, "PetCall", petSystem.CallPet);
 			call.SetActive(false);
 			ZPlayerPet petCall = call.AddComponent<ZPlayerPet>();
