@@ -50,11 +50,14 @@ namespace Tests
 		[Fact]
 		public void MovementInputDoesNothingWhileTheInventoryIsOpenOrALockHolds()
 		{
-			Do("key I", "wait 0.1");
+			// Opening the inventory on the way stops the player; closing it lets the held input move him again.
+			Do("axis Horizontal 1", "wait 0.5", "key I", "wait 0.1");
 			Assert.Equal(CanvasPlayerManager.GameState.Inventory, CanvasPlayerManager.Instance.State);
-			Assert.Equal(0f, Walk("Horizontal"), 2);
-			Do("key I", "wait 0.1");
-			Assert.InRange(Walk("Horizontal"), 3.8f, 4.1f);
+			float x = PlayerAt.x;
+			Do("wait 1");
+			Assert.Equal(x, PlayerAt.x);
+			Do("key I", "wait 1", "axis Horizontal 0", "wait 0.1");
+			Assert.InRange(PlayerAt.x - x, 3.5f, 4.1f);
 
 			// A timed lock holds the player for its timer, then lets go.
 			GameObject lockObject = new GameObject("Cutscene");

@@ -31,6 +31,9 @@ namespace Start
 			pi.spriteRun = new Sprite { name = "Run" };
 			pi.croachButtonImage = Button(controls, "MoveStyle", cpm.ChangeMovementStyle).GetComponent<Image>();
 			player.AddComponent<ZPlayerClickableHandler>();
+			// The inventory and map windows stop the player when they open.
+			gm.playerInventory.uiInventoryCraft.AddComponent<CLockPlayerInteraction>();
+			gm.uiMap.AddComponent<CLockPlayerInteraction>();
 
 			// Camera: looks down at 45° from the diagonal; higher inside a camera zone, lower when the stats ask.
 			GameObject cam = gm.playerCamera.gameObject;
