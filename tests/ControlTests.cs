@@ -141,22 +141,23 @@ namespace Tests
 		public void SkinArrowsStepThroughTheSkinsAndSaveKeepsTheChoice()
 		{
 			Material skin = Find("Player/Model").GetComponent<Renderer>().materials[0];
-			Assert.False(Find("CanvasPlayer/SkinSelector/Left").activeSelf);
-			Do("click CanvasPlayer/SkinSelector/Right", "wait 0.1");
+			Do("key I", "wait 0.1", "click CanvasPlayer/InventoryMenu/ClothesTab", "wait 0.1");
+			Assert.False(Find("CanvasPlayer/Clothes/Skins/Left").activeSelf);
+			Do("click CanvasPlayer/Clothes/Skins/Right", "wait 0.1");
 			Assert.Equal("Skin1", skin.GetTexture("_MainTex").name);
-			Assert.True(Find("CanvasPlayer/SkinSelector/Left").activeSelf);
-			Do("click CanvasPlayer/SkinSelector/Right", "wait 0.1");
+			Assert.True(Find("CanvasPlayer/Clothes/Skins/Left").activeSelf);
+			Do("click CanvasPlayer/Clothes/Skins/Right", "wait 0.1");
 			Assert.Equal("Skin2", skin.GetTexture("_MainTex").name);
-			Assert.False(Find("CanvasPlayer/SkinSelector/Right").activeSelf);
+			Assert.False(Find("CanvasPlayer/Clothes/Skins/Right").activeSelf);
 			Assert.Equal(0, PlayerPrefs.GetInt("PlayerSkin", 0));
-			Do("click CanvasPlayer/SkinSelector/Save", "wait 0.1");
+			Do("click CanvasPlayer/Clothes/Skins/Save", "wait 0.1");
 			Assert.Equal(2, PlayerPrefs.GetInt("PlayerSkin", 0));
 
 			// The saved skin is put on again in the next game.
 			Load(WorldScene.Name);
 			Do("wait 0.1");
 			Assert.Equal("Skin2", Find("Player/Model").GetComponent<Renderer>().materials[0].GetTexture("_MainTex").name);
-			Assert.False(Find("CanvasPlayer/SkinSelector/Right").activeSelf);
+			Assert.False(Find("CanvasPlayer/Clothes/Skins/Right").activeSelf);
 		}
 
 		[Fact]

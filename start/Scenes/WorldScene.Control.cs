@@ -84,11 +84,12 @@ namespace Start
 			steps.surfaceSounds.Add(new ZPlayerFootstepsStructure { surface = 1f, FMODEvent_footstep_sound = "event:/Footsteps/Sand", particles = dust });
 			steps.surfaceSounds.Add(new ZPlayerFootstepsStructure { surface = 2f, FMODEvent_footstep_sound = "event:/Footsteps/Grass" });
 
-			// Skins: three textures for the player's mesh, chosen with the arrows and kept with Save.
+			// Skins: three textures for the player's mesh, put on from the pref at start, chosen with the arrows of the
+			// clothes window and kept with Save.
 			MeshRenderer mesh = model.GetComponent<MeshRenderer>();
 			mesh.sharedMaterials = new[] { new Material { name = "PlayerSkin" } };
-			GameObject skins = UI(canvas, "SkinSelector", typeof(CPlayerSkinSelector));
-			CPlayerSkinSelector sel = gm.playerSkinSelector = skins.GetComponent<CPlayerSkinSelector>();
+			CPlayerSkinSelector sel = gm.playerSkinSelector = model.AddComponent<CPlayerSkinSelector>();
+			GameObject skins = UI(gm.playerInventory.uiClothes, "Skins");
 			sel.playerMeshRenderer = mesh;
 			sel.animator = pi.animationController;
 			sel.defaultSprite = new Sprite { name = "SkinDefault" };
