@@ -110,6 +110,13 @@ namespace Tests
 			Do("wait 0.2");
 			Assert.Equal(10, Inv.inventoryBackpack.Content[0].count);
 			Assert.Equal(0, Inv.inventoryBackpack.Content[1].count);
+			Inv.inventoryBackpack.PutItem(Item(3, 2), 1);
+			Engine.Drag(Cell(Bag + "Backpack", 1), Cell(Bag + "Backpack", 0));
+			Do("wait 0.2");
+			Assert.Equal(new[] { 3, 2 }, Inv.inventoryBackpack.Content.Take(2).Select(i => i.id));
+			Engine.Drag(Cell(Bag + "Backpack", 0), Cell(Bag + "Backpack", 5));
+			Do("wait 0.2");
+			Assert.Equal(new[] { 0, 2, 0, 0, 0, 3 }, Inv.inventoryBackpack.Content.Take(6).Select(i => i.id));
 		}
 
 		[Fact]
