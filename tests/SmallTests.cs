@@ -92,6 +92,47 @@ namespace Tests
 			Assert.Equal(0f, glow.GetColor("_XRayColor").a);
 		}
 
+		const string FirstQuickbarCell = "CanvasPlayer/Quickbar/QuickbarView/Viewport/Cell(Clone)";
+
+		/// <summary>The player walks to the torch, takes it and holds it (selects its quickbar cell).</summary>
+		BITemContainer TakeAndHoldTheTorch()
+		{
+			Load(WorldScene.Name);
+			Do("wait 2", "axis Horizontal 1", "wait 1", "axis Horizontal 0", "button Interact", "wait 1.5");
+			Assert.Null(Find("Torch"));
+			Assert.Contains("Enable TorchTip", output);
+			Do("click " + FirstQuickbarCell, "wait 0.1");
+			Assert.NotNull(Find("Player").GetComponentInChildren<CItemTorch>());
+			return CGameManager.manager.playerInventory.inventoryQuickbar;
+		}
+
+		[Fact]
+		public void HeldTorchBurnsDownAndIsRemovedWhenSpent()
+		{
+			BITemContainer quickbar = TakeAndHoldTheTorch();
+			Do("wait 30");
+			Assert.InRange(quickbar.Content[0].durabilityCurrent, 28, 31);
+			Do("wait 31");
+			Assert.Equal(0, quickbar.Content[0].count);
+			Assert.Equal("sprite Empty", Show.Describe(Find(FirstQuickbarCell + "/Contents")).TrimStart(':', ' '));
+			Assert.Null(Find("Player").GetComponentInChildren<CItemTorch>());
+			Assert.False(Find("CanvasPlayer/TorchTip").activeSelf);
+		}
+
+		[Fact]
+		public void SpentTorchIsRelitFromASpareInTheBackpack()
+		{
+			BITemContainer quickbar = TakeAndHoldTheTorch();
+			BITemContainer backpack = CGameManager.manager.playerInventory.inventoryBackpack;
+			BIItem spare = new BIItem(quickbar.Content[0]);
+			backpack.PutItem(spare);
+			Do("wait 61");
+			Assert.Equal(1, quickbar.Content[0].id);
+			Assert.InRange(quickbar.Content[0].durabilityCurrent, 58, 60);
+			Assert.DoesNotContain(backpack.Content, i => i.id == 1 && i.count > 0);
+			Assert.NotNull(Find("Player").GetComponentInChildren<CItemTorch>());
+		}
+
 		[Fact]
 		public void ChristmasMusicPlaysInsideTheHouseAndKnowsTheCage()
 		{
