@@ -81,10 +81,10 @@ namespace Tests
 		public void TorchGlowsWhileThePlayerIsNear()
 		{
 			Load(WorldScene.Name);
-			Material glow = Find("Torch/Graphic").GetComponent<Renderer>().material;
+			Material glow = Find("Worlds/WorldHome/Torch/Graphic").GetComponent<Renderer>().material;
 			Do("wait 2.1");
 			Assert.Equal(0f, glow.GetColor("_XRayColor").a);
-			Find("Player").transform.position = new Vector3(67f, 0f, 64f);
+			Find("Player").transform.position = new Vector3(55f, 0f, 64f);
 			Do("wait 2");
 			Assert.Equal(1f, glow.GetColor("_XRayColor").a);
 			Find("Player").transform.position = new Vector3(64f, 0f, 64f);
@@ -98,8 +98,8 @@ namespace Tests
 		BITemContainer TakeAndHoldTheTorch()
 		{
 			Load(WorldScene.Name);
-			Do("wait 2", "axis Horizontal 1", "wait 1", "axis Horizontal 0", "button Interact", "wait 1.5");
-			Assert.Null(Find("Torch"));
+			Do("wait 2", "axis Horizontal -1", "wait 2.5", "axis Horizontal 0", "button Interact", "wait 1.5");
+			Assert.Null(Find("Worlds/WorldHome/Torch"));
 			Assert.Contains("Enable TorchTip", output);
 			Do("click " + FirstQuickbarCell, "wait 0.1");
 			Assert.NotNull(Find("Player").GetComponentInChildren<CItemTorch>());

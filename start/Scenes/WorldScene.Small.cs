@@ -63,10 +63,10 @@ namespace Start
 			GameObject tip = Child(canvas, "TorchTip", typeof(RectTransform), typeof(LoggerEnabling), typeof(CAutoDeactivate1));
 			tip.GetComponent<CAutoDeactivate1>().timer = 5f;
 			tip.SetActive(false);
-			GameObject torch = Root("Torch", typeof(CPickableItem), typeof(SphereCollider), typeof(CItemGlowNearPlayer), typeof(OnDestroyCallback));
+			GameObject torch = Child(worldObject, "Torch", typeof(CPickableItem), typeof(SphereCollider), typeof(CItemGlowNearPlayer), typeof(OnDestroyCallback));
 			torch.tag = "PickableItem";
 			torch.layer = LayerMask.NameToLayer("PickableItems");
-			torch.transform.position = new Vector3(70f, 0f, 64f);
+			torch.transform.position = new Vector3(52f, 0f, 64f);
 			torch.GetComponent<SphereCollider>().isTrigger = true;
 			torch.GetComponent<CPickableItem>().itemId = 1;
 			CItemGlowNearPlayer glow = torch.GetComponent<CItemGlowNearPlayer>();
