@@ -77,7 +77,8 @@ namespace Tests
 		[Fact]
 		public void TheVolumeSliderSetsTheMasterVolumeAndOnlySavingKeepsIt()
 		{
-			World();
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 3");
 			Do("key Escape", "wait 0.1", "click CanvasPlayer/Menu/Settings", "wait 0.1");
 			Assert.Equal(": value 100", Shown("CanvasPlayer/Settings/Volume"));
 			Slider volume = Find("CanvasPlayer/Settings/Volume").GetComponent<Slider>();
@@ -92,6 +93,7 @@ namespace Tests
 			volume.value = 70;
 			Do("click CanvasPlayer/Settings/Close", "wait 0.1", "click CanvasPlayer/Menu/Settings", "wait 0.1");
 			Assert.Equal(": value 40", Shown("CanvasPlayer/Settings/Volume"));
+			Assert.Equal(0.4f, FMODUnity.RuntimeManager.MasterVolume, 3);
 			Assert.Equal(40, PlayerPrefs.GetInt("Volume"));
 		}
 
@@ -103,13 +105,13 @@ namespace Tests
 			Assert.Equal(": \"Продолжить\"", Shown("CanvasPlayer/Menu/Continue/Label"));
 			Assert.Equal(": \"Ходьба: W A S D\"", Shown("CanvasPlayer/Hints/Movement"));
 			Assert.StartsWith(": \"Родной остров\"", Shown("Worlds/WorldHome/Sign"));
-			Assert.Equal("опыта", CGameManager.manager.translations.GetTranslationNameFor(29));
+			Assert.Equal("Снова жив...", CGameManager.manager.translations.GetTranslationNameFor(30));
 			Assert.Equal("RU", PlayerPrefs.GetString("Language"));
 
 			Do("click CanvasPlayer/Settings/English", "wait 0.1");
 			Assert.Equal(": \"Continue\"", Shown("CanvasPlayer/Menu/Continue/Label"));
 			Assert.StartsWith(": \"Home island\"", Shown("Worlds/WorldHome/Sign"));
-			Assert.Equal("exp.", CGameManager.manager.translations.GetTranslationNameFor(29));
+			Assert.Equal("Alive again...", CGameManager.manager.translations.GetTranslationNameFor(30));
 		}
 
 		[Fact]
@@ -158,13 +160,13 @@ namespace Tests
 		public void TheUnseenBadgeCountsNewEntriesAndClearsWhenSeen()
 		{
 			World();
-			CGameManager.manager.unseenUpdatesQuests.UnseenAdded();
-			CGameManager.manager.unseenUpdatesQuests.UnseenAdded();
-			Assert.Equal(": \"2\"", Shown("CanvasPlayer/QuestsButton/Unseen/Count"));
-			Assert.True(Open("CanvasPlayer/QuestsButton/Unseen/Background"));
-			Do("click CanvasPlayer/QuestsButton", "wait 0.1");
-			Assert.Equal(": \"\"", Shown("CanvasPlayer/QuestsButton/Unseen/Count"));
-			Assert.False(Open("CanvasPlayer/QuestsButton/Unseen/Background"));
+			CGameManager.manager.unseenUpdatesMap.UnseenAdded();
+			CGameManager.manager.unseenUpdatesMap.UnseenAdded();
+			Assert.Equal(": \"2\"", Shown("CanvasPlayer/MapButton/Unseen/Count"));
+			Assert.True(Open("CanvasPlayer/MapButton/Unseen/Background"));
+			Do("click CanvasPlayer/MapButton", "wait 0.1");
+			Assert.Equal(": \"\"", Shown("CanvasPlayer/MapButton/Unseen/Count"));
+			Assert.False(Open("CanvasPlayer/MapButton/Unseen/Background"));
 		}
 
 		[Fact]
