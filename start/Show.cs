@@ -40,7 +40,7 @@ namespace Start
 
 		static string N(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
 
-		/// <summary>Texts, sprites, bar sizes, slider and toggle values, and a world object's position.</summary>
+		/// <summary>Texts, sprites, bar sizes, slider and toggle values, a world object's position and its mesh size.</summary>
 		public static string Describe(GameObject go)
 		{
 			List<string> parts = new List<string>();

@@ -1,5 +1,5 @@
 // The main world's small components: timed switches, an animation sequence, moving and facing props, the scrolling
-// sea, the level mesh generator, scattered rocks, the Christmas sound zone, a monument part, a glowing item and the torch.
+// sea, the level mesh generator, scattered rocks, the Christmas sound zone, a monument part, world object slots and a glowing torch pickup.
 using System.Collections.Generic;
 using UnityEngine;
 
