@@ -39,16 +39,25 @@ namespace Tests
 			Do("click CanvasPlayer/Controls/MoveStyle", "wait 0.1");
 			Assert.Equal("Run", Sprite("CanvasPlayer/Controls/MoveStyle"));
 			Assert.InRange(Walk("Horizontal"), 7.6f, 8.2f);
+			// Enemies hear the speed.
+			ZPlayerInteraction pi = Find("Player").GetComponent<ZPlayerInteraction>();
+			Do("axis Vertical 1", "wait 0.2");
+			Assert.Equal(8f, pi.noiseLevel);
+			Do("axis Vertical 0", "wait 0.1");
+			Assert.Equal(0f, pi.noiseLevel);
 		}
 
 		[Fact]
 		public void MovementInputDoesNothingWhileTheInventoryIsOpenOrALockHolds()
 		{
-			Do("key I", "wait 0.1");
+			// Opening the inventory on the way stops the player; closing it lets the held input move him again.
+			Do("axis Horizontal 1", "wait 0.5", "key I", "wait 0.1");
 			Assert.Equal(CanvasPlayerManager.GameState.Inventory, CanvasPlayerManager.Instance.State);
-			Assert.Equal(0f, Walk("Horizontal"), 2);
-			Do("key I", "wait 0.1");
-			Assert.InRange(Walk("Horizontal"), 3.8f, 4.1f);
+			float x = PlayerAt.x;
+			Do("wait 1");
+			Assert.Equal(x, PlayerAt.x);
+			Do("key I", "wait 1", "axis Horizontal 0", "wait 0.1");
+			Assert.InRange(PlayerAt.x - x, 3.5f, 4.1f);
 
 			// A timed lock holds the player for its timer, then lets go.
 			GameObject lockObject = new GameObject("Cutscene");
@@ -132,39 +141,66 @@ namespace Tests
 		public void SkinArrowsStepThroughTheSkinsAndSaveKeepsTheChoice()
 		{
 			Material skin = Find("Player/Model").GetComponent<Renderer>().materials[0];
-			Assert.False(Find("CanvasPlayer/SkinSelector/Left").activeSelf);
-			Do("click CanvasPlayer/SkinSelector/Right", "wait 0.1");
+			Do("key I", "wait 0.1", "click CanvasPlayer/InventoryMenu/ClothesTab", "wait 0.1");
+			Assert.False(Find("CanvasPlayer/Clothes/Skins/Left").activeSelf);
+			Do("click CanvasPlayer/Clothes/Skins/Right", "wait 0.1");
 			Assert.Equal("Skin1", skin.GetTexture("_MainTex").name);
-			Assert.True(Find("CanvasPlayer/SkinSelector/Left").activeSelf);
-			Do("click CanvasPlayer/SkinSelector/Right", "wait 0.1");
+			Assert.True(Find("CanvasPlayer/Clothes/Skins/Left").activeSelf);
+			Do("click CanvasPlayer/Clothes/Skins/Right", "wait 0.1");
 			Assert.Equal("Skin2", skin.GetTexture("_MainTex").name);
-			Assert.False(Find("CanvasPlayer/SkinSelector/Right").activeSelf);
+			Assert.False(Find("CanvasPlayer/Clothes/Skins/Right").activeSelf);
 			Assert.Equal(0, PlayerPrefs.GetInt("PlayerSkin", 0));
-			Do("click CanvasPlayer/SkinSelector/Save", "wait 0.1");
+			Do("click CanvasPlayer/Clothes/Skins/Save", "wait 0.1");
 			Assert.Equal(2, PlayerPrefs.GetInt("PlayerSkin", 0));
 
 			// The saved skin is put on again in the next game.
 			Load(WorldScene.Name);
 			Do("wait 0.1");
 			Assert.Equal("Skin2", Find("Player/Model").GetComponent<Renderer>().materials[0].GetTexture("_MainTex").name);
-			Assert.False(Find("CanvasPlayer/SkinSelector/Right").activeSelf);
+			Assert.False(Find("CanvasPlayer/Clothes/Skins/Right").activeSelf);
 		}
 
 		[Fact]
 		public void CallPetBringsTheSpawnedPetBackToThePlayer()
 		{
-			PetSystem pets = Find("PetSystem").GetComponent<PetSystem>();
-			pets.containerPets.PutItem(new BIItem { id = 601, count = 1, worldRepresentationPrefab = Resources.Load<GameObject>("Items/World/Whitewolf") });
-			pets.uiContainerPets.currentSelection = pets.uiContainerPets.currentSelectionAlt = 0;
-			pets.SpawnPet();
-			Do("wait 0.1");
+			// A bought white wolf waits in the pets container; the player spawns it from the pets window.
+			BIItem bought = new BIItem(CGameManager.manager.objectsCollection.GetItemById(601));
+			bought.count = 1;
+			Find("PetSystem").GetComponent<PetSystem>().containerPets.PutItem(bought);
+			Do("key I", "wait 0.1", "click CanvasPlayer/InventoryMenu/PetsTab", "wait 0.1", "click CanvasPlayer/Pets/PetsView/Viewport/Cell(Clone)",
+				"click CanvasPlayer/Pets/Spawn", "wait 0.1", "key I", "wait 0.1");
 			Assert.True(Find("CanvasPlayer/PetCall").activeSelf);
 			Transform wolf = Find("White wolf(Clone)").transform;
 			Assert.Equal(new Vector3(62, 0, 64), wolf.position);
 
-			Do("axis Horizontal 1", "wait 2", "axis Horizontal 0", "key F", "wait 3");
+			Do("axis Vertical 1", "wait 2", "axis Vertical 0", "key F", "wait 3");
 			Assert.Contains("sound: event:/Player/Whistle", output);
 			Assert.InRange(Vector3.Distance(wolf.position, PlayerAt), 0f, 0.5f);
+		}
+
+		[Fact]
+		public void InteractNextToAPlacedContainerTurnsThePlayerToIt()
+		{
+			GameObject chest = new GameObject("Chest", typeof(BoxCollider));
+			chest.tag = "BuildableItem";
+			chest.layer = LayerMask.NameToLayer("InteractiveContainers");
+			chest.transform.position = new Vector3(67, 0, 72);
+			Do("mouse 1900 540", "axis Vertical 1", "wait 2", "axis Vertical 0", "wait 0.1");
+			Vector3 before = Find("Player").transform.forward;
+			Do("button Interact", "wait 0.03");
+			Assert.Equal(0f, Vector3.Distance(Vector3.right, Find("Player").transform.forward), 3);
+			Assert.NotEqual(0f, Vector3.Distance(Vector3.right, before), 3);
+		}
+
+		[Fact]
+		public void AClickOnAWorldObjectReachesItOnlyWhileTheBuildMarkerIsOut()
+		{
+			CanvasPlayerManager.Instance.SaveState(CanvasPlayerManager.GameState.BuildPlacement);
+			Do("click Worlds/WorldHome/Ladder", "wait 0.1");
+			Assert.Equal(new Vector3(64, 0, 64), PlayerAt);
+			Find("Player/BuildMarker").SetActive(true);
+			Do("click Worlds/WorldHome/Ladder", "wait 0.1");
+			Assert.Equal(new Vector3(70, 4, 73), PlayerAt);
 		}
 	}
 }

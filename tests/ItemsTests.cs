@@ -31,12 +31,16 @@ namespace Tests
 		public void InteractPicksUpItemsIntoBackpackAndQuickbarWithText()
 		{
 			Start();
+			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "wait 0.5");
+			Assert.Equal("Pick", Find("CanvasPlayer/PickButton").GetComponent<Image>().sprite.name);
+			int diamonds = CGameManager.manager.playerStats.parameters.diamonds;
 			Do("button Interact", "wait 0.5");
 			Assert.Contains(Engine.Roots.First(r => r.name == "CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "+ 5 Wood");
 			Do("wait 1");
 			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(3, Count(Inv.inventoryBackpack, 10));
 			Assert.Equal(1, Count(Inv.inventoryQuickbar, 200));
+			Assert.Equal(diamonds + 5, CGameManager.manager.playerStats.parameters.diamonds);
 			Assert.Equal("The key is under the old boat.", Text("CanvasPlayer/Note/Text"));
 		}
 
@@ -50,6 +54,15 @@ namespace Tests
 			Assert.Equal(EBIItemGatheringGroup.Axe, c.GetItemById(200).itemGatheringGroup);
 			Assert.Equal(100f, c.GetItemById(200).durabilityCurrent);
 			Assert.NotNull(c.GetItemById(28).worldRepresentationPrefab.GetComponent<CPickableItem>());
+		}
+
+		[Fact]
+		public void ItemNamesFollowTheChosenLanguage()
+		{
+			PlayerPrefsX.SetString(LocalizationManager.LANG_KEY, "RU");
+			Start();
+			Assert.Equal("Дерево", CGameManager.manager.objectsCollection.GetItemById(2).name);
+			Assert.Equal("Каменный топор", CGameManager.manager.objectsCollection.GetItemById(400).name);
 		}
 
 		[Fact]
@@ -69,6 +82,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RecipeInfoColoursIngredientsAndNeedsTheWorkbenchInEnglish()
+		{
+			Start();
+			Inv.Additem(Item(2, 5));
+			Do("button Inventory", "wait 0.2");
+			Find(Bag + "ItemInfo").SetActive(true);
+			BISimpleSelectionInfo info = Find(Bag + "ItemInfo").GetComponent<BISimpleSelectionInfo>();
+			info.itemType = ESelectionInfoType.recipe;
+			info.SelectedCellWithItem(Item(401, 1));
+			Assert.Contains("Iron ingot x 3 (<color=red>0</color>)", info.infoText.text);
+			Assert.Contains("Wood x 1 (<color=yellow>5</color>)", info.infoText.text);
+			Assert.Contains("Need <color=red>workbench</color>", info.infoText.text);
+		}
+
+		[Fact]
 		public void SplitMakesTwoStacksAndDragMergesThemBack()
 		{
 			Start();
@@ -82,6 +110,13 @@ namespace Tests
 			Do("wait 0.2");
 			Assert.Equal(10, Inv.inventoryBackpack.Content[0].count);
 			Assert.Equal(0, Inv.inventoryBackpack.Content[1].count);
+			Inv.inventoryBackpack.PutItem(Item(3, 2), 1);
+			Engine.Drag(Cell(Bag + "Backpack", 1), Cell(Bag + "Backpack", 0));
+			Do("wait 0.2");
+			Assert.Equal(new[] { 3, 2 }, Inv.inventoryBackpack.Content.Take(2).Select(i => i.id));
+			Engine.Drag(Cell(Bag + "Backpack", 0), Cell(Bag + "Backpack", 5));
+			Do("wait 0.2");
+			Assert.Equal(new[] { 0, 2, 0, 0, 0, 3 }, Inv.inventoryBackpack.Content.Take(6).Select(i => i.id));
 		}
 
 		[Fact]
@@ -98,6 +133,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheEatButtonEatsTheSelectedQuickbarFood()
+		{
+			Start();
+			Inv.inventoryQuickbar.PutItem(Item(10, 3), 0);
+			CGameManager.manager.playerStats.parameters.foodCurrent = 20;
+			Do("button QuickBar1", "wait 0.2", "click CanvasPlayer/Controls/EatButton", "wait 0.2");
+			Assert.Equal(2, Count(Inv.inventoryQuickbar, 10));
+			Assert.Equal(30, CGameManager.manager.playerStats.parameters.foodCurrent);
+			Assert.Contains("sound: event:/Player/Eat", output);
+		}
+
+		[Fact]
 		public void DropWithAFilterOnDropsTheSelectedStackOnly()
 		{
 			Start();
@@ -107,7 +154,7 @@ namespace Tests
 				"click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Drop", "wait 0.2");
 			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
-			CPickableItem dropped = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).Single(p => p != null);
+			CPickableItem dropped = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).Single(p => p != null && p.itemId == 10);
 			Assert.Equal(3, dropped.GetItem().count);
 			Assert.Equal(10, dropped.GetItem().id);
 			Do("click " + Bag + "Filters/Any", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
@@ -121,7 +168,7 @@ namespace Tests
 			Start();
 			for (int i = 0; i < 27; i++)
 				Inv.Additem(Item(3, 50));
-			Do("button Interact", "wait 2");
+			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "button Interact", "wait 2");
 			CPickableItem left = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).FirstOrDefault(p => p != null && p.itemId == 2);
 			Assert.NotNull(left);
 			Assert.Equal(5, left.GetItem().count);
@@ -137,6 +184,7 @@ namespace Tests
 			Do("wait 0.2", "click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2",
 				"click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2");
 			Assert.Equal(700, Inv.inventoryHat.Content[0].id);
+			Assert.Equal(1, Inv.HeadTransform.transform.childCount);
 			Assert.Equal(0, Count(Inv.inventoryClothes, 700));
 		}
 
@@ -197,6 +245,37 @@ namespace Tests
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
 			Assert.Equal(3, Count(Inv.inventoryBackpack, 28));
 			Assert.Equal(2, Count(fridge, 10));
+		}
+
+		[Fact]
+		public void AWornOutToolIsRemovedWithTheBrokenRemark()
+		{
+			Start();
+			CSpeech speech = CGameManager.manager.speechPlayer;
+			if (speech == null)
+			{
+				speech = CGameManager.manager.speechPlayer = new GameObject("Speech").AddComponent<CSpeech>();
+				speech.speechController = speech.gameObject;
+				speech.speechText = new GameObject("SpeechText").AddComponent<Text>();
+			}
+			BIItem torch = Item(1, 1);
+			torch.durabilityCurrent = 0;
+			Inv.inventoryQuickbar.PutItem(torch, 0);
+			Inv.inventoryQuickbar.UpdateUI();
+			Assert.Equal(0, Count(Inv.inventoryQuickbar, 1));
+			Assert.Equal("My weapon broke.", speech.speechText.text);
+		}
+
+		[Fact]
+		public void QuestItemsGoToTheirContainerAndShow()
+		{
+			Start();
+			Inv.Additem(Item(500, 1));
+			Assert.Equal(1, Count(Inv.inventoryQuest, 500));
+			Assert.Contains("Old key", Text("CanvasPlayer/QuestItemCollected/Text"));
+			Inv.inventoryBackpack.PutItem(Item(501, 2), false);
+			Assert.Equal(2, Count(Inv.inventoryQuest, 501));
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 501));
 		}
 
 		[Fact]

@@ -18,12 +18,11 @@ namespace Start
 			ZPlayerInteraction pi = gm.playerInteraction;
 			GameObject model = pi.graphicModel;
 
-			// Movement: speeds, the model's animator, shadow, cursors and the move-style button's sprites.
+			// Movement: speeds, shadow, cursors and the move-style button's sprites.
 			pi.croachSpeed = 2f;
 			pi.walkSpeed = 4f;
 			pi.runSpeed = 8f;
 			pi.movementType = CPlayerMovementType.walk;
-			pi.animationController = model.AddComponent<Animator>();
 			pi.shadowObject = Child(player, "Shadow");
 			pi.inGameCursor = new Texture2D(32, 32) { name = "CursorGame" };
 			pi.inMenuCursor = new Texture2D(32, 32) { name = "CursorMenu" };
@@ -32,6 +31,9 @@ namespace Start
 			pi.spriteRun = new Sprite { name = "Run" };
 			pi.croachButtonImage = Button(controls, "MoveStyle", cpm.ChangeMovementStyle).GetComponent<Image>();
 			player.AddComponent<ZPlayerClickableHandler>();
+			// The inventory and map windows stop the player when they open.
+			gm.playerInventory.uiInventoryCraft.AddComponent<CLockPlayerInteraction>();
+			gm.uiMap.AddComponent<CLockPlayerInteraction>();
 
 			// Camera: looks down at 45° from the diagonal; higher inside a camera zone, lower when the stats ask.
 			GameObject cam = gm.playerCamera.gameObject;
@@ -82,11 +84,12 @@ namespace Start
 			steps.surfaceSounds.Add(new ZPlayerFootstepsStructure { surface = 1f, FMODEvent_footstep_sound = "event:/Footsteps/Sand", particles = dust });
 			steps.surfaceSounds.Add(new ZPlayerFootstepsStructure { surface = 2f, FMODEvent_footstep_sound = "event:/Footsteps/Grass" });
 
-			// Skins: three textures for the player's mesh, chosen with the arrows and kept with Save.
+			// Skins: three textures for the player's mesh, put on from the pref at start, chosen with the arrows of the
+			// clothes window and kept with Save.
 			MeshRenderer mesh = model.GetComponent<MeshRenderer>();
 			mesh.sharedMaterials = new[] { new Material { name = "PlayerSkin" } };
-			GameObject skins = UI(canvas, "SkinSelector", typeof(CPlayerSkinSelector));
-			CPlayerSkinSelector sel = gm.playerSkinSelector = skins.GetComponent<CPlayerSkinSelector>();
+			CPlayerSkinSelector sel = gm.playerSkinSelector = model.AddComponent<CPlayerSkinSelector>();
+			GameObject skins = UI(gm.playerInventory.uiClothes, "Skins");
 			sel.playerMeshRenderer = mesh;
 			sel.animator = pi.animationController;
 			sel.defaultSprite = new Sprite { name = "SkinDefault" };
@@ -97,19 +100,15 @@ namespace Start
 			sel.uiButtonRightSelect = Button(skins, "Right", sel.NextSkin);
 			Button(skins, "Save", sel.SaveSelectedPlayerSkin);
 
-			// Pets: the bought pets' container and its window with a spawn button; the pet-call UI shows while a pet is out,
+			// Pets: the bought pets' container, shown in the pets window with a spawn button; the pet-call UI shows while a pet is out,
 			// and "CallPet" (or its button) brings the pet back.
 			if (string.IsNullOrEmpty(gm.playerInventory.FMODEvent_whistle))
 				gm.playerInventory.FMODEvent_whistle = "event:/Player/Whistle";
 			GameObject pets = Root("PetSystem", typeof(PetSystem));
 			petSystem = pets.GetComponent<PetSystem>();
 			petSystem.containerPets = Container(pets, "PetsContainer", 1);
-			GameObject petsWindow = UI(canvas, "PetsWindow", typeof(BIUIItemContainer));
-			petsWindow.SetActive(false);
-			petSystem.uiContainerPets = petsWindow.GetComponent<BIUIItemContainer>();
-			petSystem.uiContainerPets.itemContainer = petSystem.containerPets;
-			petSystem.containerPets.uiContainer = petSystem.uiContainerPets;
-			Button(petsWindow, "Spawn", petSystem.SpawnPet);
+			petSystem.uiContainerPets = View(gm.uiPets, "PetsView", petSystem.containerPets);
+			Button(gm.uiPets, "Spawn", petSystem.SpawnPet);
 			GameObject call = petSystem.uiButtonPet = Button(canvas, "PetCall", petSystem.CallPet);
 			call.SetActive(false);
 			ZPlayerPet petCall = call.AddComponent<ZPlayerPet>();
