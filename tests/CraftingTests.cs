@@ -68,7 +68,7 @@ namespace Tests
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 3));
 			Assert.Equal(1010, Stats.experience);
 			Assert.True(Popup("+ 1 Stone axe"));
-			Assert.True(Popup("+ 10 XP"));
+			Assert.True(Popup("+ 10 exp."));
 
 			// Not enough any more: nothing is taken and the cannot sound plays (it was unreachable).
 			Do("click " + Craft + "RecipeInfo/Craft", "wait 0.1");
@@ -110,9 +110,9 @@ namespace Tests
 			Give(2, 12);
 			Do("click CanvasPlayer/Controls/BuildButton", "wait 0.1", "click CanvasPlayer/Placement/PlacingTab", "wait 0.1");
 			ClickCell(Placing + "Recipes", 0);
-			Assert.NotNull(Find("Player/GridPlaneGraphic/Content").GetComponentInChildren<CBuildModeCollisionsChecker>());
+			Assert.NotNull(Find("Player/BuildMarker/Content").GetComponentInChildren<CBuildModeCollisionsChecker>());
 			Do("click " + Placing + "Build", "wait 0.1");
-			Vector3 at = Find("Player/GridPlaneGraphic/Content").transform.position;
+			Vector3 at = Find("Player/BuildMarker/Content").transform.position;
 			Assert.Equal(at, Assert.Single(Walls()).transform.position);
 			Assert.Equal(7, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(1020, Stats.experience);

@@ -89,7 +89,6 @@ namespace Start
 			// The marker: a grid plane on the Clickable layer (a click on it moves the preview there), the preview's
 			// holder 3 units ahead, and the mark shown while the place is blocked.
 			GameObject marker = inv.buildingMarkerObject;
-			marker.name = "GridPlaneGraphic";
 			marker.layer = LayerMask.NameToLayer("Clickable");
 			BoxCollider plane = marker.AddComponent<BoxCollider>();
 			plane.size = new Vector3(80f, 0.1f, 80f);
