@@ -148,18 +148,21 @@ namespace Tests
 		}
 
 		[Fact]
-		public void EachTabRaisesItselfAndShowsItsCaption()
+		public void EachTabOpensItsWindowRaisesItselfAndShowsItsCaption()
 		{
 			Start();
 			Do("button Inventory", "wait 0.1");
 			CUIInventoryMenu m = CGameManager.manager.uiInventoryMenu;
-			foreach (var (tab, caption) in new[] { ("CraftTab", "Craft"), ("LearnTab", "Learn"), ("QuestsTab", "Quests"), ("PetsTab", "Pets"),
-				("ShopTab", "Shop"), ("Backpack", "Backpack"), ("StatsTab", null), ("LibraryTab", null), ("ClothesTab", null) })
+			foreach (var (tab, window, caption) in new[] { ("CraftTab", "InventoryWindow/Craft", "Craft"), ("LearnTab", "Learn", "Learn"),
+				("QuestsTab", "Quests", "Quests"), ("PetsTab", "Pets", "Pets"), ("ShopTab", "Store", "Shop"), ("Backpack", "InventoryWindow/Panel/Inventory", "Backpack"),
+				("StatsTab", "StatsPanel", null), ("LibraryTab", "Library", null), ("ClothesTab", "Clothes", null) })
 			{
 				Do("click CanvasPlayer/InventoryMenu/" + tab, "wait 0.1");
+				Assert.True(Find("CanvasPlayer/" + window).activeInHierarchy, window);
 				foreach (Transform b in m.transform)
 					if (b.GetComponent<Button>() != null)
 						Assert.Equal(b.name == tab ? 10f : 0f, b.localPosition.y);
+				// Stats, library and clothes have no caption of their own: the last one stays.
 				if (caption != null)
 					Assert.Equal(caption, m.descriptionText.text);
 			}
