@@ -70,6 +70,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AHitLowersHealthAndWornClothesSoftenItAndWear()
+		{
+			Load(WorldScene.Name);
+			GameObject zombie = new GameObject("Zombie");
+			Stats.TakeDamage(new CDamage(30, zombie));
+			Assert.Equal("- 30 ", Find("CanvasPlayer/Stats/StatsText").GetComponent<Text>().text);
+			Do("wait 3");
+			Assert.Equal(70, P.healthCurrent, 0);
+			Assert.Equal(70, Width("CanvasPlayer/Stats/Health"), 0);
+
+			CPlayerInventory inventory = CGameManager.manager.playerInventory;
+			CGameManager.manager.objectsCollection.FillItemParameters(700, inventory.inventoryHat.Content[0]);    // 1.2
+			BIItem vest = inventory.inventoryVest.Content[0];
+			CGameManager.manager.objectsCollection.FillItemParameters(701, vest);   // 1.5
+			vest.durability = vest.durabilityCurrent = 50;
+			Stats.TakeDamage(new CDamage(36, zombie));
+			Do("wait 3");
+			Assert.Equal(50, P.healthCurrent, 0);   // 36 / 1.8
+			Assert.Equal(14, vest.durabilityCurrent, 0);
+		}
+
+		[Fact]
 		public void ExperienceRaisesTheLevelPaysDiamondsAndFillsTheBar()
 		{
 			Load(WorldScene.Name);

@@ -57,7 +57,6 @@ namespace Start
 			gm.uiDeathScreenCount = Text(deathScreen, "Count");
 			GameObject loot = Engine.Prefab("LootDropContainer", typeof(BoxCollider), typeof(BITemContainer));
 			BITemContainer lootItems = loot.GetComponent<BITemContainer>();
-			Serialized(lootItems);
 			lootItems.DefaultContentIDs = Slots(20);
 			ps.lootDropContainerPrefab = loot;
 
