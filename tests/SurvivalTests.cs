@@ -13,6 +13,7 @@ namespace Tests
 	{
 		static CPlayerStats Stats => CGameManager.manager.playerStats;
 		static CPlayerStatsParameters P => Stats.parameters;
+		static string Speech() => Find("Player/Speech/Bubble/Text").GetComponent<Text>().text;
 		static float Width(string path) => ((RectTransform)Find(path).transform).sizeDelta.x;
 
 		[Fact]
@@ -28,6 +29,9 @@ namespace Tests
 			Do("wait 1");
 			Assert.InRange(Width("CanvasPlayer/Stats/Food"), 98.9f, 99.1f);
 			Assert.InRange(Width("CanvasPlayer/Stats/Water"), 99.9f, 100f);
+			P.foodCurrent = 15;
+			Do("wait 20");
+			Assert.Equal("I'm hungry.", Speech());
 		}
 
 		[Fact]
@@ -67,6 +71,8 @@ namespace Tests
 			Assert.Equal(new Vector3(62, 0, 64), CGameManager.manager.playerObjectTransform.position);
 			Assert.Equal(80, P.healthCurrent, 0);
 			Assert.InRange(P.foodCurrent, 49, 50);
+			Assert.Equal("Alive again...", Speech());
+			Assert.True(CGameManager.manager.questDataBase.IsQuestDone(2));
 		}
 
 		[Fact]
@@ -89,6 +95,8 @@ namespace Tests
 			Do("wait 3");
 			Assert.Equal(50, P.healthCurrent, 0);   // 36 / 1.8
 			Assert.Equal(14, vest.durabilityCurrent, 0);
+			Stats.TakeDamage(new CDamage(80, zombie));   // 44 after the clothes
+			Assert.Equal("Ouch! That hurt!", Speech());
 		}
 
 		[Fact]

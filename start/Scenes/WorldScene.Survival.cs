@@ -1,6 +1,6 @@
-// The survival part of the main world scene: the player's stats (bars, remarks through the player's speech, damage
-// flash, death screen, death-drop loot container, level popup, fuel with its station and connection icon), the stats
-// buttons (CLoadStatsOnButton) and the diamonds wallet that level-ups pay into.
+// The survival part of the main world scene: the player's stats (bars, damage flash, death screen, death-drop loot
+// container, level popup, fuel with its station and connection icon), the stats buttons (CLoadStatsOnButton) and the
+// diamonds wallet that level-ups pay into. The player's speech bubble, where the remarks show, is the quests part's.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -37,13 +37,6 @@ namespace Start
 				bar.gameObject.AddComponent<Image>();
 				bar.sizeDelta = new Vector2(100, 20);
 			}
-
-			// The player's speech bubble, where the hunger, thirst and pain remarks show.
-			GameObject speech = UI(canvas, "PlayerSpeech", typeof(CSpeech));
-			CSpeech sp = gm.speechPlayer = speech.GetComponent<CSpeech>();
-			sp.speechController = UI(speech, "Bubble");
-			sp.speechController.SetActive(false);
-			sp.speechText = Text(sp.speechController, "Text");
 
 			// The red flash on a hit.
 			GameObject flash = UI(canvas, "DamageIndication", typeof(Image), typeof(CDamageIndication));
