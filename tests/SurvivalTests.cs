@@ -76,6 +76,36 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AfterQuest18TheKilledPlayerRespawnsAtHomeWithFullerStats()
+		{
+			Load(WorldScene.Name);
+			CQuestDataBase quests = CGameManager.manager.questDataBase;
+			quests.AddQuest(18, false);
+			quests.QuestComplete(18, false);
+			P.homePosition = new Vector3(50, 0, 52);
+			Stats.TakeDamage(new CDamage(200, new GameObject("Zombie")));
+			Do("wait 5");
+			Assert.Equal(new Vector3(50, 0, 52), CGameManager.manager.playerObjectTransform.position);
+			Assert.Equal(95, P.healthCurrent, 0);
+			Assert.InRange(P.foodCurrent, 94, 95);
+		}
+
+		[Fact]
+		public void DeathAwayFromHomeTakesThePlayerHomeToTheSafePoint()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Do("click CanvasPlayer/Controls/TravelMapButton", "wait 0.1", "click CanvasPlayer/TravelMap/Swamp", "wait 0.1",
+				"click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Assert.Equal("Swamp", CGameManager.manager.world.worldName);
+			P.foodCurrent = P.waterCurrent = 0;
+			Do("wait 15");
+			Assert.Equal("Home", CGameManager.manager.world.worldName);
+			Assert.Equal(new Vector3(62, 0, 64), CGameManager.manager.playerObjectTransform.position);
+			Assert.False(Stats.death);
+		}
+
+		[Fact]
 		public void AHitLowersHealthAndWornClothesSoftenItAndWear()
 		{
 			Load(WorldScene.Name);
