@@ -49,10 +49,15 @@ namespace Start
 			gm.uiLoadingMapTexts = UI(loadingScreen, "MapTexts");
 			gm.uiLoadingMapNameText = Text(gm.uiLoadingMapTexts, "Name");
 			gm.uiLoadingMapDescriptionText = Text(gm.uiLoadingMapTexts, "Description");
-			gm.uiSavingMessage = UI(canvas, "Saving");
+			gm.uiSavingMessage = UI(canvas, "Saving", typeof(CAutoDeactivate));
+			gm.uiSavingMessage.GetComponent<CAutoDeactivate>().timer = 2f;
+			Text(gm.uiSavingMessage, "Text", "Saving...");
 			gm.uiSavingMessage.SetActive(false);
 			gm.uiOopsSavesAreDeleted = UI(canvas, "OopsSavesAreDeleted");
-			gm.uiOopsSavesAreDeleted.SetActive(false);
+			Text(gm.uiOopsSavesAreDeleted, "Text", "Oops! The save could not be read.");
+			GameObject oops = gm.uiOopsSavesAreDeleted;
+			Button(oops, "OK", () => oops.SetActive(false));
+			oops.SetActive(false);
 			GameObject map = UI(canvas, "Map", typeof(CMapDrawer));
 			gm.uiMap = map;
 			map.SetActive(false);
@@ -71,6 +76,7 @@ namespace Start
 			gm.playerCameraSF.target = player.transform;
 			GameObject watch = Child(player, "PlayerWatch", typeof(SphereCollider));
 			watch.tag = "PlayerWatch";
+			watch.GetComponent<SphereCollider>().isTrigger = true;
 			GameObject model = Child(player, "Model", typeof(MeshRenderer), typeof(Animator));
 			gm.playerInteraction.graphicModel = model;
 			gm.playerInteraction.animationController = model.GetComponent<Animator>();
