@@ -180,9 +180,21 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StationFuelGivesFourTimesTheRateAndAFuelledStationDoublesIt()
+		public void WoodPutIntoTheStationGivesFourTimesTheRateAndAFuelledStationDoublesIt()
 		{
-			FuelAfter(2, 10, 3);
+			Load(WorldScene.Name);
+			CPlayerInventory inventory = CGameManager.manager.playerInventory;
+			inventory.inventoryQuickbar.PutItem(new BIItem(CGameManager.manager.objectsCollection.GetItemById(2)) { count = 3 }, 0);
+			inventory.inventoryQuickbar.UpdateUI();
+			Do("axis Horizontal -1", "axis Vertical -1", "wait 2", "axis Horizontal 0", "axis Vertical 0", "wait 0.5",
+				"click CanvasPlayer/openChest", "wait 0.5");
+			Engine.Drag(Find("CanvasPlayer/Quickbar/QuickbarView/Viewport").transform.GetChild(0).gameObject,
+				Find("CanvasPlayer/InventoryWindow/Panel/Storage/StorageView/Viewport").transform.GetChild(0).gameObject);
+			Do("wait 0.5");
+			Assert.Equal(3, Wood());
+			Stats.lastTickTimeDate = JsonConvert.SerializeObject(DateTime.Now.AddHours(-2));
+			Stats.fuelCurrent = 10;
+			Do("wait 11");
 			Assert.Equal(10 + 2 * 16, Stats.fuelCurrent);
 			Assert.Equal(1, Wood());
 			Assert.Equal(8, Stats.fuelPerHour);

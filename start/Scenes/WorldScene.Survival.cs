@@ -62,14 +62,25 @@ namespace Start
 			currency = wallet.GetComponent<CurrencyManager>();
 			currency.diamondsText = Text(stats, "Diamonds");
 
-			// Fuel: the station by the house (wood burns in it) and the bad-connection icon.
+			// Fuel: the station by the house, a chest the player puts wood into, and the bad-connection icon.
 			ps.uiBadConnectionIcon = UI(canvas, "BadConnection", typeof(Image));
 			ps.uiBadConnectionIcon.SetActive(false);
-			GameObject station = Child(worldObject, "FuelStation", typeof(BoxCollider), typeof(BITemContainer), typeof(CFuelStation));
-			station.transform.position = new Vector3(60, 0, 60);
+			GameObject station = Child(worldObject, "FuelStation", typeof(BoxCollider), typeof(BITemContainer), typeof(CChestContainer), typeof(CFuelStation));
+			station.transform.position = new Vector3(58, 0, 58);
+			station.GetComponent<BoxCollider>().isTrigger = true;
 			fuelStation = ps.fuelStation = station.GetComponent<CFuelStation>();
-			fuelStation.itemContainer = station.GetComponent<BITemContainer>();
+			fuelStation.itemContainer = station.GetComponent<CChestContainer>().itemContainer = station.GetComponent<BITemContainer>();
 			fuelStation.itemContainer.DefaultContentIDs = Slots(4);
+			if (gm.openLockReporterButton == null)   // the chests' open and lock pick buttons, shown by the nearest chest
+			{
+				gm.openLockReporterButton = UI(canvas, "openChest", typeof(Image), typeof(CClickReporter)).GetComponent<CClickReporter>();
+				gm.pickLockReporterButton = UI(canvas, "picklockChest", typeof(Image), typeof(CClickReporter)).GetComponent<CClickReporter>();
+				foreach (CClickReporter r in new[] { gm.openLockReporterButton, gm.pickLockReporterButton })
+				{
+					r.reportTo = player;
+					r.gameObject.SetActive(false);
+				}
+			}
 			fuelStation.itemContainer.noReload = true;
 			fuelStation.fuelItemId = 2;
 
