@@ -35,7 +35,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void HardModeDrainsTwiceAsFast()
+		public void HardModeDrainsAndHurtsTwiceAsFast()
 		{
 			Load("MainMenu");
 			Do("click CanvasMenu/NewGame", "click MAINMENU/SavesMenu/Slot1", "wait 1");
@@ -44,6 +44,8 @@ namespace Tests
 			Do("wait 60");
 			Assert.InRange(food - P.foodCurrent, 3.9f, 4.1f);
 			Assert.InRange(water - P.waterCurrent, 5.9f, 6.1f);
+			Stats.TakeDamage(new CDamage(10, new GameObject("Zombie")));
+			Assert.Equal("- 20 ", Find("CanvasPlayer/Stats/StatsText").GetComponent<Text>().text);
 		}
 
 		[Fact]
