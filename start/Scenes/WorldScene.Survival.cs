@@ -71,6 +71,8 @@ namespace Start
 			fuelStation = ps.fuelStation = station.GetComponent<CFuelStation>();
 			fuelStation.itemContainer = station.GetComponent<CChestContainer>().itemContainer = station.GetComponent<BITemContainer>();
 			fuelStation.itemContainer.DefaultContentIDs = Slots(4);
+			fuelStation.itemContainer.noReload = true;
+			fuelStation.fuelItemId = 2;
 			if (gm.openLockReporterButton == null)   // the chests' open and lock pick buttons, shown by the nearest chest
 			{
 				gm.openLockReporterButton = UI(canvas, "openChest", typeof(Image), typeof(CClickReporter)).GetComponent<CClickReporter>();
@@ -81,8 +83,6 @@ namespace Start
 					r.gameObject.SetActive(false);
 				}
 			}
-			fuelStation.itemContainer.noReload = true;
-			fuelStation.fuelItemId = 2;
 
 			// The stats buttons: a press shows the rounded value for 1.5 s in place of the icon.
 			foreach (ELoadStatsOnButtonType type in Enum.GetValues(typeof(ELoadStatsOnButtonType)))
