@@ -12,24 +12,7 @@ namespace Start
 		public bool island;
 		public CGameLevelIsland islandLevel;
 
-		public static void LoadIsland()
-		{
-			WorldScene s = new WorldScene { island = true };
-			s.Core();
-			s.Items();
-			s.Control();
-			s.Crafting();
-			s.Survival();
-			s.Combat();
-			s.Enemies();
-			s.Stations();
-			s.Quests();
-			s.Map();
-			s.Store();
-			s.Interface();
-			s.Small();
-			s.Activate();
-		}
+		public static void LoadIsland() => Build(new WorldScene { island = true });
 
 		/// <summary>The island's world, the level start with its boat, and the player's save and leave buttons.</summary>
 		void IslandCore()

@@ -15,9 +15,11 @@ namespace Start
 		public GameObject canvas;
 		public GameObject worldObject;
 
-		public static void Load()
+		public static void Load() => Build(new WorldScene());
+
+		/// <summary>Lays the parts out in order, then switches the roots on.</summary>
+		static void Build(WorldScene s)
 		{
-			WorldScene s = new WorldScene();
 			s.Core();
 			s.Items();
 			s.Control();
