@@ -74,8 +74,6 @@ public class CAIBase : CWorldObjectBase
         // Built once here, so changing aiTickRate later does not change the tick length.
         shortWait = new WaitForSeconds(aiTickRate);
 
-        StartCoroutine(CoroutinedUpdate());
-
         // Read before InitAwake, so it holds the health set on the object at Awake.
         defaultHealth = parameters.health;
         

@@ -1228,7 +1228,7 @@ public class CAIWolf : CAIBase
 
 		if (randomSkinOnAwake)
 		{
-			parameters.intVarible01 = Random.Range(0, graphicModelVariations.Count - 1);
+			parameters.intVarible01 = Random.Range(0, graphicModelVariations.Count);
 		}
 
 		if (graphicModelVariations.Count > parameters.intVarible01)

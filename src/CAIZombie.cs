@@ -115,7 +115,7 @@ public class CAIZombie : CAIBase
 
         if (randomSkinOnAwake)
         {
-            parameters.type = UnityEngine.Random.Range(0, graphicModels.Length - 1);
+            parameters.type = UnityEngine.Random.Range(0, graphicModels.Length);
         }
 
         if (graphicModelVariations.Count > parameters.intVarible01)
@@ -1387,7 +1387,7 @@ public class CAIZombie : CAIBase
 
         if (randomSkinOnAwake)
         {
-            parameters.intVarible01 = UnityEngine.Random.Range(0, graphicModelVariations.Count - 1);
+            parameters.intVarible01 = UnityEngine.Random.Range(0, graphicModelVariations.Count);
         }
 
         // The variation is applied only when the index is within the list. Otherwise the current
