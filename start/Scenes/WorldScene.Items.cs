@@ -30,9 +30,10 @@ namespace Start
 			items.gameDataFileName = ItemsFile;
 			items.itemsTranslations = items.gameObject.AddComponent<BIItemCollectionTranslations>();
 			items.itemsTranslations.setsOfTranslations = Sets((2, "Wood", "Дерево"), (3, "Stone", "Камень"), (10, "Berries", "Ягоды"), (200, "Stone axe", "Каменный топор"));
+			string[] about = { "Logs for building.", "Бревна для строительства.", "A rough stone.", "Грубый камень.", "Sweet forest berries.", "Сладкие лесные ягоды.", "Chops trees.", "Рубит деревья." };
+			for (int i = 0; i < about.Length; i++)
+				items.itemsTranslations.setsOfTranslations[i / 2].translations[i % 2].description = about[i];
 			ItemPrefabs();
-			gm.translations.setsOfTranslations.AddRange(Sets((9, "My tool is broken!", "Мой инструмент сломался!"), (21, "Storage", "Хранилище"),
-				(29, "XP", "опыта"), (31, "Recipe learned:", "Изучен рецепт")));
 			gm.colorCollectedItem = Color.white;
 			// The "+n name" pop-up of a pick-up (the interface part lays out the same prefab).
 			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
@@ -40,6 +41,15 @@ namespace Start
 			animator.SetState("PopupRise", null, new AnimationClip { name = "PopupRise", length = 1f });
 			Engine.RegisterResource("PopupTextParent", popup);
 
+			inv.FMODEvent_pl_eat = "event:/Player/Eat";
+			inv.FMODEvent_pl_drink = "event:/Player/Drink";
+			inv.FMODEvent_pl_craft = "event:/Player/Craft";
+			inv.FMODEvent_drop_item = "event:/UI/DropItem";
+			inv.FMODEvent_destroy_item = "event:/UI/DestroyItem";
+			inv.FMODEvent_env_open_backpack = "event:/UI/OpenBackpack";
+			inv.FMODEvent_env_close_backpack = "event:/UI/CloseBackpack";
+			inv.FMODEvent_action_cancelled = "event:/UI/Cancel";
+			inv.inventoryQuickbar.FMODEvent_durability_lost = "event:/Player/ToolBroke";
 			// Backpack food spoils against this stamp (BITemContainer.UpdateFoodDurability).
 			inv.inventoryBackpack.gameObject.AddComponent<CWorldObjectBase>();
 			inv.inventoryQuickbar.gameObject.AddComponent<CWorldObjectBase>();
@@ -105,7 +115,7 @@ namespace Start
 			infoTable.setsOfTranslations = Sets((1, "max", "макс"), (2, "Health", "Здоровье"), (3, "Food", "Еда"), (4, "Water", "Вода"), (5, "Food", "Еда"),
 				(6, "Damage", "Урон"), (7, "Gathering", "Добыча"), (8, "Weapon", "Оружие"), (9, "Building", "Постройка"), (10, "Quest item", "Квестовый предмет"),
 				(11, "Resource", "Ресурс"), (12, "Recipe", "Рецепт"), (13, "workbench", "верстак"), (14, "Recipe", "Рецепт"), (15, "Item", "Предмет"),
-				(16, "Durability", "Прочность"), (17, "Repairs", "Ремонтов"), (18, "Cannot be repaired", "Нельзя починить"), (19, "Freshness", "Свежесть"), (20, "left", "осталось"));
+				(16, "Durability", "Прочность"), (17, "Repairs", "Ремонтов"), (18, "Cannot be repaired", "Нельзя починить"), (19, "Freshness", "Свежесть"), (20, "left", "осталось"), (21, "Need", "Нужен"));
 			GameObject info = UI(inventory, "ItemInfo", typeof(BISimpleSelectionInfo));
 			itemInfo = info.GetComponent<BISimpleSelectionInfo>();
 			itemInfo.translations = infoTable;
@@ -234,9 +244,9 @@ namespace Start
 			inv.uiQuestDiamondRewardObject.SetActive(false);
 			inv.inventoryBackpack.questItemsContainer = inv.inventoryQuest;
 
-			// Loot lying around the home world's landing point.
+			// Loot lying 8 u east of the home world's landing point.
 			if (worldObject != null)
-				foreach (var (id, count, x, z) in new[] { (2, 5, 66f, 62f), (10, 3, 62f, 62f), (801, 5, 66f, 66f), (200, 1, 62f, 66f), (26, 1, 67f, 64f), (21, 2, 61f, 64f) })
+				foreach (var (id, count, x, z) in new[] { (2, 5, 73f, 63f), (10, 3, 71f, 63f), (801, 5, 73f, 65f), (200, 1, 71f, 65f), (26, 1, 74f, 64f), (21, 2, 70f, 64f) })
 				{
 					GameObject p = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider));
 					p.tag = "PickableItem";

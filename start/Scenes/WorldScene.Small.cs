@@ -1,5 +1,5 @@
 // The main world's small components: timed switches, an animation sequence, moving and facing props, the scrolling
-// sea, the level mesh generator, scattered rocks, the Christmas sound zone, a monument part, a glowing item and the torch.
+// sea, the level mesh generator, scattered rocks, the Christmas sound zone, a monument part, world object slots and a glowing torch pickup.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -63,10 +63,10 @@ namespace Start
 			GameObject tip = Child(canvas, "TorchTip", typeof(RectTransform), typeof(LoggerEnabling), typeof(CAutoDeactivate1));
 			tip.GetComponent<CAutoDeactivate1>().timer = 5f;
 			tip.SetActive(false);
-			GameObject torch = Root("Torch", typeof(CPickableItem), typeof(SphereCollider), typeof(CItemGlowNearPlayer), typeof(OnDestroyCallback));
+			GameObject torch = Child(worldObject, "Torch", typeof(CPickableItem), typeof(SphereCollider), typeof(CItemGlowNearPlayer), typeof(OnDestroyCallback));
 			torch.tag = "PickableItem";
 			torch.layer = LayerMask.NameToLayer("PickableItems");
-			torch.transform.position = new Vector3(70f, 0f, 64f);
+			torch.transform.position = new Vector3(52f, 0f, 64f);
 			torch.GetComponent<SphereCollider>().isTrigger = true;
 			torch.GetComponent<CPickableItem>().itemId = 1;
 			CItemGlowNearPlayer glow = torch.GetComponent<CItemGlowNearPlayer>();

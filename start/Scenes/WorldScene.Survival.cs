@@ -1,6 +1,6 @@
-// The survival part of the main world scene: the player's stats (bars, remarks through the player's speech, damage
-// flash, death screen, death-drop loot container, level popup, fuel with its station and connection icon), the stats
-// buttons (CLoadStatsOnButton) and the diamonds wallet that level-ups pay into.
+// The survival part of the main world scene: the player's stats (bars, damage flash, death screen, death-drop loot
+// container, level popup, fuel with its station and connection icon), the stats buttons (CLoadStatsOnButton) and the
+// diamonds wallet that level-ups pay into. The player's speech bubble, where the remarks show, is the quests part's.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,13 +38,6 @@ namespace Start
 				bar.sizeDelta = new Vector2(100, 20);
 			}
 
-			// The player's speech bubble, where the hunger, thirst and pain remarks show.
-			GameObject speech = UI(canvas, "PlayerSpeech", typeof(CSpeech));
-			CSpeech sp = gm.speechPlayer = speech.GetComponent<CSpeech>();
-			sp.speechController = UI(speech, "Bubble");
-			sp.speechController.SetActive(false);
-			sp.speechText = Text(sp.speechController, "Text");
-
 			// The red flash on a hit.
 			GameObject flash = UI(canvas, "DamageIndication", typeof(Image), typeof(CDamageIndication));
 			flash.SetActive(false);
@@ -69,16 +62,27 @@ namespace Start
 			currency = wallet.GetComponent<CurrencyManager>();
 			currency.diamondsText = Text(stats, "Diamonds");
 
-			// Fuel: the station by the house (wood burns in it) and the bad-connection icon.
+			// Fuel: the station by the house, a chest the player puts wood into, and the bad-connection icon.
 			ps.uiBadConnectionIcon = UI(canvas, "BadConnection", typeof(Image));
 			ps.uiBadConnectionIcon.SetActive(false);
-			GameObject station = Child(worldObject, "FuelStation", typeof(BoxCollider), typeof(BITemContainer), typeof(CFuelStation));
-			station.transform.position = new Vector3(60, 0, 60);
+			GameObject station = Child(worldObject, "FuelStation", typeof(BoxCollider), typeof(BITemContainer), typeof(CChestContainer), typeof(CFuelStation));
+			station.transform.position = new Vector3(58, 0, 58);
+			station.GetComponent<BoxCollider>().isTrigger = true;
 			fuelStation = ps.fuelStation = station.GetComponent<CFuelStation>();
-			fuelStation.itemContainer = station.GetComponent<BITemContainer>();
+			fuelStation.itemContainer = station.GetComponent<CChestContainer>().itemContainer = station.GetComponent<BITemContainer>();
 			fuelStation.itemContainer.DefaultContentIDs = Slots(4);
 			fuelStation.itemContainer.noReload = true;
 			fuelStation.fuelItemId = 2;
+			if (gm.openLockReporterButton == null)   // the chests' open and lock pick buttons, shown by the nearest chest
+			{
+				gm.openLockReporterButton = UI(canvas, "openChest", typeof(Image), typeof(CClickReporter)).GetComponent<CClickReporter>();
+				gm.pickLockReporterButton = UI(canvas, "picklockChest", typeof(Image), typeof(CClickReporter)).GetComponent<CClickReporter>();
+				foreach (CClickReporter r in new[] { gm.openLockReporterButton, gm.pickLockReporterButton })
+				{
+					r.reportTo = player;
+					r.gameObject.SetActive(false);
+				}
+			}
 
 			// The stats buttons: a press shows the rounded value for 1.5 s in place of the icon.
 			foreach (ELoadStatsOnButtonType type in Enum.GetValues(typeof(ELoadStatsOnButtonType)))
