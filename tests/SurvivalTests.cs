@@ -13,6 +13,7 @@ namespace Tests
 	{
 		static CPlayerStats Stats => CGameManager.manager.playerStats;
 		static CPlayerStatsParameters P => Stats.parameters;
+		static string Speech() => Find("Player/Speech/Bubble/Text").GetComponent<Text>().text;
 		static float Width(string path) => ((RectTransform)Find(path).transform).sizeDelta.x;
 
 		[Fact]
@@ -28,10 +29,13 @@ namespace Tests
 			Do("wait 1");
 			Assert.InRange(Width("CanvasPlayer/Stats/Food"), 98.9f, 99.1f);
 			Assert.InRange(Width("CanvasPlayer/Stats/Water"), 99.9f, 100f);
+			P.foodCurrent = 15;
+			Do("wait 20");
+			Assert.Equal("I'm hungry.", Speech());
 		}
 
 		[Fact]
-		public void HardModeDrainsTwiceAsFast()
+		public void HardModeDrainsAndHurtsTwiceAsFast()
 		{
 			Load("MainMenu");
 			Do("click CanvasMenu/NewGame", "click MAINMENU/SavesMenu/Slot1", "wait 1");
@@ -40,6 +44,8 @@ namespace Tests
 			Do("wait 60");
 			Assert.InRange(food - P.foodCurrent, 3.9f, 4.1f);
 			Assert.InRange(water - P.waterCurrent, 5.9f, 6.1f);
+			Stats.TakeDamage(new CDamage(10, new GameObject("Zombie")));
+			Assert.Equal("- 20 ", Find("CanvasPlayer/Stats/StatsText").GetComponent<Text>().text);
 		}
 
 		[Fact]
@@ -67,6 +73,62 @@ namespace Tests
 			Assert.Equal(new Vector3(62, 0, 64), CGameManager.manager.playerObjectTransform.position);
 			Assert.Equal(80, P.healthCurrent, 0);
 			Assert.InRange(P.foodCurrent, 49, 50);
+			Assert.Equal("Alive again...", Speech());
+			Assert.True(CGameManager.manager.questDataBase.IsQuestDone(2));
+		}
+
+		[Fact]
+		public void AfterQuest18TheKilledPlayerRespawnsAtHomeWithFullerStats()
+		{
+			Load(WorldScene.Name);
+			CQuestDataBase quests = CGameManager.manager.questDataBase;
+			quests.AddQuest(18, false);
+			quests.QuestComplete(18, false);
+			P.homePosition = new Vector3(50, 0, 52);
+			Stats.TakeDamage(new CDamage(200, new GameObject("Zombie")));
+			Do("wait 5");
+			Assert.Equal(new Vector3(50, 0, 52), CGameManager.manager.playerObjectTransform.position);
+			Assert.Equal(95, P.healthCurrent, 0);
+			Assert.InRange(P.foodCurrent, 94, 95);
+		}
+
+		[Fact]
+		public void DeathAwayFromHomeTakesThePlayerHomeToTheSafePoint()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Do("click CanvasPlayer/Controls/TravelMapButton", "wait 0.1", "click CanvasPlayer/TravelMap/Swamp", "wait 0.1",
+				"click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Assert.Equal("Swamp", CGameManager.manager.world.worldName);
+			P.foodCurrent = P.waterCurrent = 0;
+			Do("wait 15");
+			Assert.Equal("Home", CGameManager.manager.world.worldName);
+			Assert.Equal(new Vector3(62, 0, 64), CGameManager.manager.playerObjectTransform.position);
+			Assert.False(Stats.death);
+		}
+
+		[Fact]
+		public void AHitLowersHealthAndWornClothesSoftenItAndWear()
+		{
+			Load(WorldScene.Name);
+			GameObject zombie = new GameObject("Zombie");
+			Stats.TakeDamage(new CDamage(30, zombie));
+			Assert.Equal("- 30 ", Find("CanvasPlayer/Stats/StatsText").GetComponent<Text>().text);
+			Do("wait 3");
+			Assert.Equal(70, P.healthCurrent, 0);
+			Assert.Equal(70, Width("CanvasPlayer/Stats/Health"), 0);
+
+			CPlayerInventory inventory = CGameManager.manager.playerInventory;
+			CGameManager.manager.objectsCollection.FillItemParameters(700, inventory.inventoryHat.Content[0]);    // 1.2
+			BIItem vest = inventory.inventoryVest.Content[0];
+			CGameManager.manager.objectsCollection.FillItemParameters(701, vest);   // 1.5
+			vest.durability = vest.durabilityCurrent = 50;
+			Stats.TakeDamage(new CDamage(36, zombie));
+			Do("wait 3");
+			Assert.Equal(50, P.healthCurrent, 0);   // 36 / 1.8
+			Assert.Equal(14, vest.durabilityCurrent, 0);
+			Stats.TakeDamage(new CDamage(80, zombie));   // 44 after the clothes
+			Assert.Equal("Ouch! That hurt!", Speech());
 		}
 
 		[Fact]
@@ -120,9 +182,21 @@ namespace Tests
 		}
 
 		[Fact]
-		public void StationFuelGivesFourTimesTheRateAndAFuelledStationDoublesIt()
+		public void WoodPutIntoTheStationGivesFourTimesTheRateAndAFuelledStationDoublesIt()
 		{
-			FuelAfter(2, 10, 3);
+			Load(WorldScene.Name);
+			CPlayerInventory inventory = CGameManager.manager.playerInventory;
+			inventory.inventoryQuickbar.PutItem(new BIItem(CGameManager.manager.objectsCollection.GetItemById(2)) { count = 3 }, 0);
+			inventory.inventoryQuickbar.UpdateUI();
+			Do("axis Horizontal -1", "axis Vertical -1", "wait 2", "axis Horizontal 0", "axis Vertical 0", "wait 0.5",
+				"click CanvasPlayer/openChest", "wait 0.5");
+			Engine.Drag(Find("CanvasPlayer/Quickbar/QuickbarView/Viewport").transform.GetChild(0).gameObject,
+				Find("CanvasPlayer/InventoryWindow/Panel/Storage/StorageView/Viewport").transform.GetChild(0).gameObject);
+			Do("wait 0.5");
+			Assert.Equal(3, Wood());
+			Stats.lastTickTimeDate = JsonConvert.SerializeObject(DateTime.Now.AddHours(-2));
+			Stats.fuelCurrent = 10;
+			Do("wait 11");
 			Assert.Equal(10 + 2 * 16, Stats.fuelCurrent);
 			Assert.Equal(1, Wood());
 			Assert.Equal(8, Stats.fuelPerHour);
