@@ -237,6 +237,7 @@ public class CQuestDataBase : MonoBehaviour {
                     b.info = info;
                     b.infoText = questsDone[i].description;
                     b.SetName(questsDone[i].name);
+                    b.quest = questsDone[i];
                     b.timeText.text = string.Empty;
                 }
             }
@@ -384,10 +385,10 @@ public class CQuestDataBase : MonoBehaviour {
     }
 
     /// <summary>
-    /// An id that is not active leaves the previous selection unchanged.
+    /// Active and done quests can be selected. An unknown id leaves the previous selection unchanged.
     /// </summary>
     public void SelectQuest(int id) {
-        foreach (CQuest q in questsActive) {
+        foreach (CQuest q in questsActive.Concat(questsDone)) {
             if (q.id == id)
                 selectedQuest = q;
         }

@@ -576,7 +576,7 @@ public class CQuestDialogueDataBase : MonoBehaviour {
 					if (parameters.Length > 1) {
 						int parameter = 0;
 						if (int.TryParse(parameters[1], out parameter)) {
-							BIItem item = gameManager.objectsCollection.GetItemById(parameter);
+							BIItem item = new BIItem(gameManager.objectsCollection.GetItemById(parameter));
 							// Count defaults to 1. A count that fails to parse becomes 0, since
 							// TryParse sets its out value to 0 on failure.
 							int count = 1;
@@ -584,8 +584,8 @@ public class CQuestDialogueDataBase : MonoBehaviour {
 								int.TryParse(parameters[2], out count);
 							}
 
-							// Count and full durability are set on the item returned by
-							// GetItemById before it is added.
+							// Count and full durability are set on a copy, so the catalogue
+							// entry stays as it is.
 							item.count = count;
 							item.durabilityCurrent = item.durability;
 							gameManager.playerInventory.Additem(item);

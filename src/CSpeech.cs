@@ -90,7 +90,7 @@ public class CSpeech : MonoBehaviour
         if (lookAtCam)
         {
             Quaternion rotation = Quaternion.LookRotation(
-                gameManager.playerCamera.transform.position + gameManager.playerCamera.transform.rotation * Vector3.forward,
+                gameManager.playerCamera.transform.rotation * Vector3.forward,
                 gameManager.playerCamera.transform.rotation * Vector3.up);
             rotation.x = 0;
             rotation.z = 0;

@@ -28,21 +28,21 @@ public class CWorldObjectActivate : MonoBehaviour
         if (worldObject)
         {
             // Without the quest option, visibility follows the linked world object's
-            // boolVarible01.
+            // boolVarible01. The target is shown or hidden, or this object when there is none,
+            // so the trigger stays to check again.
             if (!isActivateOnQuestComplete)
             {
-                gameObject.SetActive(worldObject.parameters.boolVarible01);
+                (objectToActivate ? objectToActivate : gameObject).SetActive(worldObject.parameters.boolVarible01);
             }
             else
             {
-                gameObject.SetActive(CGameManager.manager.questDataBase.IsQuestDone(questID));
+                (objectToActivate ? objectToActivate : gameObject).SetActive(CGameManager.manager.questDataBase.IsQuestDone(questID));
             }
 
         }
         else if (objectToActivate)
         {
-            // objectToActivate is used only when no world object is linked and the quest option is
-            // on. Otherwise nothing changes.
+            // With no world object linked, only the quest option changes objectToActivate.
             if(isActivateOnQuestComplete)
             {
                 objectToActivate.SetActive(CGameManager.manager.questDataBase.IsQuestDone(questID));

@@ -200,7 +200,7 @@ namespace Start
 			// The medic's key: picking it up completes quest 18.
 			GameObject key = Root("OldKey", typeof(BoxCollider), typeof(CPickableItem), typeof(CQuestItem));
 			(key.tag, key.layer) = ("PickableItem", 9);
-			key.transform.position = new Vector3(70, 0, 64);
+			key.transform.position = new Vector3(65, 0, 69);
 			key.GetComponent<CPickableItem>().itemId = 500;
 			key.GetComponent<CPickableItem>().itemCount = 1;
 			(key.GetComponent<CQuestItem>().questID, key.GetComponent<CQuestItem>().actionType) = (18, ECQuestItemType.complete);
@@ -217,6 +217,10 @@ namespace Start
 			CQuestItemObjectActivator qa = mast.GetComponent<CQuestItemObjectActivator>();
 			qa.objectToActivate = light.GetComponent<CWorldObjectBase>();
 			qa.itemToActivate = new BIItem { id = 501, count = 1 };
+			// Past the mast, its signal shows while the mast's light is on.
+			CWorldObjectActivate signal = Zone("MastSignal", new Vector3(80, 0, 64), 2, typeof(CWorldObjectActivate)).GetComponent<CWorldObjectActivate>();
+			signal.worldObject = qa.objectToActivate;
+			signal.objectToActivate = Child(signal.gameObject, "Signal");
 			// The bunker hatch: its light comes on and the dark goes 1 s after the player steps on it.
 			GameObject hatch = Zone("BunkerHatch", new Vector3(64, 0, 56), 2, typeof(CTriggerObjectActivator));
 			CTriggerObjectActivator ta = hatch.GetComponent<CTriggerObjectActivator>();
@@ -271,7 +275,7 @@ namespace Start
 		{
 			GameObject z = Root(name, typeof(BoxCollider));
 			foreach (Type t in types)
-				Serialized(z.AddComponent(t));
+				z.AddComponent(t);
 			z.transform.position = at;
 			BoxCollider box = z.GetComponent<BoxCollider>();
 			(box.isTrigger, box.size) = (true, new Vector3(2 * r, 4, 2 * r));
