@@ -91,7 +91,7 @@ namespace Start
 			info.SetActive(false);
 			gm.uiShowQuestOnMapButtonObject = Button(journal, "ShowOnMap", qdb.ShowSelectedQuestOnMap);
 			gm.uiShowQuestOnMapButtonObject.SetActive(false);
-			Button(journal, "Close", inv.CloseQuests);
+			Button(journal, "Close", canvas.GetComponent<CanvasPlayerManager>().CloseInventory);
 			GameObject row = Engine.Prefab("QuestButton", typeof(RectTransform), typeof(Image), typeof(Button), typeof(CUIQuestButton));
 			CUIQuestButton qb = row.GetComponent<CUIQuestButton>();
 			qb.nameText = Text(row, "Name");
@@ -102,12 +102,6 @@ namespace Start
 			qb.unlockedImage.SetActive(false);
 			row.GetComponent<Button>().onClick.AddListener(qb.ShowInfo);
 			qdb.prefabQuestItemButton = row;
-			if (gm.unseenUpdatesQuests == null)
-			{
-				GameObject badge = UI(controls, "QuestsBadge", typeof(CButtonUnseenUpdateManager));
-				gm.unseenUpdatesQuests = badge.GetComponent<CButtonUnseenUpdateManager>();
-				gm.unseenUpdatesQuests.text = Text(badge, "Count");
-			}
 
 			// The NPC dialogue panel: name, typed story, and six options in the answers container.
 			GameObject dlg = gm.uiQuestDialogue = UI(canvas, "QuestDialogue", typeof(Animator));
@@ -144,8 +138,9 @@ namespace Start
 				inv.uiBuilding.SetActive(false);
 			}
 
-			// The player's speech bubble.
-			gm.speechPlayer = Bubble(player);
+			// The player's speech bubble (when the survival part has not put one on the canvas).
+			if (gm.speechPlayer == null)
+				gm.speechPlayer = Bubble(player);
 
 			// The scientist: click within 5 u to talk; his marker, bubble, a zone where he calls out, his territory.
 			scientist = Root("Scientist", typeof(BoxCollider), typeof(CWorldObjectBase), typeof(CQuestDialogueDataBase), typeof(CQuestDialogueTrigger));
@@ -243,10 +238,6 @@ namespace Start
 			new BIItemCollectionTranslationsSet { id = id, translations = new[] {
 				new TextAutoTranslateParameters { languageTag = TextAutoTranslateLanguageTag.EN, name = en, description = enDesc },
 				new TextAutoTranslateParameters { languageTag = TextAutoTranslateLanguageTag.RU, name = ru, description = ruDesc } } };
-
-		static TextAutoTranslatePair[] Pairs(string en, string ru) => new[] {
-			new TextAutoTranslatePair { languageTag = TextAutoTranslateLanguageTag.EN, text = en },
-			new TextAutoTranslatePair { languageTag = TextAutoTranslateLanguageTag.RU, text = ru } };
 
 		static TextAutoTranslate Translated(GameObject parent, string name, string en, string ru)
 		{
