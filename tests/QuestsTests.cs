@@ -81,6 +81,7 @@ namespace Tests
 			Give(2, 4);
 			Give(3, 3);
 			int xp = CGameManager.manager.playerStats.parameters.experience;
+			int berriesInCatalogue = CGameManager.manager.objectsCollection.GetItemById(10).count;
 			Talk();
 			Opt(2);
 			Assert.StartsWith("Perfect", Txt(Dlg + "/Story"));
@@ -94,7 +95,13 @@ namespace Tests
 			Assert.Contains("sound: event:/UI/QuestDone", output);
 			Assert.Equal(xp + 50, CGameManager.manager.playerStats.parameters.experience);
 			Assert.Equal(3, Count(10));
+			Assert.Equal(berriesInCatalogue, CGameManager.manager.objectsCollection.GetItemById(10).count);
 			Assert.True(Qdb.IsQuestDone(12) && !Qdb.IsQuestActive(12));
+			// The scientist has moved on to the next part of his story.
+			Do("wait 1");
+			Talk();
+			Assert.StartsWith("Thanks again for the samples", Txt(Dlg + "/Story"));
+			Opt(4);
 
 			// The journal: no active quest left; the completed tab lists it and its row shows its text.
 			Do("click CanvasPlayer/QuestsButton", "wait 0.5");
@@ -103,13 +110,101 @@ namespace Tests
 			Assert.Equal(new[] { "Samples for the scientist" }, Rows());
 			Do("click CanvasPlayer/Quests/Table/QuestButton(Clone)", "wait 0.1");
 			Assert.StartsWith("The scientist needs 5 wood", Txt("CanvasPlayer/Quests/Info/Text"));
-			Do("click CanvasPlayer/Quests/Close", "wait 2");
-
-			// The scientist has moved on to the next part of his story.
-			Talk();
-			Assert.StartsWith("Thanks again for the samples", Txt(Dlg + "/Story"));
+			Do("click CanvasPlayer/Quests/ShowOnMap", "wait 0.1");
+			Assert.True(Shown("CanvasPlayer/Map"));
 		}
 
 		string[] Rows() => Find("CanvasPlayer/Quests/Table").GetComponentsInChildren<CUIQuestButton>().Select(b => b.nameText.text).ToArray();
+
+		[Fact]
+		public void KillsPlacementsAndRepeatsAdvanceTheirQuests()
+		{
+			Load(WorldScene.Name);
+			foreach (int id in new[] { 20, 21, 22, 23 })
+				Qdb.AddQuest(id, false);
+			// What a zombie's death, a horde's end and a placed building report.
+			Qdb.InformKillZombie();
+			Qdb.InformKillZombie();
+			Qdb.InformItemPlaced(300);
+			Do("click CanvasPlayer/QuestsButton", "wait 0.5");
+			Assert.Equal(new[] { "Bunker defence", "Zombie hunter", "Fortify", "Daily berries" }, Rows());
+			Find("CanvasPlayer/Quests/Table").GetComponentsInChildren<CUIQuestButton>()[1].GetComponent<Button>().onClick.Invoke();
+			Assert.EndsWith("Zombies left: 1", Txt("CanvasPlayer/Quests/Info/Text"));
+			Qdb.InformKillZombie();
+			Assert.True(Qdb.IsQuestComplete(21));
+			Assert.True(Qdb.IsQuestActive(22));
+			Qdb.InformItemPlaced(300);
+			Qdb.InformKill(101);
+			Assert.True(Qdb.IsQuestActive(20));
+			Qdb.InformKill(1001);
+			Assert.True(Qdb.IsQuestDone(22) && Qdb.IsQuestDone(20));
+
+			Give(10, 3);
+			Assert.True(Qdb.IsQuestComplete(23));
+			Assert.Equal(0, Count(10));
+			Qdb.QuestComplete(23);
+			Assert.Equal("Daily quest completed", Txt("CanvasPlayer/QuestCompleted/Header"));
+			Do("click CanvasPlayer/Quests/RepeatableTab", "wait 0.1");
+			Assert.Equal(new[] { "Daily berries" }, Rows());
+			Assert.Equal("24 h.", Txt("CanvasPlayer/Quests/Table/QuestButton(Clone)/Time"));
+			Assert.True(Shown("CanvasPlayer/Quests/Table/QuestButton(Clone)/Locked"));
+			Assert.False(Qdb.CheckIfCompletedQuestTimePassedDay(23));
+		}
+
+		[Fact]
+		public void ExchangeTradesOnlyWithTheItems()
+		{
+			Load(WorldScene.Name);
+			Walk(3.2f);
+			Talk();
+			Opt(3);
+			Assert.StartsWith("I can give you an iron ingot", Txt(Dlg + "/Story"));
+			Opt(1);
+			Assert.StartsWith("You have no iron ore", Txt(Dlg + "/Story"));
+			Assert.Equal(0, Count(5));
+			Opt(1);
+			Give(4, 3);
+			Opt(3);
+			Opt(1);
+			Assert.StartsWith("Here is your ingot", Txt(Dlg + "/Story"));
+			Assert.Equal(0, Count(4));
+			Assert.Equal(1, Count(5));
+		}
+
+		[Fact]
+		public void ZonesTerritoryAndTutorial()
+		{
+			Load(WorldScene.Name);
+			Animator tutorial = Find("CanvasPlayer/Tutorial").GetComponent<Animator>();
+			Assert.False(Shown("CanvasPlayer/Tutorial/Skip"));
+			Do("wait 1");
+			Assert.Equal("Movement", tutorial.Triggers.Last());
+			Walk(1.2f);
+			Do("wait 1");
+			Assert.Equal(new[] { "Movement", "None", "PickUp" }, tutorial.Triggers);
+			Do("button Interact", "wait 1.5"); // the medic's key lies beside the path
+			Assert.Equal("None", tutorial.Triggers.Last());
+			Assert.True(Qdb.IsQuestDone(18));
+
+			Walk(0.6f);
+			Do("wait 1");
+			Assert.Equal("Attack", tutorial.Triggers.Last());
+			Assert.Equal("Over here, survivor!", Txt("Scientist/Speech/Bubble/Text"));
+			// A full swing of the axe in hand.
+			CGameManager.manager.playerInventory.inventoryQuickbar.PutItem(new BIItem(CGameManager.manager.objectsCollection.GetItemById(200)) { count = 1 }, 0);
+			Do("key Alpha1", "wait 0.2", "hold Mouse0", "wait 2", "release Mouse0", "wait 1");
+			Assert.Equal("None", tutorial.Triggers.Last());
+			Assert.False(Shown("CanvasPlayer/Tutorial"));
+			Assert.Equal(1, PlayerPrefsX.GetInt("TutorialDone", 0));
+
+			Walk(2f);
+			Assert.True(Shown("CanvasPlayer/Territory"));
+			Assert.Equal("The Greenhouse", Txt("CanvasPlayer/Territory/Text"));
+
+			Load(WorldScene.Name);
+			Assert.True(Shown("CanvasPlayer/Tutorial/Skip"));
+			Do("axis Horizontal -1", "wait 2.2", "axis Horizontal 0", "wait 0.3");
+			Assert.Equal("Something moved in the bushes...", Txt("CanvasPlayer/PlayerSpeech/Bubble/Text"));
+		}
 	}
 }

@@ -188,6 +188,14 @@ namespace Start
 			gm.playerInteraction.eventMovementStarted.AddListener(tutorial.MovementStarted);
 			gm.playerInteraction.eventPickUpedStarted.AddListener(tutorial.PickUped);
 			gm.playerInteraction.eventFullMeleeAttackStarted.AddListener(tutorial.FullMeleeAttackStarted);
+			if (gm.playerInteraction.AttackArrowObject == null)
+			{
+				// The charge arrow of the attack step (when the combat part has not laid one out).
+				GameObject arrow = Child(player, "AttackArrow", typeof(MeshRenderer), typeof(ArrowGrower));
+				ArrowGrower g = gm.playerInteraction.AttackArrowObject = arrow.GetComponent<ArrowGrower>();
+				(g.growRenderer, g.growScaleFrom, g.growScaleTo, g.growSpeed) = (arrow.GetComponent<MeshRenderer>(), 0.5f, 2f, 2f);
+				arrow.SetActive(false);
+			}
 			TutorialStep("TutorialMoveTrigger", new Vector3(64, 0, 64), tutorial.TutorialMovement);
 			TutorialStep("TutorialPickUpTrigger", new Vector3(64, 0, 68), tutorial.TutorialPickUp);
 			TutorialStep("TutorialAttackTrigger", new Vector3(64, 0, 71), tutorial.TutorialAttack);
