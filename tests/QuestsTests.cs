@@ -206,5 +206,39 @@ namespace Tests
 			Do("axis Horizontal -1", "wait 2.2", "axis Horizontal 0", "wait 0.3");
 			Assert.Equal("Something moved in the bushes...", Txt("CanvasPlayer/PlayerSpeech/Bubble/Text"));
 		}
+
+		[Fact]
+		public void WorldTriggersSwitchTheirTargets()
+		{
+			Load(WorldScene.Name);
+			Assert.True(Shown("MastSignal"));
+			Assert.False(Shown("MastSignal/Signal"));
+			Do("axis Horizontal 1", "wait 1.5", "axis Horizontal 0", "wait 0.3");
+			Assert.False(Shown("RadioMast/MastLight")); // no radio part yet
+
+			Give(501, 1);
+			Do("axis Horizontal -1", "wait 1", "axis Horizontal 1", "wait 3", "axis Horizontal 0", "wait 0.3");
+			Assert.True(Shown("RadioMast/MastLight"));
+			Assert.True(Shown("MastSignal/Signal"));
+
+			// The bunker hatch switches its lights a second after the player steps on it.
+			Do("axis Horizontal -1", "wait 3.5", "axis Horizontal 0", "axis Vertical -1", "wait 1.5", "axis Vertical 0");
+			Assert.False(Shown("BunkerHatch/BunkerLight"));
+			Do("wait 1.2");
+			Assert.True(Shown("BunkerHatch/BunkerLight"));
+			Assert.False(Shown("BunkerHatch/BunkerDark"));
+		}
+
+		[Fact]
+		public void NpcBubbleFacesTheWayTheCameraLooks()
+		{
+			Load(WorldScene.Name);
+			Walk(2f);
+			Assert.True(Shown("Scientist/Speech/Bubble"));
+			// The bubble is turned about Y only: its yaw is the camera's, wherever the camera stands.
+			Quaternion q = Find("Scientist/Speech").transform.rotation;
+			Vector3 cam = Camera.main.transform.forward;
+			Assert.Equal(System.Math.Atan2(cam.x, cam.z), 2 * System.Math.Atan2(q.y, q.w), 2);
+		}
 	}
 }
