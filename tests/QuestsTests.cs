@@ -81,6 +81,7 @@ namespace Tests
 			Give(2, 4);
 			Give(3, 3);
 			int xp = CGameManager.manager.playerStats.parameters.experience;
+			float fuel = CGameManager.manager.playerStats.fuelCurrent;
 			int berriesInCatalogue = CGameManager.manager.objectsCollection.GetItemById(10).count;
 			Talk();
 			Opt(2);
@@ -95,13 +96,15 @@ namespace Tests
 			Assert.Contains("sound: event:/UI/QuestDone", output);
 			Assert.Equal(xp + 50, CGameManager.manager.playerStats.parameters.experience);
 			Assert.Equal(3, Count(10));
+			Assert.Equal(fuel + 5, CGameManager.manager.playerStats.fuelCurrent);
+			Assert.True(Shown("Seedlings"));
 			Assert.Equal(berriesInCatalogue, CGameManager.manager.objectsCollection.GetItemById(10).count);
 			Assert.True(Qdb.IsQuestDone(12) && !Qdb.IsQuestActive(12));
 			// The scientist has moved on to the next part of his story.
 			Do("wait 1");
 			Talk();
 			Assert.StartsWith("Thanks again for the samples", Txt(Dlg + "/Story"));
-			Opt(4);
+			Opt(5);
 
 			// The journal: no active quest left; the completed tab lists it and its row shows its text.
 			Do("click CanvasPlayer/QuestsButton", "wait 0.5");
@@ -169,6 +172,8 @@ namespace Tests
 			Assert.StartsWith("Here is your ingot", Txt(Dlg + "/Story"));
 			Assert.Equal(0, Count(4));
 			Assert.Equal(1, Count(5));
+			Opt(1); // the trade is locked for the rest of this talk
+			Assert.Equal(new[] { "Can I help you?", "Goodbye." }, Options());
 		}
 
 		[Fact]
@@ -239,6 +244,20 @@ namespace Tests
 			Quaternion q = Find("Scientist/Speech").transform.rotation;
 			Vector3 cam = Camera.main.transform.forward;
 			Assert.Equal(System.Math.Atan2(cam.x, cam.z), 2 * System.Math.Atan2(q.y, q.w), 2);
+		}
+
+		[Fact]
+		public void RussianDialogueAndQuestNames()
+		{
+			PlayerPrefsX.SetString(LocalizationManager.LANG_KEY, "RU");
+			Load(WorldScene.Name);
+			Walk(3.2f);
+			Talk();
+			Assert.Equal("Учёный", Txt(Dlg + "/Name"));
+			Assert.StartsWith("Приветствую, выживший!", Txt(Dlg + "/Story"));
+			Opt(1);
+			Opt(1);
+			Assert.Equal("Образцы для учёного", Txt("CanvasPlayer/NewQuest/Name"));
 		}
 	}
 }

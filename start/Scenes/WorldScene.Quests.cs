@@ -159,6 +159,11 @@ namespace Start
 			(sm.questDailyQuestion, sm.questDailyAttention, sm.questDailyWait, sm.questUniqueQuestion) = (Mat("DailyQuestion"), Mat("DailyAttention"), Mat("DailyWait"), Mat("UniqueQuestion"));
 			(sm.questUniqueAttention, sm.questGrayedQuestion, sm.questSpeech, sm.questTrade) = (Mat("UniqueAttention"), Mat("Grayed"), Mat("Speech"), Mat("Trade"));
 			CSpeech npcBubble = Bubble(scientist);
+			// His seedlings come out when the samples are brought (showObject:1).
+			GameObject seedlings = Root("Seedlings", typeof(CWorldObjectBase));
+			seedlings.transform.position = new Vector3(62, 0, 82);
+			seedlings.SetActive(false);
+			sd.questObjects = new List<CQuestDialogueInteractiveObject> { new CQuestDialogueInteractiveObject { objectID = 1, description = "Seedlings", worldObject = seedlings } };
 			if (levelBase != null)
 				levelBase.scientistNearPlantsQuest = sd;
 
