@@ -46,6 +46,7 @@ namespace Tests
 			Walk(3.2f);
 			Talk();
 			Assert.Equal("Scientist", Txt(Dlg + "/Name"));
+			Assert.Equal("MarkerUniqueAttention", Find("Scientist/Marker").GetComponent<Renderer>().sharedMaterial.name);
 			Assert.StartsWith("Greetings, survivor!", Txt(Dlg + "/Story"));
 			Assert.Equal(new[] { "Can I help you?", "Can we trade?", "Goodbye." }, Options());
 			Opt(1);
@@ -104,6 +105,7 @@ namespace Tests
 			Do("wait 1");
 			Talk();
 			Assert.StartsWith("Thanks again for the samples", Txt(Dlg + "/Story"));
+			Assert.Equal("MarkerDailyQuestion", Find("Scientist/Marker").GetComponent<Renderer>().sharedMaterial.name);
 			Opt(5);
 
 			// The journal: no active quest left; the completed tab lists it and its row shows its text.
