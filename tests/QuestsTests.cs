@@ -261,5 +261,20 @@ namespace Tests
 			Opt(1);
 			Assert.Equal("Образцы для учёного", Txt("CanvasPlayer/NewQuest/Name"));
 		}
+
+		[Fact]
+		public void QuestProgressIsSavedWithTheGame()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Qdb.AddQuest(21, false);
+			Qdb.InformKillZombie();
+			Qdb.QuestComplete(12); // its autosave keeps the kill too
+			Do("click CanvasPlayer/Controls/SaveAndMenuButton", "wait 0.1", "click CanvasMenu/Continue", "wait 0.1");
+			Do("click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Assert.True(Qdb.IsQuestDone(12));
+			Assert.True(Qdb.IsQuestActive(21));
+			Assert.Equal(2, Qdb.questsActive.Find(q => q.id == 21).killedCounter);
+		}
 	}
 }
