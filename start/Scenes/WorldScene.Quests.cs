@@ -206,7 +206,7 @@ namespace Start
 			TutorialStep("TutorialAttackTrigger", new Vector3(64, 0, 71), tutorial.TutorialAttack);
 
 			// The medic's key: picking it up completes quest 18.
-			GameObject key = Root("OldKey", typeof(BoxCollider), typeof(CPickableItem), typeof(CQuestItem));
+			GameObject key = Child(Root("MedicsCamp"), "OldKey", typeof(BoxCollider), typeof(CPickableItem), typeof(CQuestItem));
 			(key.tag, key.layer) = ("PickableItem", 9);
 			key.transform.position = new Vector3(61, 0, 68);
 			key.GetComponent<CPickableItem>().itemId = 500;
