@@ -211,7 +211,7 @@ namespace Tests
 			Load(WorldScene.Name);
 			Assert.True(Shown("CanvasPlayer/Tutorial/Skip"));
 			Do("axis Horizontal -1", "wait 2.2", "axis Horizontal 0", "wait 0.3");
-			Assert.Equal("Something moved in the bushes...", Txt("CanvasPlayer/PlayerSpeech/Bubble/Text"));
+			Assert.Equal("Something moved in the bushes...", CGameManager.manager.speechPlayer.speechText.text);
 		}
 
 		[Fact]
