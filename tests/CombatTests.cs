@@ -47,7 +47,7 @@ namespace Tests
 		[Fact]
 		public void AnAxeChopsTheTreeAChunkAHitAndTheStumpRegrows()
 		{
-			StandAt(64, 64, true);
+			StandAt(72, 64, true);
 			Hold(200);
 			StandAt(64, 56);
 			CGatherableObject tree = World<CGatherableObject>("Tree");
@@ -77,7 +77,7 @@ namespace Tests
 		[Fact]
 		public void TheWrongToolDoesATenthAndTheRockDropsItsLootWhenBroken()
 		{
-			StandAt(64, 64, true);
+			StandAt(72, 64, true);
 			StandAt(57.5f, 59.5f, true);
 			CGatherableObject rock = World<CGatherableObject>("Rock");
 			StandAt(58, 56);
@@ -152,7 +152,7 @@ namespace Tests
 		[Fact]
 		public void AWornOutWeaponBreaksWithThePlayersRemark()
 		{
-			StandAt(64, 64, true);
+			StandAt(72, 64, true);
 			Hold(200);
 			BIItem axe = InHands;
 			axe.durabilityCurrent = 10f;
@@ -168,7 +168,7 @@ namespace Tests
 		[Fact]
 		public void ACrouchedHitOnAnUnwaryCreatureDoesFourTimesTheDamage()
 		{
-			StandAt(64, 64, true);
+			StandAt(72, 64, true);
 			Hold(200);
 			CAIPigeon pigeon = World<CAIPigeon>("Pigeon");
 			StandAt(76, 60);
