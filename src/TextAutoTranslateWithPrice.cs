@@ -9,6 +9,13 @@ public class TextAutoTranslateWithPrice : TextAutoTranslate
 	public int priceItemID; // id предмета цена которого будет отслеживаться
 	public CUIStore store; // ссылка на объект, который будет отслеживать цену
 
+	// The inherited Start writes the translation over the price, so the price is written again after it.
+	new void Start()
+	{
+		base.Start();
+		OnEnable();
+	}
+
 	private void OnEnable()
 	{
 		// Each time the object is enabled, the store price replaces the text in the first assigned

@@ -26,6 +26,8 @@ namespace Start
 			CMainMenu menu = mm.GetComponent<CMainMenu>();
 			CSavesManager saves = menu.savesManager = mm.GetComponent<CSavesManager>();
 			menu.purchaser = mm.GetComponent<Purchaser>();
+			menu.purchaser.products = WorldScene.Products();
+			WorldScene.MenuCatalogue(b);
 			BITemContainer pets = menu.purchaser.petsContainer = SceneBuilder.Child(mm, "PetsContainer", typeof(BITemContainer)).GetComponent<BITemContainer>();
 			pets.DefaultContentIDs = new BIITemShort[10];
 			for (int i = 0; i < pets.DefaultContentIDs.Length; i++)
