@@ -32,6 +32,7 @@ namespace Start
 			pets.DefaultContentIDs = new BIITemShort[10];
 			for (int i = 0; i < pets.DefaultContentIDs.Length; i++)
 				pets.DefaultContentIDs[i] = new BIITemShort();
+			pets.noReload = true;   // Purchaser.Start restores the owned pets and recipes; the container's Start must not empty it
 			menu.FMODEvent_click = "event:/UI/Click";
 			menu.worldNames = System.Array.ConvertAll(WorldScene.Worlds, w => w.name);
 			GameObject slots = saves.savesMenu = SceneBuilder.UI(mm, "SavesMenu");
