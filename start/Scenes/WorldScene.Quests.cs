@@ -208,7 +208,7 @@ namespace Start
 			// The medic's key: picking it up completes quest 18.
 			GameObject key = Child(Root("MedicsCamp"), "OldKey", typeof(BoxCollider), typeof(CPickableItem), typeof(CQuestItem));
 			(key.tag, key.layer) = ("PickableItem", 9);
-			key.transform.position = new Vector3(61, 0, 68);
+			key.transform.position = new Vector3(63.5f, 0, 67.8f);
 			key.GetComponent<CPickableItem>().itemId = 500;
 			key.GetComponent<CPickableItem>().itemCount = 1;
 			(key.GetComponent<CQuestItem>().questID, key.GetComponent<CQuestItem>().actionType) = (18, ECQuestItemType.complete);
