@@ -105,7 +105,7 @@ public class CMapDrawer : MonoBehaviour
 
             if (translation != null)
             {
-                Text markerText = item.worldObject.GetComponentInChildren<Text>();
+                Text markerText = item.worldObject.GetComponentInChildren<Text>(true);
 
                 if (markerText)
                 {
@@ -281,7 +281,7 @@ public class CMapDrawer : MonoBehaviour
                 var g = Instantiate(markerTypes[i].prefab, rectUI.gameObject.transform);
                 var img = g.GetComponent<Image>();
 
-                Text markerText = g.GetComponentInChildren<Text>();
+                Text markerText = g.GetComponentInChildren<Text>(true);
                 if (markerText)
                 {
                     if (mName.Length == 0)
@@ -456,7 +456,7 @@ public class CMapDrawer : MonoBehaviour
             else
             {
                 markers.RemoveAt(i);
-                Destroy(mark.image);
+                Destroy(mark.worldObject);
             }
         }
 

@@ -56,6 +56,8 @@ namespace Start
 			Image image = go.GetComponent<Image>();
 			if (image != null && image.enabled && image.sprite != null)
 				parts.Add("sprite " + image.sprite.name);
+			if (image != null && image.enabled && image.material.mainTexture is Texture2D tex && tex != null)
+				parts.Add(Texture(tex));
 			Slider slider = go.GetComponent<Slider>();
 			if (slider != null)
 				parts.Add("value " + N(slider.value));
@@ -77,6 +79,18 @@ namespace Start
 					parts.Add("mesh " + filter.sharedMesh.vertexCount + " vertices, " + filter.sharedMesh.triangles.Length / 3 + " triangles");
 			}
 			return parts.Count == 0 ? "" : ": " + string.Join(", ", parts);
+		}
+
+		/// <summary>A drawn texture (the map): its size, how many pixels are fog (the map drawer's fog colour, up to
+		/// 0.05 lighter a channel) and how many are drawn.</summary>
+		static string Texture(Texture2D tex)
+		{
+			Color fog = CGameManager.manager != null && CGameManager.manager.mapDrawer != null ? CGameManager.manager.mapDrawer.fowColor : Color.black;
+			int fogged = 0;
+			foreach (Color c in tex.GetPixels())
+				if (c.r >= fog.r && c.r <= fog.r + 0.051f && c.g >= fog.g && c.g <= fog.g + 0.051f && c.b >= fog.b && c.b <= fog.b + 0.051f)
+					fogged++;
+			return "texture " + tex.width + "x" + tex.height + ", " + fogged + " fog, " + (tex.width * tex.height - fogged) + " drawn";
 		}
 	}
 }

@@ -58,10 +58,11 @@ namespace Start
 			GameObject oops = gm.uiOopsSavesAreDeleted;
 			Button(oops, "OK", () => oops.SetActive(false));
 			oops.SetActive(false);
-			GameObject map = UI(canvas, "Map", typeof(CMapDrawer));
+			GameObject map = UI(canvas, "Map");
 			gm.uiMap = map;
 			map.SetActive(false);
-			CMapDrawer drawer = gm.mapDrawer = map.GetComponent<CMapDrawer>();
+			// The drawer stays active while the map window is closed: its 0.05 s loop moves the screen-edge pointers.
+			CMapDrawer drawer = gm.mapDrawer = UI(canvas, "MapDrawer", typeof(CMapDrawer)).GetComponent<CMapDrawer>();
 			drawer.mapGraphicObject = UI(map, "MapGraphic", typeof(Image));
 			drawer.colors = new[] { new CmapDrawerColor { cellType = 1 }, new CmapDrawerColor { cellType = 2 } };
 
