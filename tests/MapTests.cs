@@ -94,7 +94,7 @@ namespace Tests
 		public void ShowOnMapFromTheJournalRevealsAndFocusesTheQuestsPlace()
 		{
 			World();
-			GameObject place = Find("GreenhousePlace");
+			GameObject place = Find("Worlds/WorldHome/GreenhousePlace");
 			Do("wait 0.1");
 			Assert.False(Markers("place").Single().activeSelf);
 			CGameManager.manager.questDataBase.AddQuest(12, false);
@@ -108,6 +108,19 @@ namespace Tests
 			Assert.Contains("Highlight", marker.GetComponent<Animator>().Triggers);
 			Assert.Equal(place.transform.position, Drawer.mapCustomQuestMarkerObject.transform.position);
 			Assert.True(Find("CanvasPlayer/QuestMarkerPointer").activeSelf);
+		}
+
+		[Fact]
+		public void ARevealedPlaceStaysOnTheMapInTheNextGame()
+		{
+			World();
+			CGameManager.manager.questDataBase.AddQuest(12);
+			Do("wait 0.1");
+			Assert.True(Markers("place").Single().activeSelf);
+			CGameManager.manager.world.SaveGame();
+			Do("wait 0.5");
+			World();
+			Assert.True(Markers("place").Single().activeSelf);
 		}
 
 		[Fact]

@@ -74,8 +74,8 @@ namespace Start
 			CSimpleMarkerPlacer you = player.AddComponent<CSimpleMarkerPlacer>();
 			(you.markerId, you.markerRevealId) = (1, 666);
 
-			// The scientist's greenhouse, revealed by quest 12 (markerToReveal 12).
-			GameObject greenhouse = Root("GreenhousePlace", typeof(CPersistentMarkerPlacer));
+			// The scientist's greenhouse, revealed by quest 12 (markerToReveal 12); the home world saves that it was.
+			GameObject greenhouse = Child(worldObject, "GreenhousePlace", typeof(CPersistentMarkerPlacer));
 			greenhouse.transform.position = new Vector3(70, 0, 84);
 			CPersistentMarkerPlacer gp = greenhouse.GetComponent<CPersistentMarkerPlacer>();
 			(gp.markerId, gp.markerRevealId) = (3, 12);
