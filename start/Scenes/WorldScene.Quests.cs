@@ -91,7 +91,7 @@ namespace Start
 			info.SetActive(false);
 			gm.uiShowQuestOnMapButtonObject = Button(journal, "ShowOnMap", qdb.ShowSelectedQuestOnMap);
 			gm.uiShowQuestOnMapButtonObject.SetActive(false);
-			Button(journal, "Close", inv.CloseQuests);
+			Button(journal, "Close", canvas.GetComponent<CanvasPlayerManager>().CloseInventory);
 			GameObject row = Engine.Prefab("QuestButton", typeof(RectTransform), typeof(Image), typeof(Button), typeof(CUIQuestButton));
 			CUIQuestButton qb = row.GetComponent<CUIQuestButton>();
 			qb.nameText = Text(row, "Name");
@@ -102,12 +102,6 @@ namespace Start
 			qb.unlockedImage.SetActive(false);
 			row.GetComponent<Button>().onClick.AddListener(qb.ShowInfo);
 			qdb.prefabQuestItemButton = row;
-			if (gm.unseenUpdatesQuests == null)
-			{
-				GameObject badge = UI(controls, "QuestsBadge", typeof(CButtonUnseenUpdateManager));
-				gm.unseenUpdatesQuests = badge.GetComponent<CButtonUnseenUpdateManager>();
-				gm.unseenUpdatesQuests.text = Text(badge, "Count");
-			}
 
 			// The NPC dialogue panel: name, typed story, and six options in the answers container.
 			GameObject dlg = gm.uiQuestDialogue = UI(canvas, "QuestDialogue", typeof(Animator));
@@ -144,8 +138,9 @@ namespace Start
 				inv.uiBuilding.SetActive(false);
 			}
 
-			// The player's speech bubble.
-			gm.speechPlayer = Bubble(player);
+			// The player's speech bubble (when the survival part has not put one on the canvas).
+			if (gm.speechPlayer == null)
+				gm.speechPlayer = Bubble(player);
 
 			// The scientist: click within 5 u to talk; his marker, bubble, a zone where he calls out, his territory.
 			scientist = Root("Scientist", typeof(BoxCollider), typeof(CWorldObjectBase), typeof(CQuestDialogueDataBase), typeof(CQuestDialogueTrigger));
@@ -164,6 +159,11 @@ namespace Start
 			(sm.questDailyQuestion, sm.questDailyAttention, sm.questDailyWait, sm.questUniqueQuestion) = (Mat("DailyQuestion"), Mat("DailyAttention"), Mat("DailyWait"), Mat("UniqueQuestion"));
 			(sm.questUniqueAttention, sm.questGrayedQuestion, sm.questSpeech, sm.questTrade) = (Mat("UniqueAttention"), Mat("Grayed"), Mat("Speech"), Mat("Trade"));
 			CSpeech npcBubble = Bubble(scientist);
+			// His seedlings come out when the samples are brought (showObject:1).
+			GameObject seedlings = Root("Seedlings", typeof(CWorldObjectBase));
+			seedlings.transform.position = new Vector3(62, 0, 82);
+			seedlings.SetActive(false);
+			sd.questObjects = new List<CQuestDialogueInteractiveObject> { new CQuestDialogueInteractiveObject { objectID = 1, description = "Seedlings", worldObject = seedlings } };
 			if (levelBase != null)
 				levelBase.scientistNearPlantsQuest = sd;
 
@@ -193,14 +193,22 @@ namespace Start
 			gm.playerInteraction.eventMovementStarted.AddListener(tutorial.MovementStarted);
 			gm.playerInteraction.eventPickUpedStarted.AddListener(tutorial.PickUped);
 			gm.playerInteraction.eventFullMeleeAttackStarted.AddListener(tutorial.FullMeleeAttackStarted);
+			if (gm.playerInteraction.AttackArrowObject == null)
+			{
+				// The charge arrow of the attack step (when the combat part has not laid one out).
+				GameObject arrow = Child(player, "AttackArrow", typeof(MeshRenderer), typeof(ArrowGrower));
+				ArrowGrower g = gm.playerInteraction.AttackArrowObject = arrow.GetComponent<ArrowGrower>();
+				(g.growRenderer, g.growScaleFrom, g.growScaleTo, g.growSpeed) = (arrow.GetComponent<MeshRenderer>(), 0.5f, 2f, 2f);
+				arrow.SetActive(false);
+			}
 			TutorialStep("TutorialMoveTrigger", new Vector3(64, 0, 64), tutorial.TutorialMovement);
 			TutorialStep("TutorialPickUpTrigger", new Vector3(64, 0, 68), tutorial.TutorialPickUp);
 			TutorialStep("TutorialAttackTrigger", new Vector3(64, 0, 71), tutorial.TutorialAttack);
 
 			// The medic's key: picking it up completes quest 18.
-			GameObject key = Root("OldKey", typeof(BoxCollider), typeof(CPickableItem), typeof(CQuestItem));
+			GameObject key = Child(Root("MedicsCamp"), "OldKey", typeof(BoxCollider), typeof(CPickableItem), typeof(CQuestItem));
 			(key.tag, key.layer) = ("PickableItem", 9);
-			key.transform.position = new Vector3(70, 0, 64);
+			key.transform.position = new Vector3(61, 0, 68);
 			key.GetComponent<CPickableItem>().itemId = 500;
 			key.GetComponent<CPickableItem>().itemCount = 1;
 			(key.GetComponent<CQuestItem>().questID, key.GetComponent<CQuestItem>().actionType) = (18, ECQuestItemType.complete);
@@ -217,6 +225,10 @@ namespace Start
 			CQuestItemObjectActivator qa = mast.GetComponent<CQuestItemObjectActivator>();
 			qa.objectToActivate = light.GetComponent<CWorldObjectBase>();
 			qa.itemToActivate = new BIItem { id = 501, count = 1 };
+			// Past the mast, its signal shows while the mast's light is on.
+			CWorldObjectActivate signal = Zone("MastSignal", new Vector3(80, 0, 64), 2, typeof(CWorldObjectActivate)).GetComponent<CWorldObjectActivate>();
+			signal.worldObject = qa.objectToActivate;
+			signal.objectToActivate = Child(signal.gameObject, "Signal");
 			// The bunker hatch: its light comes on and the dark goes 1 s after the player steps on it.
 			GameObject hatch = Zone("BunkerHatch", new Vector3(64, 0, 56), 2, typeof(CTriggerObjectActivator));
 			CTriggerObjectActivator ta = hatch.GetComponent<CTriggerObjectActivator>();
