@@ -83,7 +83,7 @@ namespace Tests
 			Assert.Equal(OnMap(target), Markers("custom").Single().GetComponent<RectTransform>().anchoredPosition);
 
 			Do("button Map", "wait 0.1");
-			GameObject pointer = Find("CanvasPlayer/CustomMarkerPointer");
+			GameObject pointer = Find("CanvasPlayer/MarkerPointer");
 			Assert.True(pointer.activeInHierarchy);
 			// To the east and a little north: the right edge, above the middle.
 			Assert.Equal(1904f, pointer.transform.position.x, 1);
@@ -128,7 +128,7 @@ namespace Tests
 		{
 			World();
 			GameObject horde = new GameObject("Horde", typeof(CSimpleMarkerPlacer));
-			horde.GetComponent<CSimpleMarkerPlacer>().markerId = 2;
+			horde.GetComponent<CSimpleMarkerPlacer>().markerId = WorldScene.HordeMarkerId;
 			Do("wait 0.1");
 			horde.GetComponent<CSimpleMarkerPlacer>().SetMarkerText("30");
 			GameObject marker = Markers("horde").Single();

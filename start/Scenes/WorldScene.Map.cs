@@ -53,22 +53,25 @@ namespace Start
 				MarkerType(0, "custom", "Marker", marker),
 				MarkerType(14, "quest", "Quest", marker),
 				MarkerType(1, "player", "You", marker),
-				MarkerType(2, "horde", "Horde", marker),
+				MarkerType(HordeMarkerId, "horde", "Horde", marker),
 				MarkerType(3, "place", "Place", marker) };
 			d.setsOfTranslations = new List<BIItemCollectionTranslationsSet> {
-				Tr(0, "Marker", "Метка"), Tr(14, "Quest", "Задание"), Tr(1, "You", "Вы"), Tr(2, "Horde", "Орда"), Tr(3, "Place", "Место") };
+				Tr(0, "Marker", "Метка"), Tr(14, "Quest", "Задание"), Tr(1, "You", "Вы"), Tr(HordeMarkerId, "Horde", "Орда"), Tr(3, "Place", "Место") };
 
-			// The custom and quest markers follow these world objects; their pointers sit at the screen edge.
-			d.mapCustomMarkerObject = Root("CustomMarker");
-			d.mapCustomQuestMarkerObject = Root("QuestMarker");
-			GameObject pointer = UI(canvas, "CustomMarkerPointer", typeof(Image));
-			d.mapMarkerImage = pointer.GetComponent<Image>();
+			// The custom and quest markers follow these world objects (the enemies part may have laid the custom one);
+			// their pointers sit at the screen edge.
+			if (d.mapCustomMarkerObject == null)
+				d.mapCustomMarkerObject = Child(worldObject, "CustomMarker");
+			d.mapCustomQuestMarkerObject = Child(worldObject, "QuestMarker");
+			if (d.mapMarkerImage == null)
+			{
+				d.mapMarkerImage = UI(canvas, "MarkerPointer", typeof(Image)).GetComponent<Image>();
+				d.mapMarkerImage.gameObject.SetActive(false);
+			}
 			d.mapMarkerImage.sprite = new Sprite { name = "pointer_custom" };
-			pointer.SetActive(false);
-			GameObject questPointer = UI(canvas, "QuestMarkerPointer", typeof(Image));
-			d.mapMarkerQuestImage = questPointer.GetComponent<Image>();
+			d.mapMarkerQuestImage = UI(canvas, "QuestMarkerPointer", typeof(Image)).GetComponent<Image>();
 			d.mapMarkerQuestImage.sprite = new Sprite { name = "pointer_quest" };
-			questPointer.SetActive(false);
+			d.mapMarkerQuestImage.gameObject.SetActive(false);
 
 			// The player's marker: the one the map focuses on when it opens.
 			CSimpleMarkerPlacer you = player.AddComponent<CSimpleMarkerPlacer>();
