@@ -88,6 +88,10 @@ namespace Tests
 			// To the east and a little north: the right edge, above the middle.
 			Assert.Equal(1904f, pointer.transform.position.x, 1);
 			Assert.InRange(pointer.transform.position.y, 900f, 1064f);
+
+			Do("button Map", "wait 0.1", "click CanvasPlayer/Map/RemoveMarker", "wait 0.1");
+			Assert.False(pointer.activeSelf);
+			Assert.Equal(Vector3.zero, Drawer.mapCustomMarkerObject.transform.position);
 		}
 
 		[Fact]

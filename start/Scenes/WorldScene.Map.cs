@@ -44,6 +44,7 @@ namespace Start
 			(click.reportObject, click.reportFunction) = (d.gameObject, "MoveCustomMarker");
 			Button(map, "ZoomIn", () => d.Scale(1f));
 			Button(map, "ZoomOut", () => d.Scale(0.5f));
+			Button(map, "RemoveMarker", d.HideCustomMarker);
 			Button(map, "Close", cpm.CloseMap);
 
 			// A marker: its icon, its name under it, an animator for "Highlight".
