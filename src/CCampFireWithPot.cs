@@ -80,8 +80,8 @@ public class CCampFireWithPot : CCampFire
 
 
     /// <summary>
-    /// Unlike the base class, this reloads at once with no random delay. Cooks are caught up from
-    /// lit time: 6 burns × 10 s / cookTimer 20 gives 3 cooks.
+    /// Unlike the base class, this reloads at once with no random delay. Cooks are caught up by the
+    /// burns themselves (BurnFuel calls Cook), as while lit.
     /// </summary>
     void OnEnable()
     {
@@ -93,11 +93,6 @@ public class CCampFireWithPot : CCampFire
         {
             if (BurnFuel())
                 burnedFuel++;
-        }
-        var needCooks = Mathf.RoundToInt((burnedFuel * fuelBurnTimer) / cookTimer);
-        for (var i = 0; i < needCooks; i++)
-        {
-            CookEvent();
         }
         AfterEnable();
 
@@ -230,8 +225,7 @@ public class CCampFireWithPot : CCampFire
 
                 var resultItem = new BIItem();
                 resultItem.CopyValuesFrom(currentRecipe.result);
-                // Food made while the fire runs starts at full durability. Catch-up cooks in
-                // CookEvent do not reset it.
+                // Food made while the fire runs starts at full durability.
                 resultItem.durabilityCurrent = resultItem.durability;
                 itemContainer.PutItem(resultItem);
 

@@ -52,8 +52,8 @@ public class CFurnace : CCampFire
 
 
     /// <summary>
-    /// Catch-up on enable, with no reload or delay: 4 burns × 5 s / cookTime 10 gives 2
-    /// conversions.
+    /// Catch-up on enable, with no reload or delay: each lit burn converts through Cook, as while
+    /// lit.
     /// </summary>
     void OnEnable()
     {
@@ -63,11 +63,6 @@ public class CFurnace : CCampFire
         {
             if (BurnFuel())
                 burnedFuel++;
-        }
-        var needCooks = Mathf.RoundToInt((burnedFuel * fuelBurnTimer) / cookTime);
-        for (var i = 0; i < needCooks; i++)
-        {
-            CookEvent();
         }
         AfterEnable();
     }

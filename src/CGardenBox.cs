@@ -347,8 +347,8 @@ public class CGardenBox : CChestContainer
 
     public void GardenTick()
     {
-        // Empty boxes do not advance the timer.
-        if (currentState == CGardenBoxStates.empty)
+        // Empty and rotten boxes do not advance the timer (nor use water).
+        if (currentState == CGardenBoxStates.empty || currentState == CGardenBoxStates.rotten)
         {
             return;
         }
@@ -560,6 +560,7 @@ public class CGardenBox : CChestContainer
                 {
                     SpawnPlantItem();
                     currentPlant.plantObject.SetActive(true);
+                    currentPlant.plantRenderer.materials[0].SetColor("_Color", plantHealthyColor);
 
                     currentState = CGardenBoxStates.ripe;
                 }

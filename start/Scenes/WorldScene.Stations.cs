@@ -42,14 +42,14 @@ namespace Start
 			CCampFire fire = Station<CCampFire>("Campfire", 68, 58, 6, (2, 3), (11, 2));
 			Fire(fire, 3f);
 
-			CCampFireWithPot pot = Station<CCampFireWithPot>("CampfirePot", 72, 58, 6, (2, 5), (11, 2));
+			CCampFireWithPot pot = Station<CCampFireWithPot>("CampfirePot", 72, 58, 6, (2, 5), (11, 4));
 			Fire(pot, 3f);
 			pot.cookTimer = 2;
 			pot.FMODEvent_cook = "event:/Env/Cook";
 			pot.recipeIngridients = new System.Collections.Generic.List<CPotRecipe> {
 				new CPotRecipe { recipeIngridients = new System.Collections.Generic.List<BIItem> { new BIItem { id = 11, count = 1 } }, result = new BIItem { id = 14, count = 1 } } };
 
-			CFurnace furnace = Station<CFurnace>("Furnace", 56, 58, 6, (2, 5), (4, 3));
+			CFurnace furnace = Station<CFurnace>("Furnace", 56, 58, 6, (2, 5), (4, 8));
 			Fire(furnace, 3f);
 			furnace.particlesSmoke = Child(furnace.gameObject, "Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 			furnace.cookPairs = new System.Collections.Generic.List<CFurnaceCookPair> { new CFurnaceCookPair { itemFromID = 4, itemFromCOUNT = 1, itemToID = 5, itemToCOUNT = 1 } };
