@@ -26,8 +26,8 @@ namespace Start
 				gm.mapDrawer.mapMarkerImage = Hidden(canvas, "MapMarker").AddComponent<Image>();
 
 			// The two world buttons every chest shares; the command is the object's name.
-			gm.openLockReporterButton = Reporter("openChest");
-			gm.pickLockReporterButton = Reporter("picklockChest");
+			gm.openLockReporterButton = gm.openLockReporterButton ?? Reporter("openChest");
+			gm.pickLockReporterButton = gm.pickLockReporterButton ?? Reporter("picklockChest");
 
 			LockPick(inv);
 
