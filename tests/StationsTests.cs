@@ -190,7 +190,7 @@ namespace Tests
 			Assert.Equal(1, Count(Box("GardenBox"), 28));
 			Assert.Equal(garden.plantRottenColor, garden.plants[0].plantRenderer.sharedMaterial.GetColor("_Color"));
 			// Taking the rotten crop out empties the box, which plants the next seed.
-			Walk(6, -4);
+			Walk(6, 8);
 			Do("click CanvasPlayer/openChest", "wait 0.2", "click CanvasPlayer/InventoryWindow/Panel/Storage/TakeAll", "wait 2");
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 28));
 			Assert.Equal(0, Count(Box("GardenBox"), 13));

@@ -64,7 +64,7 @@ namespace Start
 			net.fishSpawnRate = 3f;
 			net.fishEffect = Child(net.gameObject, "Splash", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
-			CGardenBox garden = Station<CGardenBox>("GardenBox", 60, 70, 6, (13, 2), (21, 4));
+			CGardenBox garden = Station<CGardenBox>("GardenBox", 72, 70, 6, (13, 2), (21, 4));
 			garden.stateChangeSpeed = garden.ripteStateChangeSpeed = 10f;
 			garden.FMODEvent_grow = "event:/Env/Grow";
 			garden.groundRenderer = Child(garden.gameObject, "Ground", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
