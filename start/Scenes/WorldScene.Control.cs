@@ -107,6 +107,8 @@ namespace Start
 			GameObject pets = Root("PetSystem", typeof(PetSystem));
 			petSystem = pets.GetComponent<PetSystem>();
 			petSystem.containerPets = Container(pets, "PetsContainer", 1);
+			// Its slot as the inspector holds it: the pets view wakes first (its window is on at load) and sizes its cells by it.
+			petSystem.containerPets.Content = new[] { new BIItem() };
 			petSystem.uiContainerPets = View(gm.uiPets, "PetsView", petSystem.containerPets);
 			Button(gm.uiPets, "Spawn", petSystem.SpawnPet);
 			GameObject call = petSystem.uiButtonPet = Button(canvas, "PetCall", petSystem.CallPet);
@@ -114,9 +116,10 @@ namespace Start
 			ZPlayerPet petCall = call.AddComponent<ZPlayerPet>();
 			petCall.petSystem = petSystem;
 			petCall.playerInventory = gm.playerInventory;
-			// The white wolf (item 601) comes out as a pet that follows its call, not as a pickup.
+			// The white wolf (item 601) and the tricky fox (602) come out as pets that follow their call, not as pickups.
 			GameObject wolf = Engine.Prefab("White wolf", typeof(NavMeshAgent), typeof(CAIPet));
 			Engine.RegisterResource("Items/World/Whitewolf", wolf);
+			Engine.RegisterResource("Items/World/Trickyfox", Engine.Prefab("Tricky fox", typeof(NavMeshAgent), typeof(CAIPet)));
 		}
 	}
 }

@@ -195,7 +195,9 @@ namespace Start
 			inv.uiLibrary = UI(panel, "Library");
 			if (inv.uiMap == null)
 				inv.uiMap = gm.uiMap;
-			gm.uiPets = gm.uiPets ?? Hidden(canvas, "Pets");
+			// The pets window is on at load, so its view wakes before PetSystem.Start rebuilds its cells; the level's start hides it.
+			gm.uiPets = gm.uiPets ?? UI(canvas, "Pets");
+			(island ? islandLevel.objectsToDeactivate : levelBase.objectsToDeactivate).Add(gm.uiPets);
 			gm.uiStore = gm.uiStore ?? Hidden(canvas, "Store");
 			gm.cameraClothesLight = gm.cameraClothesLight ?? Hidden(canvas, "ClothesLight");
 			if (gm.playerCameraBuild == null)
