@@ -62,11 +62,12 @@ namespace Tests
 				Do("button QuickBar1", "wait 0.6");
 			}
 			Hour(23);
+			// West of the stations' burning fires (their light would hide the player too); the zombie looks west across the run.
 			GameObject z = Object.Instantiate(Resources.Load<GameObject>("Enemies/Zombie"));
-			z.transform.position = new Vector3(64, 0, 40);
-			GM.playerObjectTransform.position = new Vector3(59, 0, 64);
-			Do("wait 0.5", "hold LeftShift", "axis Horizontal 1", "wait 1.2", "axis Horizontal 0", "release LeftShift", "wait 3");
-			Assert.Equal(!torch, z.transform.position.z > 41);
+			z.transform.SetPositionAndRotation(new Vector3(71, 0, 65), Quaternion.Euler(0, 270, 0));
+			GM.playerObjectTransform.position = new Vector3(47, 0, 60);
+			Do("wait 0.5", "hold LeftShift", "axis Vertical 1", "wait 1.2", "axis Vertical 0", "release LeftShift", "wait 3");
+			Assert.Equal(!torch, z.transform.position.x < 70);
 		}
 
 		[Fact]
@@ -158,7 +159,9 @@ namespace Tests
 				// The marker drifts toward the player; the map's custom marker follows it.
 				Assert.True(Vector3.Distance(horde.transform.position, At("Player")) < Vector3.Distance(from, At("Player")) || count > 4);
 				Assert.Equal(from, GM.mapDrawer.mapCustomMarkerObject.transform.position);
-				Do("wait " + (count == 4 ? 4 : count == 6 ? 9 : 14));
+				// Where the wave starts is random, so how long it drifts before it lands: wait until its zombies come.
+				for (int i = 0; i < 30 && !Engine.Roots.Any(r => r.name == "Zombie(Clone)"); i++)
+					Do("wait 1");
 				GameObject[] zombies = Engine.Roots.Where(r => r.name == "Zombie(Clone)").ToArray();
 				Assert.Equal(count, zombies.Length);
 				skin1 |= zombies.Any(z => z.transform.Find("Model/Skin1").gameObject.activeSelf);
