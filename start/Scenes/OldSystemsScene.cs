@@ -164,15 +164,6 @@ namespace Start
 
 		// ---- CPlayerMovement ----
 
-		static BITemContainer Container(GameObject parent, string name, int slots)
-		{
-			BITemContainer c = Child(parent, name, typeof(BITemContainer)).GetComponent<BITemContainer>();
-			c.DefaultContentIDs = new BIITemShort[slots];
-			for (int i = 0; i < slots; i++)
-				c.DefaultContentIDs[i] = new BIITemShort();
-			return c;
-		}
-
 		/// <summary>"CPlayer" (tag Player): the first controller on the player's inventory (backpack, quickbar and
 		/// tool bar), with QUEST_BASE, the ground, a tree ("CTree") beside it and the canvas "CanvasCPlayer" (backpack
 		/// cells, the pick button that shows when something is near, the move-speed button).</summary>

@@ -56,6 +56,23 @@ namespace Start
 			return go;
 		}
 
+		/// <summary>size empty item slots, as a container's inspector list holds them.</summary>
+		public static BIITemShort[] Slots(int size)
+		{
+			BIITemShort[] slots = new BIITemShort[size];
+			for (int i = 0; i < size; i++)
+				slots[i] = new BIITemShort();
+			return slots;
+		}
+
+		/// <summary>An item container of size empty slots.</summary>
+		public static BITemContainer Container(GameObject parent, string name, int size)
+		{
+			BITemContainer c = Child(parent, name, typeof(BITemContainer)).GetComponent<BITemContainer>();
+			c.DefaultContentIDs = Slots(size);
+			return c;
+		}
+
 		/// <summary>Switches the roots on in the order they were made. As in Unity's scene load, every root is active
 		/// before the first Awake runs (so Awake finds the others by name or tag): they wake together under a holder.</summary>
 		public void Activate()

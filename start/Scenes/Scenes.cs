@@ -28,10 +28,7 @@ namespace Start
 			menu.purchaser = mm.GetComponent<Purchaser>();
 			menu.purchaser.products = WorldScene.Products();
 			WorldScene.MenuCatalogue(b);
-			BITemContainer pets = menu.purchaser.petsContainer = SceneBuilder.Child(mm, "PetsContainer", typeof(BITemContainer)).GetComponent<BITemContainer>();
-			pets.DefaultContentIDs = new BIITemShort[10];
-			for (int i = 0; i < pets.DefaultContentIDs.Length; i++)
-				pets.DefaultContentIDs[i] = new BIITemShort();
+			BITemContainer pets = menu.purchaser.petsContainer = SceneBuilder.Container(mm, "PetsContainer", 10);
 			pets.noReload = true;   // Purchaser.Start restores the owned pets and recipes; the container's Start must not empty it
 			menu.FMODEvent_click = "event:/UI/Click";
 			menu.worldNames = System.Array.ConvertAll(WorldScene.Worlds, w => w.name);

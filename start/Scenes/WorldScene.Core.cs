@@ -181,16 +181,6 @@ namespace Start
 			levelBase.vehicles = vehicles;
 		}
 
-		/// <summary>A player container of size empty slots.</summary>
-		static BITemContainer Container(GameObject parent, string name, int size)
-		{
-			BITemContainer c = Child(parent, name, typeof(BITemContainer)).GetComponent<BITemContainer>();
-			c.DefaultContentIDs = new BIITemShort[size];
-			for (int i = 0; i < size; i++)
-				c.DefaultContentIDs[i] = new BIITemShort();
-			return c;
-		}
-
 		/// <summary>Sand (cell type 1) and grass (2); the sea is 0.</summary>
 		static CSurfaceMaterial[] Materials() => new[] {
 			new CSurfaceMaterial { materialColor = 1, colors = new[] { new Color(0.9f, 0.8f, 0.5f) } },

@@ -16,13 +16,6 @@ namespace Start
 		partial void Survival()
 		{
 			CPlayerStats ps = gm.playerStats;
-			BIITemShort[] Slots(int size)
-			{
-				BIITemShort[] slots = new BIITemShort[size];
-				for (int i = 0; i < size; i++)
-					slots[i] = new BIITemShort();
-				return slots;
-			}
 			ps.FMODEvent_player_damage = "event:/Player/Damage";
 			ps.FMODEvent_playerState = "event:/Player/State";
 			ps.FMODEvent_gameover = "event:/Player/GameOver";
