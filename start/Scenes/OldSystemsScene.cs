@@ -77,8 +77,18 @@ namespace Start
 			BIItemCollection c = Root("OBJECTS_COLLECTION", typeof(BIItemCollection)).GetComponent<BIItemCollection>();
 			c.pickableCollection = new[] { Item(WoodId, "Wood", EBIItemType.Resource, 20, wood) };
 
-			gm = Root("GAMEMANAGER", typeof(CGameManager));
-			gm.GetComponent<CGameManager>().objectsCollection = c;
+			gm = Root("GAMEMANAGER", typeof(CGameManager), typeof(BIItemCollectionTranslations));
+			CGameManager g = gm.GetComponent<CGameManager>();
+			g.objectsCollection = c;
+			// What a felled tree reads: the translations (its "exp." line), the main camera and the pop-up text prefab.
+			g.translations = gm.GetComponent<BIItemCollectionTranslations>();
+			WorldScene.FillTranslations(g.translations);
+			GameObject cam = Root("Main Camera", typeof(Camera));
+			cam.tag = "MainCamera";
+			cam.transform.position = CPlayerAt + new Vector3(0, 10, -10);
+			cam.transform.rotation = Quaternion.Euler(45, 0, 0);
+			if (Resources.Load<FloatingText>("PopupTextParent") == null)
+				WorldScene.PopupPrefab();
 		}
 
 		// ---- The first inventory ----
@@ -177,7 +187,7 @@ namespace Start
 			ground.GetComponent<BoxCollider>().size = new Vector3(50, 1, 50);
 
 			GameObject p = Root("CPlayer", typeof(Rigidbody), typeof(CapsuleCollider), typeof(ZPlayerInteraction), typeof(CPlayerInventory),
-				typeof(CPlayerMovement));
+				typeof(CPlayerMovement), typeof(CPlayerStats));
 			p.tag = "Player";
 			p.layer = LayerMask.NameToLayer("Player");
 			p.transform.position = CPlayerAt;
@@ -188,12 +198,21 @@ namespace Start
 			g.playerObject = p;
 			g.playerInteraction = p.GetComponent<ZPlayerInteraction>();
 			g.playerInventory = p.GetComponent<CPlayerInventory>();
+			g.playerStats = p.GetComponent<CPlayerStats>();
 
 			CPlayerMovement m = p.GetComponent<CPlayerMovement>();
-			m.graphicModel = Child(p, "Model");
+			m.graphicModel = Child(p, "Model", typeof(MeshRenderer));
 			m.animController = Anim(m.graphicModel, "Idle", "idle");
 
-			GameObject canvas = Root("CanvasCPlayer", typeof(RectTransform), typeof(Canvas));
+			GameObject canvas = g.canvasPlayer = Root("CanvasCPlayer", typeof(RectTransform), typeof(Canvas));
+			// The stats with their bars (experience from felled trees); no day and night here, so they don't run down.
+			CPlayerStats ps = g.playerStats;
+			ps.stopRecalc = true;
+			ps.playerModelRenderer = m.graphicModel.GetComponent<MeshRenderer>();
+			GameObject stats = UI(canvas, "Stats");
+			ps.uiHealthBarDamaged = (RectTransform)UI(stats, "HealthDamaged").transform; ps.uiHealthBar = (RectTransform)UI(stats, "Health").transform;
+			ps.uiFoodBar = (RectTransform)UI(stats, "Food").transform; ps.uiWaterBar = (RectTransform)UI(stats, "Water").transform;
+			ps.uiXPBar = (RectTransform)UI(stats, "XP").transform;
 			CPlayerInventory inv = p.GetComponent<CPlayerInventory>();
 			inv.inventoryBackpack = Container(p, "Backpack", 8);
 			inv.inventoryQuickbar = Container(p, "Quickbar", 4);

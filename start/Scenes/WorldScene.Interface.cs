@@ -109,7 +109,7 @@ namespace Start
 			EventSystemObject();
 		}
 
-		static void PopupPrefab()
+		public static void PopupPrefab()
 		{
 			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
 			GameObject popupText = UI(popup, "PopupText", typeof(Animator), typeof(TextMeshProUGUI));
