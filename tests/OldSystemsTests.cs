@@ -91,6 +91,22 @@ namespace Tests
 			Assert.Equal("1", Find("CanvasCPlayer/Backpack/Content/Cell(Clone)/Count").GetComponent<Text>().text);
 		}
 
+		[Fact]
+		public void BothTreesFallOnTheirLastChopWithStumpAndExperience()
+		{
+			// Three hits of CPlayer fell CTree: its stump shows and the experience pops up over the player.
+			Do("wait 0.5", "button Fire1", "wait 0.7", "button Fire1", "wait 0.7", "button Fire1", "wait 0.7");
+			Assert.True(Find("CTree/Model/Stump").activeSelf);
+			Assert.False(Find("CTree/Model/Full").activeSelf);
+			Assert.Equal("+ 10 exp.", Find("CanvasCPlayer/PopupTextParent(Clone)/PopupText").GetComponent<TMPro.TextMeshProUGUI>().text);
+			// The dalvinia player turns to its tree and fells it with three swings.
+			Do("axis Horizontal -1", "axis Vertical -1", "wait 0.05", "axis Horizontal 0", "axis Vertical 0",
+				"button AttackShort", "wait 0.6", "button AttackShort", "wait 0.6", "button AttackShort", "wait 0.6");
+			Assert.True(Find("Tree/Model/Stump").activeSelf);
+			Assert.Equal(1020, Find("CPlayer").GetComponent<CPlayerStats>().parameters.experience);
+			Assert.DoesNotContain(output, l => l.Contains("Exception"));
+		}
+
 		// ---- ZPlayerMovement ----
 
 		[Fact]
@@ -227,9 +243,15 @@ namespace Tests
 		{
 			Do("click CanvasQuests/TakeQuest", "wait 0.1");
 			Assert.Equal("quest 1 in progress", Find("CanvasQuests/QuestEvent").GetComponent<Text>().text);
+			// No wood in the backpack: refused.
 			Do("click CanvasQuests/HandInQuest", "wait 0.1");
+			Assert.Equal("quest 1 in progress", Find("CanvasQuests/QuestEvent").GetComponent<Text>().text);
+			Assert.False(Find("QUESTS").GetComponent<Player_Quests>().IsQuestComplete(1));
+			// CPlayer chops a piece of wood and picks it up; the hand-in takes it.
+			Do("wait 0.5", "button Fire1", "wait 1.2", "button PickItems", "wait 1.5", "click CanvasQuests/HandInQuest", "wait 0.1");
 			Assert.Equal("quest 1 done", Find("CanvasQuests/QuestEvent").GetComponent<Text>().text);
 			Assert.True(Find("QUESTS").GetComponent<Player_Quests>().IsQuestComplete(1));
+			Assert.Equal("", Find("CanvasCPlayer/Backpack/Content/Cell(Clone)/Count").GetComponent<Text>().text);
 		}
 
 		[Fact]

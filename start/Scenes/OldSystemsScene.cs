@@ -388,6 +388,10 @@ namespace Start
 			GameObject q = Root("QUESTS", typeof(Player_Quests));
 			Player_Quests pq = q.GetComponent<Player_Quests>();
 			pq.dataBase = db;
+			// The hand-in checks for the quest's items in CPlayer's backpack and takes them from it.
+			BITemContainer backpack = gm.GetComponent<CGameManager>().playerInventory.inventoryBackpack;
+			pq.delegateCheckIfHasItem = backpack.CheckIfHasItem;
+			pq.delegateTakeItem = item => backpack.TakeItem(item);
 
 			GameObject canvas = Root("CanvasQuests", typeof(RectTransform), typeof(Canvas));
 			Text state = Text(canvas, "QuestEvent");
