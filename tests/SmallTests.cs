@@ -5,11 +5,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using FMODUnity;
 using Start;
 using UnityEngine;
@@ -202,23 +199,19 @@ namespace Tests
 		{
 			string attach = Path.Combine(dataDir, "log.txt");
 			File.WriteAllText(attach, "log line one");
-			string inbox = Path.Combine(dataDir, "inbox");
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			Task server = Task.Run(() => Smtp(listener, inbox));
 			SimpleEmailSender.server = "127.0.0.1";
-			SimpleEmailSender.port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			SimpleEmailSender.port = SmtpServer.Start();
 			SimpleEmailSender.sender = "game@localhost";
 
 			Assert.Null(Send());
-			Assert.True(server.Wait(5000));
-			string mail = File.ReadAllText(Directory.GetFiles(inbox).Single());
+			string mail = File.ReadAllText(Path.Combine(dataDir, "mail", "mail1.eml"));
 			Assert.Contains("To: player@localhost", mail);
 			Assert.Contains("Subject: Report", mail);
 			Assert.Contains("log.txt", mail);
 			Assert.Contains(Convert.ToBase64String(Encoding.UTF8.GetBytes("log line one")), mail);
 
-			// Nothing listens on the port now.
+			// The server stopped, nothing listens on the port.
+			SmtpServer.Stop();
 			Assert.IsType<System.Net.Mail.SmtpException>(Send());
 
 			Exception Send()
@@ -228,41 +221,6 @@ namespace Tests
 				SimpleEmailSender.Send("player@localhost", "Report", "see the log", attach, (s, e) => { done = e; called.Set(); });
 				Assert.True(called.Wait(10000));
 				return done.Error;
-			}
-		}
-
-		/// <summary>The SMTP replacement: takes one mail on loopback into a file in the folder, then stops listening.</summary>
-		static void Smtp(TcpListener listener, string folder)
-		{
-			using (TcpClient client = listener.AcceptTcpClient())
-			using (StreamReader reader = new StreamReader(client.GetStream()))
-			using (StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
-			{
-				listener.Stop();
-				client.ReceiveTimeout = 5000;
-				writer.WriteLine("220 localhost");
-				string line;
-				while ((line = reader.ReadLine()) != null)
-				{
-					string verb = line.Split(' ')[0].ToUpperInvariant();
-					if (verb == "DATA")
-					{
-						writer.WriteLine("354 go on");
-						StringBuilder data = new StringBuilder();
-						while ((line = reader.ReadLine()) != null && line != ".")
-							data.AppendLine(line);
-						Directory.CreateDirectory(folder);
-						File.WriteAllText(Path.Combine(folder, "mail1.eml"), data.ToString());
-						writer.WriteLine("250 queued");
-					}
-					else if (verb == "QUIT")
-					{
-						writer.WriteLine("221 bye");
-						return;
-					}
-					else
-						writer.WriteLine("250 ok");
-				}
 			}
 		}
 	}
