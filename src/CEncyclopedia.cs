@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Статьи библиотеки: название (name) и текст (description) каждой статьи по её id на языках игры, as the
-/// translations table keeps them. On enable it lists the categories and their articles in uiEncyclopedia.
+/// Статьи библиотеки: название (name) и текст (description) каждой статьи по её id на языках игры, как их
+/// хранит таблица переводов. При включении выводит в uiEncyclopedia категории и их статьи.
 /// </summary>
 public class CEncyclopedia : BIItemCollectionTranslations
 {

@@ -6,7 +6,7 @@ namespace UI
 {
     /// <summary>
     /// Хранилище старой системы инвентаря (CInventoryItem). Предметы лежат подряд: номер слота - индекс в списке,
-    /// as CUIInventoryList shows them. Stacks of one item are matched by itemName.
+    /// как их показывает CUIInventoryList. Стопки одного предмета узнаются по itemName.
     /// </summary>
     public class CInventoryContainer : MonoBehaviour
     {
@@ -31,7 +31,7 @@ namespace UI
 
         /// <summary>
         /// Кладёт в слот: за последним предметом - как AddItem(item); к такому же - докладывает; занятый другим
-        /// предметом слот получает новый, а прежний возвращается как остаток (so a drop swaps the two).
+        /// предметом слот получает новый, а прежний возвращается как остаток (так перетаскивание меняет их местами).
         /// </summary>
         public CInventoryItem AddItem(CInventoryItem item, int slot)
         {

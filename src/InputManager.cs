@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Переназначаемое управление по именам действий. У каждого действия есть клавиша по умолчанию; клавиша,
-/// сохранённая в PlayerPrefs ("InputKey_" + действие), её заменяет. An action also fires from the input button
-/// of the same name, and an axis from the virtual or input axis of the same name (touch stick) or from its two keys.
+/// сохранённая в PlayerPrefs ("InputKey_" + действие), её заменяет. Действие срабатывает и от кнопки ввода с тем же
+/// именем, а ось - от виртуальной или обычной оси с тем же именем (сенсорный стик) или от своих двух клавиш.
 /// </summary>
 public static class InputManager
 {
@@ -17,7 +17,7 @@ public static class InputManager
         KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.Alpha4, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Alpha7 };
 
     /// <summary>
-    /// Клавиша действия; KeyCode.None для имени без клавиши. "AttackShort" is the Attack action.
+    /// Клавиша действия; KeyCode.None для имени без клавиши. "AttackShort" - это действие "Attack".
     /// </summary>
     public static KeyCode GetKey(string action)
     {
@@ -36,7 +36,7 @@ public static class InputManager
     }
 
     /// <summary>
-    /// Horizontal: Right минус Left, Vertical: Forward минус Backward, когда ось не задана.
+    /// Когда ось не задана: Horizontal - клавиша "Right" минус "Left", Vertical - "Forward" минус "Backward".
     /// </summary>
     public static float GetAxisRaw(string name)
     {

@@ -34,7 +34,7 @@ namespace dalvinia
         }
 
         /// <summary>
-        /// Останавливает или запускает агента; выключенный агент не трогаем (Unity refuses it off the NavMesh).
+        /// Останавливает или запускает агента; выключенный агент не трогаем (вне NavMesh Unity этого не позволяет).
         /// </summary>
         public void IsStopped(bool stopped)
         {
