@@ -50,8 +50,9 @@ namespace Start
 					case "hold": Engine.Hold(Key(w[1])); break;
 					case "release": Engine.Release(Key(w[1])); break;
 					case "button": Engine.Button(w[1]); break;
-					case "axis": Engine.Axis(w[1], F(w[2])); break;
+					case "axis": Engine.Axis(string.Join(" ", w[1..^1]), F(w[^1])); break;
 					case "mouse": Engine.Mouse(F(w[1]), F(w[2])); break;
+					case "focus": Engine.Focus(bool.Parse(w[1])); break;
 					case "click":
 						GameObject go = Find(rest);
 						if (go != null)

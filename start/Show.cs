@@ -40,7 +40,7 @@ namespace Start
 
 		static string N(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
 
-		/// <summary>Texts, sprites, bar sizes, slider and toggle values, a world object's position and its mesh size.</summary>
+		/// <summary>Texts, sprites, bar sizes and scales (where not 1), slider and toggle values, a world object's position and its mesh size.</summary>
 		public static string Describe(GameObject go)
 		{
 			List<string> parts = new List<string>();
@@ -69,6 +69,8 @@ namespace Start
 			{
 				if (image != null && image.enabled && rect.sizeDelta.x >= 0f && image.sprite == null)
 					parts.Add("size " + N(rect.sizeDelta.x) + "x" + N(rect.sizeDelta.y));
+				if (rect.localScale.x != 1f || rect.localScale.y != 1f)
+					parts.Add("scale " + N(rect.localScale.x) + "x" + N(rect.localScale.y));
 			}
 			else
 			{

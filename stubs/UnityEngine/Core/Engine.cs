@@ -64,16 +64,24 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots => objects.Where(g => g.tr._parent is null).ToArray();
 
-        /// <summary>"A/B/C" from a root, active or not.</summary>
+        /// <summary>"A/B/C" from a root, active or not; below the root "B#N" is the N-th (from 1) of the children
+        /// named B that are active themselves, in the order `show` lists them.</summary>
         public static GameObject FindPath(string path)
         {
-            var parts = path.Trim('/').Split('/', 2);
+            var parts = path.Trim('/').Split('/');
             foreach (var r in Roots.Where(g => g.name == parts[0]))
             {
-                var t = parts.Length == 1 ? r.tr : r.tr.Find(parts[1]);
+                var t = r.tr;
+                for (int i = 1; i < parts.Length && t != null; i++) t = Child(t, parts[i]);
                 if (t != null) return t.gameObject;
             }
             return null;
+        }
+        static Transform Child(Transform t, string name)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return t.Find(name);
+            return t.children.Where(c => c.go.name == name.Substring(0, hash) && c.go.activeSelf).Skip(n - 1).FirstOrDefault();
         }
 
         public static void Key(KeyCode k) => Input.keys.Queue(k, 0);

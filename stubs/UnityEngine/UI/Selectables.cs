@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.UI.Selectable, Button, Slider, Toggle and ScrollRect: values with
-// Unity's clamping and change events; Button and Toggle answer the host's pointer clicks.
+// Unity's clamping and change events; Button and Toggle answer the host's pointer clicks, Slider its press and drag.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -19,7 +19,7 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (Usable) onClick.Invoke(); }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         float _min, _max = 1f, _value;
@@ -29,6 +29,16 @@ namespace UnityEngine.UI
         public float maxValue { get => _max; set { _max = value; Set(_value); } }
         public bool wholeNumbers { get => _whole; set { _whole = value; Set(_value); } }
         public float value { get => _whole ? (float)Math.Round(_value) : _value; set => Set(value); }
+        public virtual void OnPointerDown(PointerEventData eventData) => Follow(eventData);
+        public virtual void OnDrag(PointerEventData eventData) => Follow(eventData);
+
+        /// <summary>As a player's press or drag: the value from the pointer's place along the slider's rect, left to right.</summary>
+        void Follow(PointerEventData d)
+        {
+            if (!Usable || !(transform is RectTransform rt)) return;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, d.position, d.pressEventCamera, out Vector2 p);
+            value = Mathf.Lerp(_min, _max, (p.x - rt.rect.xMin) / rt.rect.width);
+        }
 
         void Set(float v)
         {
@@ -61,10 +71,12 @@ namespace UnityEngine
 {
     public static class RectTransformUtility
     {
-        /// <summary>Screen-space overlay canvas: the rect's position is its screen point in pixels.</summary>
+        /// <summary>Screen-space overlay canvas: the rect's position is its screen point in pixels; its scale divides.</summary>
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            localPoint = screenPoint - (Vector2)rect.position;
+            Vector2 d = screenPoint - (Vector2)rect.position;
+            Vector3 s = rect.lossyScale;
+            localPoint = new Vector2(d.x / s.x, d.y / s.y);
             return true;
         }
     }
