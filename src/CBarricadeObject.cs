@@ -48,13 +48,13 @@ public class CBarricadeObject : MonoBehaviour
         // 100 hit by 60 leaves 40.
         if (damage.damage < 55f)
         {
-            FloatingTextController.CreateFloatingText(CGameManager.manager.translations.GetTranslationNameFor(3), transform, Vector3.up, Color.white);
+            FloatingTextController.CreateFloatingText(CGameManager.manager.translations.GetTranslationNameFor(34), transform, Vector3.up, Color.white);
         }
         else
         {
             FMODEventInstance_BarricadeFall.start();
             worldObject.parameters.health = worldObject.parameters.health - damage.damage;
-            FloatingTextController.CreateFloatingText(CGameManager.manager.translations.GetTranslationNameFor(4), transform, Vector3.up, Color.red);
+            FloatingTextController.CreateFloatingText(CGameManager.manager.translations.GetTranslationNameFor(35), transform, Vector3.up, Color.red);
         }
         
         if (worldObject.parameters.health <= 0)

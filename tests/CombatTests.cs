@@ -252,13 +252,15 @@ namespace Tests
 			Hold(211);
 			GameObject barricade = Find("Worlds/WorldHome/Barricade");
 			StandAt(52, 60);
-			Attack(barricade.transform.position);
+			barricade.SendMessage("TakeDamage", new CDamage(10f));   // a zombie's hit
+			Do("wait 0.5");
 			Assert.Equal(100f, barricade.GetComponent<CWorldObjectBase>().parameters.health);
+			Assert.Contains(Find("CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "It won't give way.");
 			Assert.Equal(barricade.transform.position, Find("Worlds/WorldHome/Barricade/Planks").transform.position);
-			barricade.SendMessage("TakeDamage", new CDamage(60f));
-			Assert.Equal(40f, barricade.GetComponent<CWorldObjectBase>().parameters.health);
-			barricade.SendMessage("TakeDamage", new CDamage(60f));
-			Do("wait 0.1");
+			Attack(barricade.transform.position);
+			Assert.Equal(45f, barricade.GetComponent<CWorldObjectBase>().parameters.health);
+			Assert.Contains(Find("CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "It's giving way!");
+			Attack(barricade.transform.position);
 			Assert.Null(Find("Worlds/WorldHome/Barricade"));
 		}
 
