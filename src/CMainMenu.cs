@@ -22,6 +22,10 @@ public class CMainMenu : MonoBehaviour
     public Purchaser purchaser;
     public int currentWorld;
     public int selectedSave = 1;
+    /// <summary>
+    /// Shown once the main line is done (the pref "QuesMaintLineDone" is 1).
+    /// </summary>
+    public GameObject gamePlusButton;
 
     [Header("Saves:")]
     public CSavesManager savesManager;
@@ -54,6 +58,7 @@ public class CMainMenu : MonoBehaviour
             FMODEventInstance_click = FMODUnity.RuntimeManager.CreateInstance(FMODEvent_click);
         }
         ApplySettings();
+        gamePlusButton.SetActive(PlayerPrefsX.GetInt("QuesMaintLineDone", 0) == 1);
     }
 
     /// <summary>
@@ -63,9 +68,19 @@ public class CMainMenu : MonoBehaviour
     {
         ClickSound();
         savesMenuForNewGame = newGame;
+        isGamePlusEnabled = false;
         savesManager.sureToOverrideSave.SetActive(false);
         savesManager.savesMenu.SetActive(true);
         UpdateSaveButtons();
+    }
+
+    /// <summary>
+    /// Opens the slots for a new game as Game+ (the level's start gives its bonus and hard mode).
+    /// </summary>
+    public void ShowSavesMenuGamePlus()
+    {
+        ShowSavesMenu(true);
+        isGamePlusEnabled = true;
     }
 
     /// <summary>

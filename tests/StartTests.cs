@@ -210,5 +210,17 @@ namespace Tests
 			Assert.False(GM.uiLoadingScreen.activeSelf);
 			Assert.True(GM.playerControlUI.activeSelf);
 		}
+
+		[Fact]
+		public void OnceTheMainLineIsDoneTheMenuStartsAGamePlusInHardMode()
+		{
+			PlaySlot(1);
+			GM.questDataBase.QuestComplete(9, false);   // the main line's last quest writes "QuesMaintLineDone"
+			SaveAndMenu();
+			Do("click MAINMENU/SavesMenu/Back", "click CanvasMenu/GamePlus", "wait 0.1", "click MAINMENU/SavesMenu/Slot2", "wait 3");
+			Assert.NotNull(Find("GamePlusChest(Clone)"));
+			GM.playerStats.TakeDamage(new CDamage(10, new GameObject("Zombie")));
+			Assert.Equal("- 20 ", Find("CanvasPlayer/Stats/StatsText").GetComponent<Text>().text);
+		}
 	}
 }

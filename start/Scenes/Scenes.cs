@@ -18,7 +18,8 @@ namespace Start
 			Engine.RegisterScene(OldSystemsScene.Name, OldSystemsScene.Load);
 		}
 
-		/// <summary>The menu: Continue and New game open the five save slots on MAINMENU, which is kept into the game.</summary>
+		/// <summary>The menu: Continue, New game and Game+ (shown once the main line is done) open the five save slots on
+		/// MAINMENU, which is kept into the game.</summary>
 		static void MainMenu()
 		{
 			SceneBuilder b = new SceneBuilder();
@@ -57,6 +58,7 @@ namespace Start
 			GameObject canvas = b.Root("CanvasMenu", typeof(RectTransform), typeof(Canvas));
 			SceneBuilder.Button(canvas, "Continue", () => menu.ShowSavesMenu(false));
 			SceneBuilder.Button(canvas, "NewGame", () => menu.ShowSavesMenu(true));
+			menu.gamePlusButton = SceneBuilder.Button(canvas, "GamePlus", menu.ShowSavesMenuGamePlus);
 			b.Activate();
 		}
 	}

@@ -179,6 +179,9 @@ namespace Start
 			GameObject level = Root("GameLevel", typeof(CGameLevelBase));
 			levelBase = level.GetComponent<CGameLevelBase>();
 			levelBase.vehicles = vehicles;
+			// The Game+ chest (a prefab): the level's start puts it beside the player when a Game+ begins.
+			levelBase.gamePlusChest = Station<CChestContainer>("GamePlusChest", 0, 0, 10).gameObject;
+			Engine.RegisterResource("GamePlusChest", levelBase.gamePlusChest);
 		}
 
 		/// <summary>Sand (cell type 1) and grass (2); the sea is 0.</summary>
