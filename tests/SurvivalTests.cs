@@ -49,6 +49,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AVestTakenWhereItLiesAndWornByDoubleClickDividesAHit()
+		{
+			Load(WorldScene.Name);
+			Do("wait 1");
+			CGameManager.manager.playerObjectTransform.position = new Vector3(50, 0, 67);
+			Do("wait 1", "button Interact", "wait 2", "key I", "wait 0.2", "click CanvasPlayer/InventoryMenu/ClothesTab", "wait 0.2");
+			Do("click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2", "click CanvasPlayer/Clothes/ClothesView/Viewport/Cell(Clone)", "wait 0.2");
+			Assert.Equal(701, CGameManager.manager.playerInventory.inventoryVest.Content[0].id);
+			Stats.TakeDamage(new CDamage(15, new GameObject("Zombie")));
+			Assert.Equal("- 10 ", Find("CanvasPlayer/Stats/StatsText").GetComponent<Text>().text);   // 15 / 1.5
+		}
+
+		[Fact]
 		public void StarvingPlayerDiesDropsLootAndRespawnsAtTheSafePoint()
 		{
 			Load(WorldScene.Name);

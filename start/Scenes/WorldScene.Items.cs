@@ -34,6 +34,10 @@ namespace Start
 			for (int i = 0; i < about.Length; i++)
 				items.itemsTranslations.setsOfTranslations[i / 2].translations[i % 2].description = about[i];
 			ItemPrefabs();
+			// The straw hat and the leather vest lie north-west of the landing point, as their catalogue pickups.
+			foreach (var (path, x) in new[] { ("Items/World/Strawhat", 44f), ("Items/World/Leathervest", 50f) })
+				if (worldObject != null)
+					UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), worldObject.transform).transform.position = new Vector3(x, 0, 68);
 			gm.colorCollectedItem = Color.white;
 			// The "+n name" pop-up of a pick-up (the interface part lays out the same prefab).
 			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
