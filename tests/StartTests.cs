@@ -62,6 +62,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TakenLootStaysGoneAfterLoadingTheSlot()
+		{
+			PlaySlot(1);
+			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "button Interact", "wait 3");
+			SaveAndMenu();
+			Do("click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Assert.Null(Find("Worlds/WorldHome/Pickup2"));
+			Assert.NotNull(Find("Worlds/WorldHome/Pickup201"));
+		}
+
+		[Fact]
 		public void DeletingASlotEmptiesItAndKeepsTheOthers()
 		{
 			PlaySlot(1);

@@ -64,7 +64,7 @@ namespace Start
 			int x = 56;
 			foreach (int id in new[] { 201, 202, 203, 211 })
 			{
-				GameObject w = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider));
+				GameObject w = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider), typeof(CWorldObjectBase));
 				w.tag = "PickableItem";
 				w.layer = LayerMask.NameToLayer("PickableItems");
 				w.GetComponent<SphereCollider>().isTrigger = true;

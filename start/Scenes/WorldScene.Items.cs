@@ -250,7 +250,7 @@ namespace Start
 			if (worldObject != null)
 				foreach (var (id, count, x, z) in new[] { (2, 5, 73f, 63f), (10, 3, 71f, 63f), (801, 5, 73f, 65f), (200, 1, 71f, 65f), (26, 1, 74f, 64f), (21, 2, 70f, 64f) })
 				{
-					GameObject p = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider));
+					GameObject p = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider), typeof(CWorldObjectBase));
 					p.tag = "PickableItem";
 					p.layer = LayerMask.NameToLayer("PickableItems");
 					p.GetComponent<SphereCollider>().isTrigger = true;
