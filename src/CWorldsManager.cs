@@ -176,11 +176,12 @@ public class CWorldsManager : MonoBehaviour
     public void ChangingWorld()
     {
 
-        // The target world goes to both the menu and PlayerPrefs, so Start picks it up after the
-        // reload.
+        // The target world goes to the menu, the slot's info and PlayerPrefs, so Start (and a later
+        // Continue) picks it up after the reload.
         if (CMainMenu.Instance)
         {
             CMainMenu.Instance.currentWorld = savedNewWorldID;
+            CGameManager.manager.savesManager.SaveBaseInfo(CMainMenu.Instance.selectedSave, PlayerPrefsX.GetInt("PlayerSkin", 0), savedNewWorldID, CGameManager.manager.dayNightCycle.currentDay);
         }
         PlayerPrefsX.SetInt("worldID", savedNewWorldID);
 

@@ -129,6 +129,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AfterATripAndAQuitTheSlotLoadsTheWorldArrivedIn()
+		{
+			PlaySlot(1);
+			Travel("Swamp");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Travel("Home");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Engine.Reset();
+			Host.Setup();
+			PlaySlot(1);
+			Assert.Equal("Home", SlotText(1, "World"));
+			Assert.Equal("Home", GM.world.worldName);
+			Assert.Equal(30, GM.playerStats.fuelCurrent);
+		}
+
+		[Fact]
 		public void ANonPersistentWorldIsEnteredAfreshEachTime()
 		{
 			PlaySlot(1);
