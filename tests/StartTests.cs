@@ -145,6 +145,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BuyFuelOnTheTravelMapBuysAFullTankAndCloses()
+		{
+			PlaySlot(1);
+			GM.playerInventory.AddDiamondReward(5);
+			Travel("Ruins");
+			Do("click CanvasPlayer/TravelMap/Description/BuyFuel", "wait 0.1", "click CanvasPlayer/EnergyShop/FuelTank/Buy", "wait 0.1");
+			Assert.Equal(100, GM.playerStats.fuelCurrent);
+			Do("click CanvasPlayer/EnergyShop/Close", "wait 0.1");
+			Assert.False(GM.worldsManager.uiEnergyShop.activeSelf);
+		}
+
+		[Fact]
 		public void ANonPersistentWorldIsEnteredAfreshEachTime()
 		{
 			PlaySlot(1);

@@ -228,6 +228,7 @@ namespace Start
 			cpm.travelMap = map;
 			cpm.travelMapObjectDescription = d;
 			cpm.energyShopTravel = m.uiEnergyShop;
+			Button(m.uiEnergyShop, "Close", cpm.CloseEnergyShop);
 
 			// The player's buttons: travel map, island, save and menu.
 			Button(controls, "TravelMapButton", () => m.ShowMap(true));

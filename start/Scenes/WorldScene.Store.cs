@@ -46,6 +46,12 @@ namespace Start
 			Good(energy, "FuelBooster", () => store.BuyItemByID(FuelBoosterProduct), FuelBoosterProduct);
 			Good(energy, "FuelTank", () => store.BuyItemByID(FuelTankProduct), FuelTankProduct);
 			Good(energy, "ExpBooster", () => store.BuyItemByID(ExpBoosterProduct), ExpBoosterProduct);
+			// The travel map's Buy fuel opens the fuel goods.
+			if (worldsManager != null)
+			{
+				Good(worldsManager.uiEnergyShop, "FuelTank", () => store.BuyItemByID(FuelTankProduct), FuelTankProduct);
+				Good(worldsManager.uiEnergyShop, "FuelBooster", () => store.BuyItemByID(FuelBoosterProduct), FuelBoosterProduct);
+			}
 			petSystem.uiShop = window;
 
 			gm.objectsCollection.itemsTranslations.setsOfTranslations.Add(Set(601, "White wolf", "A loyal wolf companion.", "Белый волк", "Верный друг-волк."));
