@@ -46,6 +46,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ANewGameKeepsItsFuelTickWithTheDate()
+		{
+			PlaySlot(1);
+			Assert.StartsWith("\"" + System.DateTime.Now.ToString("yyyy-MM-dd"), GM.playerStats.lastTickTimeDate);
+		}
+
+		[Fact]
 		public void SaveAndMenuThenLoadingTheSlotGivesTheGameBack()
 		{
 			PlaySlot(1);
@@ -114,6 +121,7 @@ namespace Tests
 
 			Travel("Swamp");
 			Assert.Equal("50/100", Find("CanvasPlayer/TravelMap/Fuel").GetComponent<Text>().text);
+			Assert.Equal(": size 300x20", Show.Describe(Find("CanvasPlayer/TravelMap/FuelBar")));
 			Assert.Equal("<color=yellow>20</color>", Find("CanvasPlayer/TravelMap/Description/Fuel").GetComponent<Text>().text);
 			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
 			Assert.Equal("Swamp", GM.world.worldName);

@@ -91,7 +91,7 @@ namespace Start
 			ps.uiWaterBar = UI(stats, "Water").GetComponent<RectTransform>();
 			ps.uiXPBar = UI(stats, "XP").GetComponent<RectTransform>();
 			ps.StatsText = Text(stats, "StatsText");
-			ps.lastTickTimeDate = Newtonsoft.Json.JsonConvert.SerializeObject(System.DateTime.Now.TimeOfDay);
+			ps.lastTickTimeDate = Newtonsoft.Json.JsonConvert.SerializeObject(System.DateTime.Now);
 			ps.fuelCurrent = 50;
 
 			CPlayerInventory inv = gm.playerInventory;
@@ -208,7 +208,7 @@ namespace Start
 			m.uiTravelObjectMap = map;
 			m.uiTextMapFuelCurrent = Text(map, "Fuel");
 			m.uiTextMapFuelPerHour = Text(map, "FuelPerHour");
-			m.uiRectTFuelBar = UI(map, "FuelBar").GetComponent<RectTransform>();
+			m.uiRectTFuelBar = UI(map, "FuelBar", typeof(Image)).GetComponent<RectTransform>();
 			for (int id = 0; id < Worlds.Length; id++)
 			{
 				int target = id;
