@@ -642,6 +642,13 @@ public class CPlayerStats : MonoBehaviour
 
     private IEnumerator DeadsPart2()
     {
+        // A side island has no worlds manager: the player stays dead and its death screen's
+        // game-over button (CGameLevelIsland.GameOverEvent) ends the game there.
+        if (!CGameManager.manager.worldsManager)
+        {
+            yield break;
+        }
+
         if (CGameManager.manager.worldsManager.IsItAHomeWorld())
         {
             // A zero vector counts as no home set, so a home placed exactly at the world origin is

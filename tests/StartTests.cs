@@ -247,6 +247,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ADeathOnTheIslandEndsInItsGameOver()
+		{
+			PlaySlot(1);
+			GM.playerInventory.Additem(Wood());
+			Do("click CanvasPlayer/Controls/IslandButton", "wait 3");
+			Assert.Null(Find("WorldChristmasIsland/Workbench"));
+			GM.playerStats.TakeDamage(new CDamage(200, new GameObject("Zombie")));
+			Do("wait 5", "click CanvasPlayer/DeathScreen/GameOver", "click CanvasPlayer/Controls/LeaveButton", "wait 3");
+			Assert.DoesNotContain(output, l => l.Contains("Exception"));
+			Assert.DoesNotContain(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2);
+		}
+
+		[Fact]
 		public void AnUnreadableSaveSaysSoAndTheGameGoesOn()
 		{
 			PlaySlot(1);

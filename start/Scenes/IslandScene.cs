@@ -33,5 +33,15 @@ namespace Start
 			Button(controls, "SaveButton", islandLevel.SaveGameEvent);
 			Button(controls, "LeaveButton", islandLevel.LeaveLocationEvent);
 		}
+
+		/// <summary>After the parts: the island's world keeps its monument and the map's markers, not the home world the parts
+		/// laid into it; a death ends at the death screen's game-over button.</summary>
+		void IslandOnly()
+		{
+			foreach (Transform t in worldObject.transform)
+				if (t.name != "Monument0" && t.gameObject != mapDrawer.mapCustomMarkerObject && t.gameObject != mapDrawer.mapCustomQuestMarkerObject)
+					Object.DestroyImmediate(t.gameObject);
+			Button(gm.uiDeathScreen, "GameOver", islandLevel.GameOverEvent);
+		}
 	}
 }

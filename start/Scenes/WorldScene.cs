@@ -33,6 +33,8 @@ namespace Start
 			s.Store();
 			s.Interface();
 			s.Small();
+			if (s.island)
+				s.IslandOnly();
 			s.Activate();
 		}
 
