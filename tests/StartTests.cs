@@ -46,6 +46,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ANewGameKeepsItsFuelTickWithTheDate()
+		{
+			PlaySlot(1);
+			Assert.StartsWith("\"" + System.DateTime.Now.ToString("yyyy-MM-dd"), GM.playerStats.lastTickTimeDate);
+		}
+
+		[Fact]
 		public void SaveAndMenuThenLoadingTheSlotGivesTheGameBack()
 		{
 			PlaySlot(1);
@@ -59,6 +66,17 @@ namespace Tests
 			Do("click MAINMENU/SavesMenu/Slot1", "wait 3");
 			Assert.Equal(stood, PlayerAt);
 			Assert.Contains(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2 && i.count == 3);
+		}
+
+		[Fact]
+		public void TakenLootStaysGoneAfterLoadingTheSlot()
+		{
+			PlaySlot(1);
+			Do("axis Horizontal 1", "wait 1.75", "axis Horizontal 0", "button Interact", "wait 3");
+			SaveAndMenu();
+			Do("click MAINMENU/SavesMenu/Slot1", "wait 3");
+			Assert.Null(Find("Worlds/WorldHome/Pickup2"));
+			Assert.NotNull(Find("Worlds/WorldHome/Pickup201"));
 		}
 
 		[Fact]
@@ -103,6 +121,7 @@ namespace Tests
 
 			Travel("Swamp");
 			Assert.Equal("50/100", Find("CanvasPlayer/TravelMap/Fuel").GetComponent<Text>().text);
+			Assert.Equal(": size 300x20", Show.Describe(Find("CanvasPlayer/TravelMap/FuelBar")));
 			Assert.Equal("<color=yellow>20</color>", Find("CanvasPlayer/TravelMap/Description/Fuel").GetComponent<Text>().text);
 			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
 			Assert.Equal("Swamp", GM.world.worldName);
@@ -115,6 +134,34 @@ namespace Tests
 			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
 			Assert.Equal("Home", GM.world.worldName);
 			Assert.Equal(home, PlayerAt);
+		}
+
+		[Fact]
+		public void AfterATripAndAQuitTheSlotLoadsTheWorldArrivedIn()
+		{
+			PlaySlot(1);
+			Travel("Swamp");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Travel("Home");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Engine.Reset();
+			Host.Setup();
+			PlaySlot(1);
+			Assert.Equal("Home", SlotText(1, "World"));
+			Assert.Equal("Home", GM.world.worldName);
+			Assert.Equal(30, GM.playerStats.fuelCurrent);
+		}
+
+		[Fact]
+		public void BuyFuelOnTheTravelMapBuysAFullTankAndCloses()
+		{
+			PlaySlot(1);
+			GM.playerInventory.AddDiamondReward(5);
+			Travel("Ruins");
+			Do("click CanvasPlayer/TravelMap/Description/BuyFuel", "wait 0.1", "click CanvasPlayer/EnergyShop/FuelTank/Buy", "wait 0.1");
+			Assert.Equal(100, GM.playerStats.fuelCurrent);
+			Do("click CanvasPlayer/EnergyShop/Close", "wait 0.1");
+			Assert.False(GM.worldsManager.uiEnergyShop.activeSelf);
 		}
 
 		[Fact]
@@ -196,6 +243,19 @@ namespace Tests
 			Do("click CanvasPlayer/Controls/IslandButton", "wait 3");
 			Find("GameLevel").GetComponent<CGameLevelIsland>().GameOverEvent();
 			Do("click CanvasPlayer/Controls/LeaveButton", "wait 3");
+			Assert.DoesNotContain(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2);
+		}
+
+		[Fact]
+		public void ADeathOnTheIslandEndsInItsGameOver()
+		{
+			PlaySlot(1);
+			GM.playerInventory.Additem(Wood());
+			Do("click CanvasPlayer/Controls/IslandButton", "wait 3");
+			Assert.Null(Find("WorldChristmasIsland/Workbench"));
+			GM.playerStats.TakeDamage(new CDamage(200, new GameObject("Zombie")));
+			Do("wait 5", "click CanvasPlayer/DeathScreen/GameOver", "click CanvasPlayer/Controls/LeaveButton", "wait 3");
+			Assert.DoesNotContain(output, l => l.Contains("Exception"));
 			Assert.DoesNotContain(GM.playerInventory.inventoryBackpack.Content, i => i.id == 2);
 		}
 
