@@ -22,6 +22,8 @@ public class CFishingGrid : CChestContainer
 
     void OnEnable()
     {
+        // This OnEnable hides CChestContainer's, so the saved content is reloaded here.
+        ReloadContent();
         // Clears any earlier spawn chain so that re-enabling never runs two chains at once.
         StopAllCoroutines();
         StartCoroutine(FishSpawn(fishSpawnRate));

@@ -52,11 +52,12 @@ public class CFurnace : CCampFire
 
 
     /// <summary>
-    /// Catch-up on enable, with no reload or delay: each lit burn converts through Cook, as while
-    /// lit.
+    /// Catch-up on enable, with no delay: the saved content is reloaded, then each lit burn
+    /// converts through Cook, as while lit.
     /// </summary>
     void OnEnable()
     {
+        ReloadContent();
         var needBurns = Mathf.RoundToInt((Time.timeSinceLevelLoad - parameters.time) / fuelBurnTimer);
         var burnedFuel = 0;
         for (var i = 0; i < needBurns; i++)

@@ -10,7 +10,7 @@ namespace Tests
 {
 	public class ItemsTests : GameTest
 	{
-		const string Bag = "CanvasPlayer/InventoryWindow/Panel/Inventory/";
+		const string Panel = "CanvasPlayer/InventoryWindow/Panel/", Bag = Panel + "Inventory/";
 
 		CPlayerInventory Inv => CGameManager.manager.playerInventory;
 
@@ -72,13 +72,13 @@ namespace Tests
 			Inv.Additem(Item(2, 7));
 			Inv.Additem(Item(10, 2));
 			Do("button Inventory", "wait 0.2");
-			Assert.Equal("2\\20", Text(Bag + "Counter"));
-			Do("click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2");
+			Assert.Equal("2\\20", Text(Panel + "Counter"));
+			Do("click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2");
 			Assert.Contains("Wood", Text(Bag + "ItemInfo/Text"));
 			Assert.True(Find(Bag + "ItemInfo/Split").activeSelf);
 			Do("click " + Bag + "Filters/Food", "wait 0.2");
-			Assert.Equal("Berries", Cell(Bag + "Backpack", 0).GetComponent<BIUICell>().cellItem.name);
-			Assert.Equal(0, Cell(Bag + "Backpack", 1).GetComponent<BIUICell>().cellItem.count);
+			Assert.Equal("Berries", Cell(Panel + "Backpack", 0).GetComponent<BIUICell>().cellItem.name);
+			Assert.Equal(0, Cell(Panel + "Backpack", 1).GetComponent<BIUICell>().cellItem.count);
 		}
 
 		[Fact]
@@ -101,20 +101,20 @@ namespace Tests
 		{
 			Start();
 			Inv.Additem(Item(2, 10));
-			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
+			Do("button Inventory", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
 				"click " + Bag + "ItemInfo/Split", "wait 0.2");
 			Find(Bag + "Splitter/Slider").GetComponent<Slider>().value = 4;
 			Do("click " + Bag + "Splitter/Accept", "wait 0.2");
 			Assert.Equal(new[] { 6, 4 }, Inv.inventoryBackpack.Content.Take(2).Select(i => i.count));
-			Engine.Drag(Cell(Bag + "Backpack", 1), Cell(Bag + "Backpack", 0));
+			Engine.Drag(Cell(Panel + "Backpack", 1), Cell(Panel + "Backpack", 0));
 			Do("wait 0.2");
 			Assert.Equal(10, Inv.inventoryBackpack.Content[0].count);
 			Assert.Equal(0, Inv.inventoryBackpack.Content[1].count);
 			Inv.inventoryBackpack.PutItem(Item(3, 2), 1);
-			Engine.Drag(Cell(Bag + "Backpack", 1), Cell(Bag + "Backpack", 0));
+			Engine.Drag(Cell(Panel + "Backpack", 1), Cell(Panel + "Backpack", 0));
 			Do("wait 0.2");
 			Assert.Equal(new[] { 3, 2 }, Inv.inventoryBackpack.Content.Take(2).Select(i => i.id));
-			Engine.Drag(Cell(Bag + "Backpack", 0), Cell(Bag + "Backpack", 5));
+			Engine.Drag(Cell(Panel + "Backpack", 0), Cell(Panel + "Backpack", 5));
 			Do("wait 0.2");
 			Assert.Equal(new[] { 0, 2, 0, 0, 0, 3 }, Inv.inventoryBackpack.Content.Take(6).Select(i => i.id));
 		}
@@ -125,8 +125,8 @@ namespace Tests
 			Start();
 			Inv.Additem(Item(21, 2));
 			float food = CGameManager.manager.playerStats.parameters.waterCurrent;
-			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
-				"click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2");
+			Do("button Inventory", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
+				"click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2");
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 21));
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 20));
 			Assert.True(CGameManager.manager.playerStats.parameters.waterCurrent > food);
@@ -151,13 +151,13 @@ namespace Tests
 			Inv.Additem(Item(2, 5));
 			Inv.Additem(Item(10, 3));
 			Do("button Inventory", "wait 0.2", "click " + Bag + "Filters/Food", "wait 0.2",
-				"click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Drop", "wait 0.2");
+				"click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Drop", "wait 0.2");
 			Assert.Equal(5, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));
 			CPickableItem dropped = Engine.Roots.Select(r => r.GetComponent<CPickableItem>()).Single(p => p != null && p.itemId == 10);
 			Assert.Equal(3, dropped.GetItem().count);
 			Assert.Equal(10, dropped.GetItem().id);
-			Do("click " + Bag + "Filters/Any", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
+			Do("click " + Bag + "Filters/Any", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2",
 				"click " + Bag + "ItemInfo/Destroy", "wait 0.2");
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 2));
 		}
@@ -211,13 +211,13 @@ namespace Tests
 			axe.durabilityCurrent = 10;
 			Inv.inventoryBackpack.PutItem(axe, 0);
 			Inv.inventoryBackpack.PutItem(Item(2, 2), 1);
-			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Repair", "wait 0.2",
+			Do("button Inventory", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Repair", "wait 0.2",
 				"click " + Bag + "RepairDialogue/Repair", "wait 0.2");
 			Assert.True(Find(Bag + "RepairFailed").activeSelf);
 			Assert.Equal(2, Count(Inv.inventoryBackpack, 2));
 			Inv.Additem(Item(2, 2));
 			Inv.Additem(Item(3, 3));
-			Do("click " + Bag + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Repair", "wait 0.2",
+			Do("click " + Panel + "Backpack/Viewport/Cell(Clone)", "wait 0.2", "click " + Bag + "ItemInfo/Repair", "wait 0.2",
 				"click " + Bag + "RepairDialogue/Repair", "wait 0.2");
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 2));
 			Assert.Equal(1, Count(Inv.inventoryBackpack, 3));

@@ -58,6 +58,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BesideAnOpenCampfireTheBackpackFeedsItWoodAndCloseLeavesIt()
+		{
+			Inv.Additem(new BIItem(CGameManager.manager.objectsCollection.GetItemById(2)) { count = 5 });
+			Walk(-6, 4);
+			Do("click CanvasPlayer/openChest", "wait 0.2", "drag CanvasPlayer/InventoryWindow/Panel/Backpack/Viewport/Cell(Clone) " + Storage + "/Cell(Clone)", "wait 0.2");
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 2));
+			Assert.True(Count(Box("Campfire"), 2) >= 6);
+			Do("click CanvasPlayer/InventoryWindow/Panel/Close", "wait 0.2");
+			Assert.False(Find("CanvasPlayer/InventoryWindow").activeSelf);
+		}
+
+		[Fact]
 		public void APickedLockOpensTheChestAndAMissCostsAPick()
 		{
 			TakeAllFromChest();

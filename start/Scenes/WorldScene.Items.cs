@@ -97,10 +97,11 @@ namespace Start
 			inventoryWindow.SetActive(false);
 			GameObject panel = inv.uiInventoryUIObject = UI(inventoryWindow, "Panel");
 			GameObject inventory = inv.uiInventory = UI(panel, "Inventory");
-			backpackView = inv.uiBackpack = inv.biUIInventoryBackpack = View(inventory, "Backpack", inv.inventoryBackpack);
+			// The backpack, its counter and Close sit beside uiInventory, so they show while a container is open too.
+			backpackView = inv.uiBackpack = inv.biUIInventoryBackpack = View(panel, "Backpack", inv.inventoryBackpack);
 			backpackView.doubleClickType = EBIUIItemContainerDoubleClickType.backpack;
 			backpackView.showStorageCounter = true;
-			backpackView.storageCounterText = Text(inventory, "Counter");
+			backpackView.storageCounterText = Text(panel, "Counter");
 			GameObject filters = UI(inventory, "Filters");
 			Button(filters, "Any", backpackView.SetFilterAny);
 			Button(filters, "Weapons", backpackView.SetFilterWeapons);
@@ -109,7 +110,7 @@ namespace Start
 			Button(filters, "Food", backpackView.SetFilterFood);
 			Button(filters, "Quests", backpackView.SetFilterQuests);
 			Button(filters, "Clothes", backpackView.SetFilterClothes);
-			Button(inventory, "Close", () => Singleton().CloseInventory());
+			Button(panel, "Close", () => Singleton().CloseInventory());
 
 			BIItemCollectionTranslations infoTable = inventory.AddComponent<BIItemCollectionTranslations>();
 			infoTable.setsOfTranslations = Sets((1, "max", "макс"), (2, "Health", "Здоровье"), (3, "Food", "Еда"), (4, "Water", "Вода"), (5, "Food", "Еда"),
