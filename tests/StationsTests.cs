@@ -185,6 +185,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ANetAndAFurnaceKeepTheirContentsThroughSaveAndContinue()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 12");
+			int fish = Count(Box("FishingNet"), 15), ore = Count(Box("Furnace"), 4), ingots = Count(Box("Furnace"), 5);
+			Assert.True(fish > 0 && ingots > 0);
+			Do("click CanvasPlayer/Controls/SaveAndMenuButton", "wait 0.1", "click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 0.5");
+			Assert.Equal(fish, Count(Box("FishingNet"), 15));
+			Assert.Equal(ore, Count(Box("Furnace"), 4));
+			Assert.Equal(ingots, Count(Box("Furnace"), 5));
+		}
+
+		[Fact]
 		public void AGardenGrowsASeedWithWaterToACropWhichRotsAndTakingItResetsTheBox()
 		{
 			CGardenBox garden = Find("Worlds/WorldHome/GardenBox").GetComponent<CGardenBox>();
