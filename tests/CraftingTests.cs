@@ -46,7 +46,9 @@ namespace Tests
 			Assert.True(Popup("+ Garden bed"));
 			Assert.True(Heard("event:/Player/Craft"));
 
+			// The list closes up: the chest is now first, and needs level 1.
 			ClickCell(Learn + "Recipes", 0);
+			Assert.StartsWith(" Chest", Find(Learn + "RecipeInfo/Text").GetComponent<Text>().text);
 			Do("click " + Learn + "RecipeInfo/Learn", "wait 0.1");
 			Assert.True(Find("CanvasPlayer/InsufficientResources").activeInHierarchy);
 			Assert.Equal(990, Stats.experience);

@@ -48,6 +48,7 @@ namespace Start
 				w.SetActive(false);
 			}
 			learnView = View(inv.uiLearn, "Recipes", inv.inventoryRecepiesAll);
+			inv.inventoryRecepiesAll.autoSortGaps = true;   // a learned recipe's slot closes up (LearnSelectedRecipe's UpdateUI)
 			learnView.learnHighlighting = true;
 			BIItemCollectionTranslations learnTable = inv.uiLearn.AddComponent<BIItemCollectionTranslations>();
 			learnTable.setsOfTranslations = Sets((5, "Recipe", "Рецепт"), (15, "Item", "Предмет"), (17, "Free", "Бесплатно"), (18, "Experience", "Опыт"), (19, "Level", "Уровень"));
