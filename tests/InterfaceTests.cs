@@ -128,11 +128,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheEncyclopediaListsGroupsAndShowsAnEntry()
+		public void TheLibraryTabShowsTheEncyclopediasGroupsAndAnEntry()
 		{
 			World();
-			Do("key Escape", "wait 0.1", "click CanvasPlayer/Menu/Encyclopedia", "wait 0.1");
-			string win = "CanvasPlayer/Menu/EncyclopediaWindow";
+			Do("button Inventory", "wait 0.1", "click CanvasPlayer/InventoryMenu/LibraryTab", "wait 0.1");
+			string win = "CanvasPlayer/Library/EncyclopediaWindow";
 			Text[] groups = Find(win + "/Groups").GetComponentsInChildren<CUIEncyclopediaGroupButton>().Select(g => g.uiButtonText).ToArray();
 			Assert.Equal(new[] { "Recipes", "Basics", "Enemies", "Combat", "Items", "Characters", "Travelling" }, groups.Select(t => t.text));
 			Do("click " + win + "/Groups/EncyclopediaGroup(Clone)", "wait 0.1");
@@ -141,6 +141,14 @@ namespace Tests
 			Assert.Contains("Five wood", Shown(win + "/Content"));
 			Do("click " + win + "/Groups/EncyclopediaGroup(Clone)", "wait 0.1");
 			Assert.False(Open(win + "/Groups/EncyclopediaGroupEntries(Clone)"));
+		}
+
+		[Fact]
+		public void TheOptionsButtonsAnswerTheirPath()
+		{
+			World();
+			Do("click CanvasPlayer/ButtonMenu", "wait 0.1", "click CanvasPlayer/OptionsButtons/Map", "wait 0.1");
+			Assert.Equal(CanvasPlayerManager.GameState.Map, Cpm.currentState);
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
-// The in-game interface of the main world: the pause menu with the settings, controls and encyclopedia windows, the
-// options buttons, unseen badges, pop-up texts, the loading screen's hints, the version text, FPS, control hints, the
-// touch stick and the translations table. Every visible label is a TextAutoTranslate with its EN and RU texts.
+// The in-game interface of the main world: the pause menu with the settings and controls windows, the library's
+// encyclopedia, the options buttons, unseen badges, pop-up texts, the loading screen's hints, the version text, FPS,
+// control hints, the touch stick and the translations table. Every visible label is a TextAutoTranslate with its EN
+// and RU texts.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,12 +33,11 @@ namespace Start
 			canvas.AddComponent<PauseGameSteamOverlay>();
 			TranslationsTable();
 
-			// The pause menu that Escape opens: continue, settings, encyclopedia and the build version.
+			// The pause menu that Escape opens: continue, settings and the build version.
 			menu = cpm.menu = gm.uiMenu = UI(canvas, "Menu");
 			menu.SetActive(false);
 			Label(Button(menu, "Continue", cpm.CloseSettings), "Continue", "Продолжить");
 			Label(Button(menu, "Settings", () => cpm.settings.OpenWindow()), "Settings", "Настройки");
-			Label(Button(menu, "Encyclopedia", () => encyclopediaWindow.SetActive(true)), "Encyclopedia", "Энциклопедия");
 			Text version = Text(menu, "Version");
 			version.gameObject.AddComponent<CBuildVersionToText>().versionToText = version;
 
@@ -152,18 +152,17 @@ namespace Start
 			Label(controls, "Controls", "Управление");
 		}
 
-		/// <summary>The encyclopedia window in the pause menu: its groups, their entries and the chosen entry's name and text.</summary>
+		/// <summary>The encyclopedia, the library's content (OpenLibrary shows it; the library's Close leaves it): its groups,
+		/// their entries and the chosen entry's name and text.</summary>
 		void Encyclopedia()
 		{
-			encyclopediaWindow = UI(menu, "EncyclopediaWindow", typeof(CUIEncyclopedia), typeof(CEncyclopedia));
-			encyclopediaWindow.SetActive(false);
+			encyclopediaWindow = UI(gm.playerInventory.uiLibrary, "EncyclopediaWindow", typeof(CUIEncyclopedia), typeof(CEncyclopedia));
 			CUIEncyclopedia ui = encyclopediaWindow.GetComponent<CUIEncyclopedia>();
 			CEncyclopedia data = ui.encyclopedia = encyclopediaWindow.GetComponent<CEncyclopedia>();
 			data.uiEncyclopedia = ui;
 			ui.transformGroupsHolder = UI(encyclopediaWindow, "Groups").transform;
 			ui.uiNameText = Text(encyclopediaWindow, "Name");
 			ui.uiContentText = Text(encyclopediaWindow, "Content");
-			Label(Button(encyclopediaWindow, "Close", () => encyclopediaWindow.SetActive(false)), "Close", "Закрыть");
 
 			GameObject sub = Engine.Prefab("EncyclopediaEntry", typeof(RectTransform), typeof(Image), typeof(Button), typeof(CUIEncyclopediaSubitemButton));
 			CUIEncyclopediaSubitemButton sb = sub.GetComponent<CUIEncyclopediaSubitemButton>();

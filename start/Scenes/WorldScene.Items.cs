@@ -206,8 +206,6 @@ namespace Start
 				gm.playerCameraBuild = Child(gmObject, "BuildCamera", typeof(Camera)).GetComponent<Camera>();
 				gm.playerCameraBuild.gameObject.SetActive(false);
 			}
-			CanvasPlayerManager cpm = canvas.GetComponent<CanvasPlayerManager>();
-			cpm.optionsButtons = cpm.optionsButtons ?? UI(canvas, "OptionsButtons");
 
 			// The window's tab bar (the craft part wires its own tabs on these buttons).
 			GameObject menu = UI(canvas, "InventoryMenu", typeof(CUIInventoryMenu));
