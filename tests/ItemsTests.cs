@@ -227,19 +227,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FoodSpoilsIntoItem28ButNotInAFridge()
+		public void FoodSpoilsIntoItem28ButNotInABuiltFridge()
 		{
 			Start();
+			Inv.Additem(Item(305, 1));
+			Do("click CanvasPlayer/Controls/BuildButton", "wait 0.1", "click CanvasPlayer/Placement/Building/Backpack/Viewport/Cell(Clone)", "wait 0.1",
+				"click CanvasPlayer/Placement/Building/Place", "wait 0.1", "click CanvasPlayer/Placement/Close", "axis Horizontal -1", "wait 0.4", "axis Horizontal 0", "wait 0.2");
+			Inv.Additem(Item(10, 2));
+			Do("click CanvasPlayer/openChest", "wait 0.2", "drag " + Panel + "Backpack/Viewport/Cell(Clone) " + Panel + "Storage/StorageView/Viewport/Cell(Clone)", "wait 0.2");
+			BITemContainer fridge = Inv.nearestContainer;
+			Assert.True(fridge.isContainterFridge);
+			Assert.Equal(2, Count(fridge, 10));
 			Inv.Additem(Item(10, 3));
-			GameObject fridgeObject = new GameObject("Fridge");
-			fridgeObject.SetActive(false);
-			fridgeObject.AddComponent<CWorldObjectBase>();
-			BITemContainer fridge = fridgeObject.AddComponent<BITemContainer>();
-			fridge.DefaultContentIDs = new[] { new BIITemShort { id = 10, count = 2 } };
-			fridge.uiContainerAlts = new BIUIItemContainer[0];
-			fridge.isContainterFridge = true;
-			fridgeObject.SetActive(true);
-			Do("wait 700");
+			Do("key Escape", "wait 700");
 			Inv.inventoryBackpack.UpdateFoodDurability();
 			fridge.UpdateFoodDurability();
 			Assert.Equal(0, Count(Inv.inventoryBackpack, 10));

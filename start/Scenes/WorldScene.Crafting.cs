@@ -150,6 +150,8 @@ namespace Start
 				GameObject built = Engine.Prefab("Buildings/Craft/" + name);
 				if (id == 303)
 					Workbench(built);
+				else if (id == 305)
+					Fridge(built);
 				else
 					Building(built);
 				Engine.RegisterResource("Buildings/Craft/" + name, built);
@@ -162,6 +164,24 @@ namespace Start
 			go.AddComponent<CWorldObjectBase>().surfacesToBuildOn = new[] { 1f, 2f };
 			go.AddComponent<BoxCollider>();
 			go.layer = LayerMask.NameToLayer("Building");
+			return go;
+		}
+
+		/// <summary>A fridge: a chest of 6 slots whose food does not spoil; the player's watch meets its trigger and opens it
+		/// with the open button; its body blocks building.</summary>
+		static GameObject Fridge(GameObject go)
+		{
+			BITemContainer box = go.AddComponent<BITemContainer>();
+			box.DefaultContentIDs = Slots(6);
+			box.isContainterFridge = true;
+			CChestContainer chest = go.AddComponent<CChestContainer>();
+			chest.itemContainer = box;
+			chest.surfacesToBuildOn = new[] { 1f, 2f };
+			chest.shiftButtonsPos = new Vector3(0f, 2f, 0f);
+			BoxCollider zone = go.AddComponent<BoxCollider>();
+			zone.isTrigger = true;
+			zone.size = new Vector3(2f, 2f, 2f);
+			Child(go, "Body", typeof(BoxCollider)).layer = LayerMask.NameToLayer("Building");
 			return go;
 		}
 
