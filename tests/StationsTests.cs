@@ -58,6 +58,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BesideAnOpenCampfireTheBackpackFeedsItWoodAndCloseLeavesIt()
+		{
+			Inv.Additem(new BIItem(CGameManager.manager.objectsCollection.GetItemById(2)) { count = 5 });
+			Walk(-6, 4);
+			Do("click CanvasPlayer/openChest", "wait 0.2", "drag CanvasPlayer/InventoryWindow/Panel/Backpack/Viewport/Cell(Clone) " + Storage + "/Cell(Clone)", "wait 0.2");
+			Assert.Equal(0, Count(Inv.inventoryBackpack, 2));
+			Assert.True(Count(Box("Campfire"), 2) >= 6);
+			Do("click CanvasPlayer/InventoryWindow/Panel/Close", "wait 0.2");
+			Assert.False(Find("CanvasPlayer/InventoryWindow").activeSelf);
+		}
+
+		[Fact]
 		public void APickedLockOpensTheChestAndAMissCostsAPick()
 		{
 			TakeAllFromChest();
@@ -170,6 +182,19 @@ namespace Tests
 			Assert.Equal(2, Count(Box("CampfirePot"), 11));
 			Assert.Equal(5, Count(Box("Furnace"), 5));
 			Assert.Equal(3, Count(Box("Furnace"), 4));
+		}
+
+		[Fact]
+		public void ANetAndAFurnaceKeepTheirContentsThroughSaveAndContinue()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 12");
+			int fish = Count(Box("FishingNet"), 15), ore = Count(Box("Furnace"), 4), ingots = Count(Box("Furnace"), 5);
+			Assert.True(fish > 0 && ingots > 0);
+			Do("click CanvasPlayer/Controls/SaveAndMenuButton", "wait 0.1", "click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 0.5");
+			Assert.Equal(fish, Count(Box("FishingNet"), 15));
+			Assert.Equal(ore, Count(Box("Furnace"), 4));
+			Assert.Equal(ingots, Count(Box("Furnace"), 5));
 		}
 
 		[Fact]
