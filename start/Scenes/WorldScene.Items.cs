@@ -34,10 +34,6 @@ namespace Start
 			for (int i = 0; i < about.Length; i++)
 				items.itemsTranslations.setsOfTranslations[i / 2].translations[i % 2].description = about[i];
 			ItemPrefabs();
-			// The straw hat and the leather vest lie north-west of the landing point, as their catalogue pickups.
-			foreach (var (path, x) in new[] { ("Items/World/Strawhat", 44f), ("Items/World/Leathervest", 50f) })
-				if (worldObject != null)
-					UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path), worldObject.transform).transform.position = new Vector3(x, 0, 68);
 			gm.colorCollectedItem = Color.white;
 			// The "+n name" pop-up of a pick-up (the interface part lays out the same prefab).
 			GameObject popup = Engine.Prefab("PopupTextParent", typeof(RectTransform), typeof(FloatingText));
@@ -249,9 +245,10 @@ namespace Start
 			inv.uiQuestDiamondRewardObject.SetActive(false);
 			inv.inventoryBackpack.questItemsContainer = inv.inventoryQuest;
 
-			// Loot lying 8 u east of the home world's landing point.
+			// Loot lying 8 u east of the home world's landing point; the straw hat and the leather vest north-west of it.
 			if (worldObject != null)
-				foreach (var (id, count, x, z) in new[] { (2, 5, 73f, 63f), (10, 3, 71f, 63f), (801, 5, 73f, 65f), (200, 1, 71f, 65f), (26, 1, 74f, 64f), (21, 2, 70f, 64f) })
+				foreach (var (id, count, x, z) in new[] { (2, 5, 73f, 63f), (10, 3, 71f, 63f), (801, 5, 73f, 65f), (200, 1, 71f, 65f), (26, 1, 74f, 64f), (21, 2, 70f, 64f),
+					(700, 1, 44f, 68f), (701, 1, 50f, 68f) })
 				{
 					GameObject p = Child(worldObject, "Pickup" + id, typeof(CPickableItem), typeof(SphereCollider), typeof(CWorldObjectBase));
 					p.tag = "PickableItem";
