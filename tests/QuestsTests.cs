@@ -84,6 +84,7 @@ namespace Tests
 			int xp = CGameManager.manager.playerStats.parameters.experience;
 			float fuel = CGameManager.manager.playerStats.fuelCurrent;
 			int berriesInCatalogue = CGameManager.manager.objectsCollection.GetItemById(10).count;
+			Assert.False(Shown("Scientist/Seedlings"));
 			Talk();
 			Opt(2);
 			Assert.StartsWith("Perfect", Txt(Dlg + "/Story"));
@@ -98,7 +99,7 @@ namespace Tests
 			Assert.Equal(xp + 50, CGameManager.manager.playerStats.parameters.experience);
 			Assert.Equal(3, Count(10));
 			Assert.Equal(fuel + 5, CGameManager.manager.playerStats.fuelCurrent);
-			Assert.True(Shown("Seedlings"));
+			Assert.True(Shown("Scientist/Seedlings"));
 			Assert.Equal(berriesInCatalogue, CGameManager.manager.objectsCollection.GetItemById(10).count);
 			Assert.True(Qdb.IsQuestDone(12) && !Qdb.IsQuestActive(12));
 			// The scientist has moved on to the next part of his story.
@@ -117,6 +118,31 @@ namespace Tests
 			Assert.StartsWith("The scientist needs 5 wood", Txt("CanvasPlayer/Quests/Info/Text"));
 			Do("click CanvasPlayer/Quests/ShowOnMap", "wait 0.1");
 			Assert.True(Shown("CanvasPlayer/Map"));
+		}
+
+		[Fact]
+		public void AfterTheSamplesTheScientistGivesTheFightersQuestsAndTheHordeComes()
+		{
+			Load(WorldScene.Name);
+			TakeSamplesQuest();
+			Give(2, 5);
+			Give(3, 3);
+			Talk();
+			Opt(2);
+			Opt(1);
+			Do("wait 1.5");
+			Talk();
+			foreach (int n in new[] { 1, 2, 3 })
+			{
+				Opt(6);
+				Assert.StartsWith("Zombies roam the island", Txt(Dlg + "/Story"));
+				Opt(n);
+				Do("click CanvasPlayer/NewQuest/Close", "wait 0.1");
+			}
+			Opt(6);
+			Assert.Equal(new[] { "Maybe later." }, Options());
+			Assert.True(Qdb.IsQuestActive(20) && Qdb.IsQuestActive(21) && Qdb.IsQuestActive(22));
+			Assert.Equal("Zombies are coming! Hold the bunker!", Txt("CanvasPlayer/QuestInfoMessage/Text"));
 		}
 
 		string[] Rows() => Find("CanvasPlayer/Quests/Table").GetComponentsInChildren<CUIQuestButton>().Select(b => b.nameText.text).ToArray();
@@ -223,8 +249,10 @@ namespace Tests
 			Do("axis Horizontal 1", "wait 1.5", "axis Horizontal 0", "wait 0.3");
 			Assert.False(Shown("RadioMast/MastLight")); // no radio part yet
 
-			Give(501, 1);
-			Do("axis Horizontal -1", "wait 1", "axis Horizontal 1", "wait 3", "axis Horizontal 0", "wait 0.3");
+			// The radio part lies in the grass north-west of the landing point.
+			Do("axis Horizontal -1", "axis Vertical 1", "wait 2.8", "axis Vertical 0", "wait 1", "axis Horizontal 0", "button Interact", "wait 1.5");
+			Assert.Equal(1, CGameManager.manager.playerInventory.inventoryQuest.CountItems(new BIItem { id = 501 }));
+			Do("axis Horizontal 1", "axis Vertical -1", "wait 2.8", "axis Vertical 0", "wait 3", "axis Horizontal 0", "wait 0.3");
 			Assert.True(Shown("RadioMast/MastLight"));
 			Assert.True(Shown("MastSignal/Signal"));
 

@@ -160,8 +160,8 @@ namespace Start
 			(sm.questUniqueAttention, sm.questGrayedQuestion, sm.questSpeech, sm.questTrade) = (Mat("UniqueAttention"), Mat("Grayed"), Mat("Speech"), Mat("Trade"));
 			CSpeech npcBubble = Bubble(scientist);
 			// His seedlings come out when the samples are brought (showObject:1).
-			GameObject seedlings = Root("Seedlings", typeof(CWorldObjectBase));
-			seedlings.transform.position = new Vector3(62, 0, 82);
+			GameObject seedlings = Child(scientist, "Seedlings", typeof(CWorldObjectBase));
+			seedlings.transform.localPosition = new Vector3(-2, 0, 2);
 			seedlings.SetActive(false);
 			sd.questObjects = new List<CQuestDialogueInteractiveObject> { new CQuestDialogueInteractiveObject { objectID = 1, description = "Seedlings", worldObject = seedlings } };
 			if (levelBase != null)
@@ -225,6 +225,11 @@ namespace Start
 			CQuestItemObjectActivator qa = mast.GetComponent<CQuestItemObjectActivator>();
 			qa.objectToActivate = light.GetComponent<CWorldObjectBase>();
 			qa.itemToActivate = new BIItem { id = 501, count = 1 };
+			// The radio part lies in the grass north-west of the landing point.
+			GameObject part = Root("RadioPart", typeof(BoxCollider), typeof(CPickableItem));
+			(part.tag, part.layer) = ("PickableItem", 9);
+			part.transform.position = new Vector3(58, 0, 72);
+			(part.GetComponent<CPickableItem>().itemId, part.GetComponent<CPickableItem>().itemCount) = (501, 1);
 			// Past the mast, its signal shows while the mast's light is on.
 			CWorldObjectActivate signal = Zone("MastSignal", new Vector3(80, 0, 64), 2, typeof(CWorldObjectActivate)).GetComponent<CWorldObjectActivate>();
 			signal.worldObject = qa.objectToActivate;
