@@ -154,6 +154,18 @@ public class CDayNightCycle : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Going out shows the weather that went on outside.
+    /// </summary>
+    public void MoveOutHouse()
+    {
+        isInHouse = false;
+        if (weatherCurrent == EWeatherStates.rain && CGameManager.manager.weather)
+        {
+            CGameManager.manager.weather.StartRain(Random.Range(1, rainDensityMax + 1));
+        }
+    }
+
     public void EnemySpotted()
     {
         if (spotLock)

@@ -78,6 +78,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AfterADeathTheHouseDoorLeadsOutToTheBunkerExitWhereTheRainFalls()
+		{
+			Load(WorldScene.Name);
+			CGameManager.manager.dayNightCycle.rainChance = 1;
+			Stats.TakeDamage(new CDamage(200, new GameObject("Zombie")));
+			Do("wait 5");
+			Assert.Equal(new Vector3(62, 0, 64), CGameManager.manager.playerObjectTransform.position);
+			Do("wait 120");
+			Assert.False(CGameManager.manager.weather.rainParticleSystem.isPlaying);
+			Do("axis Horizontal -1", "wait 0.5", "axis Horizontal 0", "button Interact", "wait 0.5");
+			Assert.Equal(new Vector3(66, 0, 64), CGameManager.manager.playerObjectTransform.position);
+			Assert.False(CGameManager.manager.dayNightCycle.isInHouse);
+			Assert.True(CGameManager.manager.weather.rainParticleSystem.isPlaying);
+		}
+
+		[Fact]
 		public void AfterQuest18TheKilledPlayerRespawnsAtHomeWithFullerStats()
 		{
 			Load(WorldScene.Name);

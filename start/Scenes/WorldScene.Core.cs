@@ -167,6 +167,11 @@ namespace Start
 				CInteriorsBase ib = interiors.GetComponent<CInteriorsBase>();
 				ib.bunkerExitTransform = Child(interiors, "BunkerExit").transform;
 				ib.bunkerExitTransform.position = new Vector3(66, 0, 64);
+				// The house's door, beside the safe point: Interact there goes out to the current exit point.
+				GameObject door = Child(interiors, "Door", typeof(BoxCollider), typeof(CHouseDoor));
+				door.layer = LayerMask.NameToLayer("Clickable");
+				door.GetComponent<BoxCollider>().isTrigger = true;
+				door.transform.position = new Vector3(60, 0, 64);
 				worldsManager.worlds[id] = new CWorldsManagerItem { id = id, world = cw, worldObject = w, interiorsObject = interiors, interiorsBase = ib, persistent = Worlds[id].persistent };
 				vehicles[id] = boat;
 				if (id == 0)
