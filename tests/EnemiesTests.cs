@@ -47,7 +47,7 @@ namespace Tests
 			Assert.True(Health < 100);
 		}
 
-		/// <summary>At night a zombie 24 u off sees a player running across its view, unless the player holds a torch.</summary>
+		/// <summary>At night the field zombie 21 u off sees a player running across its view, unless the player holds a torch.</summary>
 		[Theory]
 		[InlineData(false)]
 		[InlineData(true)]
@@ -62,12 +62,11 @@ namespace Tests
 				Do("button QuickBar1", "wait 0.6");
 			}
 			Hour(23);
-			// West of the stations' burning fires (their light would hide the player too); the zombie looks west across the run.
-			GameObject z = Object.Instantiate(Resources.Load<GameObject>("Enemies/Zombie"));
-			z.transform.SetPositionAndRotation(new Vector3(71, 0, 65), Quaternion.Euler(0, 270, 0));
-			GM.playerObjectTransform.position = new Vector3(47, 0, 60);
-			Do("wait 0.5", "hold LeftShift", "axis Vertical 1", "wait 1.2", "axis Vertical 0", "release LeftShift", "wait 3");
-			Assert.Equal(!torch, z.transform.position.x < 70);
+			// Far from the stations' burning fires (their light would hide the player too); the zombie looks north across the run.
+			GameObject z = Find("Worlds/WorldHome/FieldZombie");
+			GM.playerObjectTransform.position = new Vector3(50, 0, 70);
+			Do("wait 0.5", "hold LeftShift", "axis Horizontal -1", "wait 1.2", "axis Horizontal 0", "release LeftShift", "wait 3");
+			Assert.Equal(!torch, z.transform.position.z > 50);
 		}
 
 		[Fact]

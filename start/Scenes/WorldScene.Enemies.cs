@@ -51,6 +51,11 @@ namespace Start
 			Wolf(wolf, attackable);
 			wolf.transform.position = new Vector3(64, 0, 42);
 			wolf.transform.rotation = Quaternion.Euler(0, 180, 0);
+			// Another in the south-west, looking north over the open grass: at night it sees a player running across
+			// its view 20-25 u off, too far to be heard, unless a light is near the player.
+			GameObject field = Child(worldObject, "FieldZombie");
+			Zombie(field, attackable);
+			field.transform.position = new Vector3(47, 0, 49);
 
 			// A bush the AIs walk through (its TriggerStealth does nothing yet).
 			GameObject bush = Child(worldObject, "StealthBush", typeof(SphereCollider), typeof(CAIStealthTrigger));
