@@ -179,6 +179,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheBunkerQuestSoundsTheAlarmAndTheBunkersInsideCalmsIt()
+		{
+			Load(WorldScene.Name);
+			Do("wait 2");
+			Find("QUEST_BASE").SendMessage("AddQuest", "20");
+			Do("wait 0.1");
+			Assert.Equal(1, Started("event:/Music/Danger"));
+			Do("wait 2.5", "click CanvasPlayer/NewQuest/Close", "wait 0.1");
+			Assert.Equal(23, GM.dayNightCycle.spottedEnemies);
+			// Down the hatch: a second later its light comes on, and the count winds down to nothing in two seconds.
+			Do("axis Vertical -1", "wait 2", "axis Vertical 0", "wait 3.5");
+			Assert.Equal(0, GM.dayNightCycle.spottedEnemies);
+			GM.dayNightCycle.EnemySpotted();
+			Assert.Equal(0, GM.dayNightCycle.spottedEnemies);
+		}
+
+		[Fact]
 		public void TheHordesMarkerCountsDownAndItsZombiesComeForThePlayerOnlyWhenNear()
 		{
 			Load(WorldScene.Name);

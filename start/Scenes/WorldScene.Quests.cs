@@ -24,6 +24,8 @@ namespace Start
 			qdb.FMODEvent_new_quest_sound = "event:/UI/NewQuest";
 			qdb.FMODEvent_done_quest_sound = "event:/UI/QuestDone";
 			GameObject bunkerScript = Engine.Prefab("QBSZombieAttackBunker", typeof(CQBSZombieAttackBunker));
+			// The waves sound the alarm: one enemy spotted at once, the rest as the first wave comes.
+			Child(bunkerScript, "AutoSpot", typeof(CEnemyAutoSpot)).GetComponent<CEnemyAutoSpot>().delay = 2;
 			qdb.questsBase.AddRange(new[] {
 				Quest(2, "Second chance", "You died and came back. Be careful out there.", EQuestType.get, 0),
 				Quest(9, "Fuel for the boat", "Bring 5 iron ingots to the fuel station.", EQuestType.get, 100, Need(5, 5)),
@@ -239,6 +241,8 @@ namespace Start
 			CTriggerObjectActivator ta = hatch.GetComponent<CTriggerObjectActivator>();
 			GameObject lamp = Child(hatch, "BunkerLight");
 			lamp.SetActive(false);
+			// Inside the bunker the alarm winds down, and no enemy spots the player there.
+			Child(lamp, "AutoDespot", typeof(CEnemyAutoSpot)).GetComponent<CEnemyAutoSpot>().despot = true;
 			ta.objectsToActivate = new List<GameObject> { lamp };
 			ta.objectsToDeactivate = new List<GameObject> { Child(hatch, "BunkerDark") };
 			ta.timer = 1;
