@@ -71,6 +71,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LandingOnAFarIslandHoldsThePlayerForAMoment()
+		{
+			Do("click CanvasPlayer/Controls/TravelMapButton", "wait 0.1", "click CanvasPlayer/TravelMap/Swamp", "wait 0.1");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 1");
+			Assert.Equal("Swamp", CGameManager.manager.world.worldName);
+			Assert.Equal(0f, Walk("Horizontal"), 2);
+			Do("wait 0.8");
+			Assert.InRange(Walk("Horizontal"), 3.8f, 4.1f);
+		}
+
+		[Fact]
 		public void TheCameraFollowsThePlayerAndRisesInsideACameraZone()
 		{
 			Do("wait 3");

@@ -172,6 +172,9 @@ namespace Start
 				door.layer = LayerMask.NameToLayer("Clickable");
 				door.GetComponent<BoxCollider>().isTrigger = true;
 				door.transform.position = new Vector3(60, 0, 64);
+				// Landing on a far island holds the player for a moment.
+				if (id > 0)
+					Child(w, "ArrivalLock", typeof(CTimedPlayerMovementLock)).GetComponent<CTimedPlayerMovementLock>().timer = 2;
 				worldsManager.worlds[id] = new CWorldsManagerItem { id = id, world = cw, worldObject = w, interiorsObject = interiors, interiorsBase = ib, persistent = Worlds[id].persistent };
 				vehicles[id] = boat;
 				if (id == 0)
