@@ -249,11 +249,12 @@ namespace Tests
 			Do("axis Horizontal 1", "wait 1.5", "axis Horizontal 0", "wait 0.3");
 			Assert.False(Shown("RadioMast/MastLight")); // no radio part yet
 
-			// The radio part lies in the grass north-west of the landing point.
-			Do("axis Horizontal -1", "axis Vertical 1", "wait 2.8", "axis Vertical 0", "wait 1", "axis Horizontal 0", "button Interact", "wait 1.5");
+			// The radio part lies in the grass north-east of the mast.
+			Do("axis Horizontal 1", "axis Vertical 1", "wait 2.8", "axis Vertical 0", "wait 0.5", "axis Horizontal 0", "button Interact", "wait 1.5");
 			Assert.Equal(1, CGameManager.manager.playerInventory.inventoryQuest.CountItems(new BIItem { id = 501 }));
-			Do("axis Horizontal 1", "axis Vertical -1", "wait 2.8", "axis Vertical 0", "wait 3", "axis Horizontal 0", "wait 0.3");
+			Do("axis Horizontal -1", "wait 1", "axis Horizontal 0", "axis Vertical -1", "wait 2", "axis Vertical 0", "wait 0.3");
 			Assert.True(Shown("RadioMast/MastLight"));
+			Do("axis Horizontal 1", "wait 1", "axis Horizontal -1", "wait 0.5", "axis Horizontal 0", "wait 0.3");
 			Assert.True(Shown("MastSignal/Signal"));
 
 			// The bunker hatch switches its lights a second after the player steps on it.

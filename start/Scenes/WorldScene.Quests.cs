@@ -227,10 +227,10 @@ namespace Start
 			CQuestItemObjectActivator qa = mast.GetComponent<CQuestItemObjectActivator>();
 			qa.objectToActivate = light.GetComponent<CWorldObjectBase>();
 			qa.itemToActivate = new BIItem { id = 501, count = 1 };
-			// The radio part lies in the grass north-west of the landing point.
+			// The radio part lies in the grass north-east of the mast.
 			GameObject part = Root("RadioPart", typeof(BoxCollider), typeof(CPickableItem));
 			(part.tag, part.layer) = ("PickableItem", 9);
-			part.transform.position = new Vector3(58, 0, 72);
+			part.transform.position = new Vector3(80, 0, 72);
 			(part.GetComponent<CPickableItem>().itemId, part.GetComponent<CPickableItem>().itemCount) = (501, 1);
 			// Past the mast, its signal shows while the mast's light is on.
 			CWorldObjectActivate signal = Zone("MastSignal", new Vector3(80, 0, 64), 2, typeof(CWorldObjectActivate)).GetComponent<CWorldObjectActivate>();
