@@ -24,6 +24,8 @@ namespace Start
 			qdb.FMODEvent_new_quest_sound = "event:/UI/NewQuest";
 			qdb.FMODEvent_done_quest_sound = "event:/UI/QuestDone";
 			GameObject bunkerScript = Engine.Prefab("QBSZombieAttackBunker", typeof(CQBSZombieAttackBunker));
+			// The waves sound the alarm: one enemy spotted at once, the rest as the first wave comes.
+			Child(bunkerScript, "AutoSpot", typeof(CEnemyAutoSpot)).GetComponent<CEnemyAutoSpot>().delay = 2;
 			qdb.questsBase.AddRange(new[] {
 				Quest(2, "Second chance", "You died and came back. Be careful out there.", EQuestType.get, 0),
 				Quest(9, "Fuel for the boat", "Bring 5 iron ingots to the fuel station.", EQuestType.get, 100, Need(5, 5)),
@@ -160,8 +162,8 @@ namespace Start
 			(sm.questUniqueAttention, sm.questGrayedQuestion, sm.questSpeech, sm.questTrade) = (Mat("UniqueAttention"), Mat("Grayed"), Mat("Speech"), Mat("Trade"));
 			CSpeech npcBubble = Bubble(scientist);
 			// His seedlings come out when the samples are brought (showObject:1).
-			GameObject seedlings = Root("Seedlings", typeof(CWorldObjectBase));
-			seedlings.transform.position = new Vector3(62, 0, 82);
+			GameObject seedlings = Child(scientist, "Seedlings", typeof(CWorldObjectBase));
+			seedlings.transform.localPosition = new Vector3(-2, 0, 2);
 			seedlings.SetActive(false);
 			sd.questObjects = new List<CQuestDialogueInteractiveObject> { new CQuestDialogueInteractiveObject { objectID = 1, description = "Seedlings", worldObject = seedlings } };
 			if (levelBase != null)
@@ -225,6 +227,11 @@ namespace Start
 			CQuestItemObjectActivator qa = mast.GetComponent<CQuestItemObjectActivator>();
 			qa.objectToActivate = light.GetComponent<CWorldObjectBase>();
 			qa.itemToActivate = new BIItem { id = 501, count = 1 };
+			// The radio part lies in the grass north-east of the mast.
+			GameObject part = Root("RadioPart", typeof(BoxCollider), typeof(CPickableItem));
+			(part.tag, part.layer) = ("PickableItem", 9);
+			part.transform.position = new Vector3(80, 0, 72);
+			(part.GetComponent<CPickableItem>().itemId, part.GetComponent<CPickableItem>().itemCount) = (501, 1);
 			// Past the mast, its signal shows while the mast's light is on.
 			CWorldObjectActivate signal = Zone("MastSignal", new Vector3(80, 0, 64), 2, typeof(CWorldObjectActivate)).GetComponent<CWorldObjectActivate>();
 			signal.worldObject = qa.objectToActivate;
@@ -234,6 +241,8 @@ namespace Start
 			CTriggerObjectActivator ta = hatch.GetComponent<CTriggerObjectActivator>();
 			GameObject lamp = Child(hatch, "BunkerLight");
 			lamp.SetActive(false);
+			// Inside the bunker the alarm winds down, and no enemy spots the player there.
+			Child(lamp, "AutoDespot", typeof(CEnemyAutoSpot)).GetComponent<CEnemyAutoSpot>().despot = true;
 			ta.objectsToActivate = new List<GameObject> { lamp };
 			ta.objectsToDeactivate = new List<GameObject> { Child(hatch, "BunkerDark") };
 			ta.timer = 1;
