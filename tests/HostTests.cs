@@ -10,7 +10,7 @@ namespace Tests
 {
 	public class HostTests : GameTest
 	{
-		const string Bag = "CanvasPlayer/InventoryWindow/Panel/Inventory/";
+		const string Panel = "CanvasPlayer/InventoryWindow/Panel/", Bag = Panel + "Inventory/";
 		const string Graphic = "CanvasPlayer/Map/View/Content/MapGraphic";
 		static CGameManager GM => CGameManager.manager;
 
@@ -26,7 +26,7 @@ namespace Tests
 			GM.playerInventory.Additem(Item(3, 2));
 			GM.playerInventory.Additem(Item(21, 2));
 			float water = GM.playerStats.parameters.waterCurrent;
-			Do("button Inventory", "wait 0.2", "click " + Bag + "Backpack/Viewport/Cell(Clone)#3", "wait 0.2", "click " + Bag + "ItemInfo/Eat", "wait 0.2");
+			Do("button Inventory", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)#3", "wait 0.2", "click " + Bag + "ItemInfo/Eat", "wait 0.2");
 			Assert.Equal(1, GM.playerInventory.inventoryBackpack.Content[2].count);
 			Assert.True(GM.playerStats.parameters.waterCurrent > water);
 		}
