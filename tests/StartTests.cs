@@ -253,6 +253,7 @@ namespace Tests
 			GM.playerInventory.Additem(Wood());
 			Do("click CanvasPlayer/Controls/IslandButton", "wait 3");
 			Assert.Null(Find("WorldChristmasIsland/Workbench"));
+			Assert.Null(Find("Scientist"));
 			GM.playerStats.TakeDamage(new CDamage(200, new GameObject("Zombie")));
 			Do("wait 5", "click CanvasPlayer/DeathScreen/GameOver", "click CanvasPlayer/Controls/LeaveButton", "wait 3");
 			Assert.DoesNotContain(output, l => l.Contains("Exception"));

@@ -35,12 +35,16 @@ namespace Start
 		}
 
 		/// <summary>After the parts: the island's world keeps its monument and the map's markers, not the home world the parts
-		/// laid into it; a death ends at the death screen's game-over button.</summary>
+		/// laid into it, nor the home world's people, zones and props; a death ends at the death screen's game-over button.</summary>
 		void IslandOnly()
 		{
 			foreach (Transform t in worldObject.transform)
 				if (t.name != "Monument0" && t.gameObject != mapDrawer.mapCustomMarkerObject && t.gameObject != mapDrawer.mapCustomQuestMarkerObject)
 					Object.DestroyImmediate(t.gameObject);
+			foreach (string home in new[] { "Scientist", "ScientistCallZone", "BushesSpeechZone", "GreenhouseTerritory", "TutorialMoveTrigger",
+				"TutorialPickUpTrigger", "TutorialAttackTrigger", "MedicsCamp", "GreenhouseGate", "RadioMast", "RadioPart", "MastSignal", "BunkerHatch",
+				"Scarecrow", "FenceSlots" })
+				Object.DestroyImmediate(Engine.FindPath(home));
 			Button(gm.uiDeathScreen, "GameOver", islandLevel.GameOverEvent);
 		}
 	}
