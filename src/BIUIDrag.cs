@@ -41,7 +41,7 @@ public class BIUIDrag : MonoBehaviour {
 
     /// <summary>
     /// Возвращает итем в контейнер, из которого его взяли (в хранилище его слот уже пуст), и очищает ячейку,
-    /// so the EndDrag of the source cell finds nothing left to put back.
+    /// чтобы EndDrag исходной ячейки не нашёл, что класть обратно.
     /// </summary>
     public void MoveItemBack() {
         if (item != null && item.count > 0 && containerFrom && containerFrom.itemContainer) {

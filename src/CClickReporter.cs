@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Кнопка в мире: при нажатии сообщает reportTo свою команду, которой служит имя объекта
-/// (reportTo.ClickReporter(name), as CRaftBase and CPlayerInventory receive it).
+/// (reportTo.ClickReporter(name), так её принимают CRaftBase и CPlayerInventory).
 /// </summary>
 public class CClickReporter : MonoBehaviour, IPointerClickHandler {
 

@@ -32,9 +32,11 @@ public class CDayNightCycle : MonoBehaviour
     [HideInInspector] public bool isInHouse;
     [HideInInspector] public int spottedEnemies;
     /// <summary>
-    /// While set, EnemySpotted counts nothing.
+    /// While set, EnemySpotted counts nothing as long as the player is within spotLockRadius of spotLockPlace, where it was set.
     /// </summary>
     [HideInInspector] public bool spotLock;
+    [HideInInspector] public Vector3 spotLockPlace;
+    public float spotLockRadius = 3f;
     /// <summary>
     /// Set when a light near the player changed; lightNearby is checked again at once.
     /// </summary>
@@ -168,7 +170,7 @@ public class CDayNightCycle : MonoBehaviour
 
     public void EnemySpotted()
     {
-        if (spotLock)
+        if (spotLock && Vector3.Distance(CGameManager.manager.playerObjectTransform.position, spotLockPlace) <= spotLockRadius)
             return;
 
         spottedEnemies++;
@@ -181,7 +183,9 @@ public class CDayNightCycle : MonoBehaviour
         {
             spottedEnemies--;
         }
-        UpdateDanger();
+        // Losing sight of the player only winds a sounding alarm down; it never starts one.
+        if (dangerPlaying)
+            UpdateDanger();
     }
 
     void UpdateDanger()

@@ -39,6 +39,7 @@ public class CEnemyAutoSpot : MonoBehaviour
     IEnumerator SmoothDespot()
     {
         gameManager.dayNightCycle.spotLock = true;
+        gameManager.dayNightCycle.spotLockPlace = transform.position;
         if (smooth)
         {
             while(despotter > 0)

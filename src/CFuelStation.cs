@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Топливная станция: единица топлива из её контейнера покрывает час выработки энергии
-/// (CPlayerStats.RecalcFuel gives covered hours four times the rate).
+/// (CPlayerStats.RecalcFuel даёт покрытых часов в четыре раза больше нормы).
 /// </summary>
 public class CFuelStation : MonoBehaviour {
 

@@ -196,6 +196,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CrossingTheQuietBunkerHatchSoundsNoAlarmAndLeavesTheWolfsAlarmToSound()
+		{
+			Load(WorldScene.Name);
+			Do("wait 1", "axis Vertical -1", "wait 2.5", "axis Vertical 0", "wait 4");
+			Assert.True(Find("BunkerHatch/BunkerLight").activeSelf);
+			Assert.Equal(0, Started("event:/Music/Danger"));
+			// On south to the wolf, away from the hatch: its lock no longer holds.
+			Do("hold LeftShift", "axis Vertical -1", "wait 1.5", "axis Vertical 0", "release LeftShift", "wait 4");
+			Assert.Equal(1, Started("event:/Music/Danger"));
+		}
+
+		[Fact]
 		public void TheHordesMarkerCountsDownAndItsZombiesComeForThePlayerOnlyWhenNear()
 		{
 			Load(WorldScene.Name);

@@ -15,7 +15,7 @@ namespace Start
 
 		/// <summary>The encyclopedia's articles: category, EN name and text, RU name and text (ids from 100 on).</summary>
 		public static readonly (EEncyclopediaCategories cat, string en, string enText, string ru, string ruText)[] Articles = {
-			(EEncyclopediaCategories.recepies, "Campfire", "Five wood and two stones. Cooks food and keeps you warm.", "Костёр", "Пять дерева и два камня. Готовит еду и согревает."),
+			(EEncyclopediaCategories.recepies, "Campfire", "Five stones and two wood. Cooks food and keeps you warm.", "Костёр", "Пять камней и два дерева. Готовит еду и согревает."),
 			(EEncyclopediaCategories.basic_tutorial, "Moving", "Walk with the movement keys or the touch stick.", "Ходьба", "Ходите клавишами движения или сенсорным стиком."),
 			(EEncyclopediaCategories.basic_tutorial, "Gathering", "Hit trees and stones to gather wood and stone.", "Сбор", "Бейте деревья и камни, чтобы добыть дерево и камень."),
 			(EEncyclopediaCategories.enemies, "Zombie", "Slow, but hits hard. Keep your distance.", "Зомби", "Медленный, но бьёт сильно. Держите дистанцию."),
