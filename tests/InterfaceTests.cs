@@ -138,7 +138,7 @@ namespace Tests
 			Do("click " + win + "/Groups/EncyclopediaGroup(Clone)", "wait 0.1");
 			Do("click " + win + "/Groups/EncyclopediaGroupEntries(Clone)/EncyclopediaEntry(Clone)", "wait 0.1");
 			Assert.Equal(": \"Campfire\"", Shown(win + "/Name"));
-			Assert.Contains("Five wood", Shown(win + "/Content"));
+			Assert.Contains("Five stones and two wood", Shown(win + "/Content"));
 			Do("click " + win + "/Groups/EncyclopediaGroup(Clone)", "wait 0.1");
 			Assert.False(Open(win + "/Groups/EncyclopediaGroupEntries(Clone)"));
 		}
