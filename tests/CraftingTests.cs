@@ -136,6 +136,53 @@ namespace Tests
 			Assert.Equal(new[] { at, new Vector3(66, 0, 64) }, Walls().Select(w => w.transform.position).OrderBy(p => p.x));
 		}
 
+		const string Bag = "CanvasPlayer/InventoryWindow/Panel/Backpack/Viewport/Cell(Clone)", Box = "CanvasPlayer/InventoryWindow/Panel/Storage/StorageView/Viewport/Cell(Clone)";
+
+		/// <summary>Builds the structure from the backpack, steps beside it, puts the items given into it and waits.</summary>
+		BITemContainer BuildAndFill(int id, float wait, params (int id, int count)[] items)
+		{
+			Give(id, 1);
+			Do("click CanvasPlayer/Controls/BuildButton", "wait 0.1", "click CanvasPlayer/Placement/Building/Backpack/Viewport/Cell(Clone)", "wait 0.1",
+				"click CanvasPlayer/Placement/Building/Place", "wait 0.1", "click CanvasPlayer/Placement/Close", "axis Horizontal -1", "wait 0.4", "axis Horizontal 0", "wait 0.2");
+			Assert.True(Find("CanvasPlayer/openChest").activeSelf);
+			Do("click CanvasPlayer/openChest", "wait 0.2");
+			for (int i = 0; i < items.Length; i++)
+			{
+				Give(items[i].id, items[i].count);
+				Do("drag " + Bag + " " + Box + "#" + (i + 1), "wait 0.1");
+			}
+			Do("wait " + wait);
+			return Inv.nearestContainer;
+		}
+
+		[Fact]
+		public void ABuiltChestTakesWoodFromTheBackpackAndKeepsItAfterSaveAndContinue()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/NewGame", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 2");
+			Assert.Equal(4, Count(BuildAndFill(302, 0.1f, (2, 4)), 2));
+			Do("key Escape", "wait 0.2", "click CanvasPlayer/Controls/SaveAndMenuButton", "wait 0.1", "click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 1",
+				"click CanvasPlayer/openChest", "wait 0.2");
+			Assert.Equal(4, Count(Inv.nearestContainer, 2));
+		}
+
+		[Fact]
+		public void ABuiltCampfireBurnsWoodAndCooksRawMeat()
+		{
+			Start();
+			BITemContainer fire = BuildAndFill(301, 8, (2, 2), (11, 1));
+			Assert.Equal(0, Count(fire, 2));
+			Assert.Equal(0, Count(fire, 11));
+			Assert.Equal(1, Count(fire, 14));
+		}
+
+		[Fact]
+		public void ABuiltGardenBedGrowsTheSeedPlantedInIt()
+		{
+			Start();
+			Assert.Equal(1, Count(BuildAndFill(304, 52, (13, 1), (21, 2)), 12));
+		}
+
 		[Fact]
 		public void ABuildingInBackpackSlotZeroIsPlaced()
 		{

@@ -117,6 +117,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ATakenTorchStaysGoneAfterSaveAndContinueAndItsTipDoesNotShowOnLoading()
+		{
+			Load("MainMenu");
+			Do("click CanvasMenu/NewGame", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 2", "axis Horizontal -1", "wait 2.5", "axis Horizontal 0", "button Interact", "wait 1.5",
+				"click CanvasPlayer/Controls/SaveAndMenuButton", "wait 0.1", "click CanvasMenu/Continue", "wait 0.1", "click MAINMENU/SavesMenu/Slot1", "wait 1");
+			Assert.Null(Find("Worlds/WorldHome/Torch"));
+			Assert.Single(output, "Enable TorchTip");
+		}
+
+		[Fact]
 		public void SpentTorchIsRelitFromASpareInTheBackpack()
 		{
 			BITemContainer quickbar = TakeAndHoldTheTorch();

@@ -139,7 +139,8 @@ namespace Start
 
 		/// <summary>Each structure's preview (Buildings/Build/name: a box that the collisions checker tests) and its built
 		/// object (Buildings/Craft/name: a world object, built on sand or grass, on the Building layer; the workbench also
-		/// opens crafting and makes a workbench zone). The built prefab is named by its path, so a save finds it again.</summary>
+		/// opens crafting and makes a workbench zone; the chest, fridge, campfire and garden bed are stations). The built
+		/// prefab is named by its path, so a save finds it again.</summary>
 		static void StructurePrefabs()
 		{
 			foreach (var (id, name) in Structures)
@@ -151,7 +152,13 @@ namespace Start
 				if (id == 303)
 					Workbench(built);
 				else if (id == 305)
-					Fridge(built);
+					Built<CChestContainer>(built, 6).itemContainer.isContainterFridge = true;
+				else if (id == 302)
+					Built<CChestContainer>(built, 10);
+				else if (id == 301)
+					Pot(Built<CCampFireWithPot>(built, 6));
+				else if (id == 304)
+					Garden(Built<CGardenBox>(built, 6));
 				else
 					Building(built);
 				Engine.RegisterResource("Buildings/Craft/" + name, built);
@@ -167,22 +174,14 @@ namespace Start
 			return go;
 		}
 
-		/// <summary>A fridge: a chest of 6 slots whose food does not spoil; the player's watch meets its trigger and opens it
-		/// with the open button; its body blocks building.</summary>
-		static GameObject Fridge(GameObject go)
+		/// <summary>A built station (chest, fridge, campfire, garden bed): the station's parts, built on sand (1) or grass (2);
+		/// the player's watch meets its trigger and opens it with the open button; its body blocks building.</summary>
+		static T Built<T>(GameObject go, int size) where T : CChestContainer
 		{
-			BITemContainer box = go.AddComponent<BITemContainer>();
-			box.DefaultContentIDs = Slots(6);
-			box.isContainterFridge = true;
-			CChestContainer chest = go.AddComponent<CChestContainer>();
-			chest.itemContainer = box;
-			chest.surfacesToBuildOn = new[] { 1f, 2f };
-			chest.shiftButtonsPos = new Vector3(0f, 2f, 0f);
-			BoxCollider zone = go.AddComponent<BoxCollider>();
-			zone.isTrigger = true;
-			zone.size = new Vector3(2f, 2f, 2f);
+			T station = Station<T>(go, size);
+			station.surfacesToBuildOn = new[] { 1f, 2f };
 			Child(go, "Body", typeof(BoxCollider)).layer = LayerMask.NameToLayer("Building");
-			return go;
+			return station;
 		}
 
 		/// <summary>A workbench: clicked (Clickable) it opens crafting; its body blocks building; standing in its zone

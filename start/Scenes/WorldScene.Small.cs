@@ -59,11 +59,12 @@ namespace Start
 			level.cellHeight = 2f;
 			level.prefabGround = Engine.Prefab("GroundTile", typeof(MeshRenderer));
 
-			// A torch lies near the start and glows while the player is within 5 u; taking it shows the torch tip for 5 s.
+			// A torch lies near the start and glows while the player is within 5 u; taking it shows the torch tip for 5 s; the world's
+			// save keeps it taken.
 			GameObject tip = Child(canvas, "TorchTip", typeof(RectTransform), typeof(LoggerEnabling), typeof(CAutoDeactivate1));
 			tip.GetComponent<CAutoDeactivate1>().timer = 5f;
 			tip.SetActive(false);
-			GameObject torch = Child(worldObject, "Torch", typeof(CPickableItem), typeof(SphereCollider), typeof(CItemGlowNearPlayer), typeof(OnDestroyCallback));
+			GameObject torch = Child(worldObject, "Torch", typeof(CPickableItem), typeof(SphereCollider), typeof(CItemGlowNearPlayer), typeof(OnDestroyCallback), typeof(CWorldObjectBase));
 			torch.tag = "PickableItem";
 			torch.layer = LayerMask.NameToLayer("PickableItems");
 			torch.transform.position = new Vector3(52f, 0f, 64f);
@@ -73,7 +74,8 @@ namespace Start
 			glow.graphicObject = Child(torch, "Graphic", typeof(MeshRenderer));
 			glow.nearPlayerXRayColor = new Color(1f, 0.8f, 0.2f, 1f);
 			glow.awayFromPlayerXRayColor = new Color(1f, 0.8f, 0.2f, 0f);
-			torch.GetComponent<OnDestroyCallback>().ondDestroyCallback.AddListener(() => { if (tip) tip.SetActive(true); });
+			// Only a taken torch shows the tip, not one a load removes.
+			torch.GetComponent<OnDestroyCallback>().ondDestroyCallback.AddListener(() => { if (tip && torch.GetComponent<CPickableItem>().collected) tip.SetActive(true); });
 
 			// The Christmas house plays its music while the player is inside and raises "ZombieCage" near the cage.
 			GameObject house = Root("ChristmasHouse", typeof(BoxCollider), typeof(SoundZone_Christmas));

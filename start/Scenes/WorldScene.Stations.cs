@@ -42,12 +42,7 @@ namespace Start
 			CCampFire fire = Station<CCampFire>("Campfire", 68, 58, 6, (2, 3), (11, 2));
 			Fire(fire, 3f);
 
-			CCampFireWithPot pot = Station<CCampFireWithPot>("CampfirePot", 72, 58, 6, (2, 5), (11, 4));
-			Fire(pot, 3f);
-			pot.cookTimer = 2;
-			pot.FMODEvent_cook = "event:/Env/Cook";
-			pot.recipeIngridients = new System.Collections.Generic.List<CPotRecipe> {
-				new CPotRecipe { recipeIngridients = new System.Collections.Generic.List<BIItem> { new BIItem { id = 11, count = 1 } }, result = new BIItem { id = 14, count = 1 } } };
+			Pot(Station<CCampFireWithPot>("CampfirePot", 72, 58, 6, (2, 5), (11, 4)));
 
 			CFurnace furnace = Station<CFurnace>("Furnace", 56, 58, 6, (2, 5), (4, 8));
 			Fire(furnace, 3f);
@@ -64,28 +59,7 @@ namespace Start
 			net.fishSpawnRate = 3f;
 			net.fishEffect = Child(net.gameObject, "Splash", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
-			CGardenBox garden = Station<CGardenBox>("GardenBox", 72, 70, 6, (13, 2), (21, 4));
-			garden.stateChangeSpeed = garden.ripteStateChangeSpeed = 10f;
-			garden.FMODEvent_grow = "event:/Env/Grow";
-			garden.groundRenderer = Child(garden.gameObject, "Ground", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
-			garden.groundRenderer.sharedMaterial = new Material { name = "Soil" };
-			garden.groundDryColor = new Color(0.6f, 0.5f, 0.3f);
-			garden.groundWetColor = new Color(0.3f, 0.2f, 0.1f);
-			garden.plantHealthyColor = Color.green;
-			garden.plantRottenColor = new Color(0.4f, 0.3f, 0.1f);
-			garden.plantSmallObject = Child(garden.gameObject, "PlantSmall");
-			garden.plantBigObject = Child(garden.gameObject, "PlantBig");
-			garden.plantSmallObject.SetActive(false);
-			garden.plantBigObject.SetActive(false);
-			GameObject carrot = Child(garden.gameObject, "Carrot", typeof(MeshRenderer));
-			carrot.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "Carrot" };
-			carrot.SetActive(false);
-			garden.plants = new[] { new CGardenBoxPlant { id = 12, seedsID = 13, plantObject = carrot, plantRenderer = carrot.GetComponent<MeshRenderer>() } };
-			garden.waterBottleItem = new BIItem { id = 21, count = 1 };
-			garden.waterEmptyBottleItem = new BIItem { id = 20, count = 1 };
-			garden.growEffect = Child(garden.gameObject, "Grow", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-			garden.growHappeningEffect = Child(garden.gameObject, "Growing", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-			garden.itemContainer.eventContentUpdated.AddListener(garden.ContainerUpdated);
+			Garden(Station<CGardenBox>("GardenBox", 72, 70, 6, (13, 2), (21, 4)));
 		}
 
 		/// <summary>A world button under the canvas that reports its name to the player.</summary>
@@ -97,13 +71,20 @@ namespace Start
 			return b.GetComponent<CClickReporter>();
 		}
 
-		/// <summary>A station in the home world: a trigger box, its container of size slots with the given content, the chest part.</summary>
+		/// <summary>A station in the home world at (x, z).</summary>
 		T Station<T>(string name, float x, float z, int size, params (int id, int count)[] content) where T : CChestContainer
 		{
-			Type box = typeof(T) == typeof(CFurnace) ? typeof(BIItemContainerFurnace) : typeof(BITemContainer);
-			GameObject go = Child(worldObject, name, typeof(BoxCollider), box, typeof(T));
+			GameObject go = Child(worldObject, name);
 			go.transform.position = new Vector3(x, 0, z);
-			BoxCollider c = go.GetComponent<BoxCollider>();
+			return Station<T>(go, size, content);
+		}
+
+		/// <summary>A station's parts on go: a trigger box, its container of size slots with the given content, the chest part.</summary>
+		static T Station<T>(GameObject go, int size, params (int id, int count)[] content) where T : CChestContainer
+		{
+			BoxCollider c = go.AddComponent<BoxCollider>();
+			go.AddComponent(typeof(T) == typeof(CFurnace) ? typeof(BIItemContainerFurnace) : typeof(BITemContainer));
+			go.AddComponent<T>();
 			c.isTrigger = true;
 			c.size = new Vector3(2f, 2f, 2f);
 			BITemContainer container = go.GetComponent<BITemContainer>();
@@ -126,6 +107,42 @@ namespace Start
 			fire.fuelBurnTimer = burnTimer;
 			fire.particlesFire = Child(fire.gameObject, "Fire", typeof(ParticleSystem));
 			fire.particlesFire.SetActive(false);
+		}
+
+		/// <summary>A campfire with a pot that cooks raw meat (11) into cooked meat (14) every second burn.</summary>
+		static void Pot(CCampFireWithPot pot)
+		{
+			Fire(pot, 3f);
+			pot.cookTimer = 2;
+			pot.FMODEvent_cook = "event:/Env/Cook";
+			pot.recipeIngridients = new System.Collections.Generic.List<CPotRecipe> {
+				new CPotRecipe { recipeIngridients = new System.Collections.Generic.List<BIItem> { new BIItem { id = 11, count = 1 } }, result = new BIItem { id = 14, count = 1 } } };
+		}
+
+		/// <summary>A garden box's parts: soil, the small and big plant, the carrot, its water bottles and effects.</summary>
+		static void Garden(CGardenBox garden)
+		{
+			garden.stateChangeSpeed = garden.ripteStateChangeSpeed = 10f;
+			garden.FMODEvent_grow = "event:/Env/Grow";
+			garden.groundRenderer = Child(garden.gameObject, "Ground", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+			garden.groundRenderer.sharedMaterial = new Material { name = "Soil" };
+			garden.groundDryColor = new Color(0.6f, 0.5f, 0.3f);
+			garden.groundWetColor = new Color(0.3f, 0.2f, 0.1f);
+			garden.plantHealthyColor = Color.green;
+			garden.plantRottenColor = new Color(0.4f, 0.3f, 0.1f);
+			garden.plantSmallObject = Child(garden.gameObject, "PlantSmall");
+			garden.plantBigObject = Child(garden.gameObject, "PlantBig");
+			garden.plantSmallObject.SetActive(false);
+			garden.plantBigObject.SetActive(false);
+			GameObject carrot = Child(garden.gameObject, "Carrot", typeof(MeshRenderer));
+			carrot.GetComponent<MeshRenderer>().sharedMaterial = new Material { name = "Carrot" };
+			carrot.SetActive(false);
+			garden.plants = new[] { new CGardenBoxPlant { id = 12, seedsID = 13, plantObject = carrot, plantRenderer = carrot.GetComponent<MeshRenderer>() } };
+			garden.waterBottleItem = new BIItem { id = 21, count = 1 };
+			garden.waterEmptyBottleItem = new BIItem { id = 20, count = 1 };
+			garden.growEffect = Child(garden.gameObject, "Grow", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			garden.growHappeningEffect = Child(garden.gameObject, "Growing", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			garden.itemContainer.eventContentUpdated.AddListener(garden.ContainerUpdated);
 		}
 
 		/// <summary>A spawner on a chest; the chest's first visitor (any collider in its trigger) sets it off.</summary>
