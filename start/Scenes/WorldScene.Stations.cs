@@ -1,7 +1,6 @@
 // The stations part of the main world: the shared open and pick-lock buttons, the lock-pick game (the CLocker rig, its
 // window with key hints and the help), and, south and north of the landing point, a chest, a locked chest, a campfire,
 // a campfire with a pot, a furnace, a water collector, a fishing net and a garden box; the chests' special item spawners.
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
