@@ -144,12 +144,12 @@ public class ZPlayerInteraction : MonoBehaviour
         FMODEventInstance_env_pick_item = RuntimeManager.CreateInstance(FMODEvent_env_pick_item);
         FMODEventInstance_env_break_item = RuntimeManager.CreateInstance(FMODEvent_env_break_item);
 
-        // Any exception in this block skips its remaining lines silently, for example when
-        // GAMEMANAGER or QUEST_BASE is not found. Fields assigned later in the block then keep
-        // their defaults.
+        // Any exception in this block skips its remaining lines silently, and fields assigned
+        // later in the block then keep their defaults. A missing GAMEMANAGER leaves only
+        // gameManager null; a missing QUEST_BASE, looked up last, only questDataBase.
         try
         {
-            gameManager = GameObject.Find("GAMEMANAGER").GetComponent<CGameManager>();
+            gameManager = GameObject.Find("GAMEMANAGER")?.GetComponent<CGameManager>();
 
             var rot = transform.localRotation.eulerAngles;
 

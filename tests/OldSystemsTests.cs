@@ -236,6 +236,40 @@ namespace Tests
 			Assert.Equal(1, starts);
 		}
 
+		[Fact]
+		public void DalviniaPlayerStandsStillWhileItsMovementIsLocked()
+		{
+			Player_Movement mv = Find("DalviniaPlayer").GetComponent<Player_Movement>();
+			Vector3 start = At("DalviniaPlayer");
+			mv.LockMovement();
+			Do("axis Horizontal 1", "axis Vertical 1", "wait 1");
+			Assert.Equal(start.x, At("DalviniaPlayer").x, 2);
+			// Unlocked, the stick still held walks on.
+			mv.UnlockMovement();
+			Do("wait 1", "axis Horizontal 0", "axis Vertical 0", "wait 0.1");
+			Assert.Equal(4f, At("DalviniaPlayer").x - start.x, 1);
+		}
+
+		[Fact]
+		public void DalviniaPlayerBackstabsWithItsSwordWhenCrouched()
+		{
+			// Walk, run, crouch.
+			Do("click CanvasDalvinia/MoveSpeed", "click CanvasDalvinia/MoveSpeed", "wait 0.1", "button AttackShort", "wait 0.1");
+			Animator a = Find("DalviniaPlayer/Model").GetComponent<Animator>();
+			Assert.True(a.GetBool("Attack"));
+			Assert.Equal(4, a.GetInteger("AttackType"));
+		}
+
+		[Fact]
+		public void DalviniaPlayerTakesUpAWeaponWithoutAnAttackArrow()
+		{
+			BIItem sword = new BIItem();
+			sword.itemType = EBIItemType.Weapon; sword.weaponType = ZPlayerWeaponType.swordfast; sword.damageFight = 15;
+			Find("DalviniaPlayer").GetComponent<Player_Combat>().SetWeapon(sword);
+			Do("wait 2.5", "button AttackShort", "wait 0.5");
+			Assert.Equal(25f, Health("Zombie"));
+		}
+
 		// ---- dalvinia quests ----
 
 		[Fact]
@@ -264,6 +298,35 @@ namespace Tests
 			Assert.Single(pq.quests);
 			Assert.Equal(1, events);
 			Assert.False(pq.AddQuest(7));
+		}
+
+		[Fact]
+		public void HandingInADoneQuestAgainTakesNothing()
+		{
+			Player_Quests pq = Find("QUESTS").GetComponent<Player_Quests>();
+			int done = 0;
+			pq.eventQuestDone.AddListener(id => done++);
+			// CPlayer chops two pieces of wood and picks them up; quest 1 is taken and handed in twice.
+			Do("click CanvasQuests/TakeQuest", "wait 0.5", "button Fire1", "wait 1.2", "button Fire1", "wait 1.2",
+				"button PickItems", "wait 1.5", "button PickItems", "wait 1.5",
+				"click CanvasQuests/HandInQuest", "wait 0.1", "click CanvasQuests/HandInQuest", "wait 0.1");
+			Assert.Equal(1, done);
+			Assert.Equal("1", Find("CanvasCPlayer/Backpack/Content/Cell(Clone)/Count").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void ACopiedQuestKeepsItsKarmaRequirement()
+		{
+			Player_Quests pq = Find("QUESTS").GetComponent<Player_Quests>();
+			Quest kind = new Quest { id = 2, rewardStart = new QuestReward { items = new BIItem[0] }, rewardComplete = new QuestReward { items = new BIItem[0] },
+				conditions = new[] { new QuestCondition { karmaNeeded = 5, items = new BIItem[0] } } };
+			Quest copy = new Quest { rewardStart = new QuestReward(), rewardComplete = new QuestReward() };
+			copy.CopyFrom(kind);
+			pq.dataBase.quests = new[] { copy };
+			// The player has no karma: the copied quest is not done.
+			pq.delegateCheckIfHasKarma = karma => karma <= 0;
+			pq.AddQuest(2);
+			Assert.False(pq.TryToCompleteQuest(2));
 		}
 	}
 }

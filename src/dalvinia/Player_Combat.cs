@@ -222,6 +222,7 @@ namespace dalvinia
             {
                 if (worldObject.parameters.movementType == EPlayer_MovementType.croach)
                 {
+                    worldObject.parameters.currentAttackType = EPlayer_AttackType.backstab;
                     StartCoroutine(ExecuteAttackMelee(true));
                 }
                 else
@@ -361,7 +362,10 @@ namespace dalvinia
                     isOnlyFastAttacks = false;
                 }
 
-                attackArrowObject.growImmidiate = isOnlyFastAttacks;
+                if (attackArrowObject)
+                {
+                    attackArrowObject.growImmidiate = isOnlyFastAttacks;
+                }
             }
         }
     }

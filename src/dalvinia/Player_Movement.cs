@@ -127,6 +127,11 @@ namespace dalvinia
         private void PlayerMove(float h, float v)
         {
             playerMovement.Set(h, 0, v);
+            // A movement lock holds the player still whatever the stick says.
+            if (isMovementLocked)
+            {
+                playerMovement = Vector3.zero;
+            }
             // Rotated, then normalised, so diagonal input is no faster than straight input.
             // Time.deltaTime here is the fixed step: walk 4 at 0.02 s moves 0.08 per step.
             playerMovement = Quaternion.Euler(0, rotY, 0) * playerMovement;

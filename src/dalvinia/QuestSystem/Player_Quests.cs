@@ -130,14 +130,14 @@ namespace dalvinia.QuestSystem
         }
 
         /// <summary>
-        /// Only quests already in the list can be completed here. Their conditions are tried in
-        /// order, and the first one that passes completes the quest.
+        /// Only quests already in the list and not yet Complete can be completed here. Their
+        /// conditions are tried in order, and the first one that passes completes the quest.
         /// </summary>
         public bool TryToCompleteQuest(int id)
         {
             for (int i = 0, length = quests.Count; i < length; i++)
             {
-                if (quests[i].id == id)
+                if (quests[i].id == id && quests[i].status != QuestStatus.Complete)
                 {
                     // Ищем квест в базе данных
                     foreach( Quest q in dataBase.quests)
@@ -201,8 +201,6 @@ namespace dalvinia.QuestSystem
                                         }
                                     }
 
-                                    // This is set even if the entry was already Complete, and the
-                                    // done event fires with it.
                                     quests[i].status = QuestStatus.Complete;
                                     eventQuestDone.Invoke(quests[i].id);
 
@@ -219,7 +217,7 @@ namespace dalvinia.QuestSystem
                 }
             }
 
-            // Also returned when the id is not in the list or not in dataBase.
+            // Also returned when the id is not in the list, already Complete or not in dataBase.
             return false;
         }
     }
@@ -338,7 +336,9 @@ namespace dalvinia.QuestSystem
 
         public void CopyFrom(QuestCondition c)
         {
+            this.isDone = c.isDone;
             this.markerToBeRevealed = c.markerToBeRevealed;
+            this.karmaNeeded = c.karmaNeeded;
             // c.items must not be null.
             this.items = new BIItem[c.items.Length];
 
