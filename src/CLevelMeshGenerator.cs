@@ -269,6 +269,7 @@ public class CLevelMeshGenerator : MonoBehaviour
         // Vertices must be set first; Unity rejects triangle indices beyond the current vertex
         // count.
         tempmesh.SetTriangles(tris, 0);
+        tempmesh.RecalculateNormals();
         return tempmesh;
     }
 }

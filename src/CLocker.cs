@@ -99,6 +99,15 @@ public class CLocker : MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        FMODEventInstance_sound_good.release();
+        FMODEventInstance_sound_error.release();
+        FMODEventInstance_sound_try.release();
+        FMODEventInstance_sound_open.release();
+        FMODEventInstance_sound_move.release();
+    }
+
     /// <summary>
     /// Runs each time the minigame opens. It resets every pin, recounts picks in the backpack and
     /// quickbar, and blocks Update input for the first second.
@@ -198,9 +207,12 @@ public class CLocker : MonoBehaviour
                 {
                     FMODEventInstance_sound_good.start();
                 }
-                if (unlocked && FMODEventInstance_sound_open.isValid())
+                if (unlocked)
                 {
-                    FMODEventInstance_sound_open.start();
+                    if (FMODEventInstance_sound_open.isValid())
+                    {
+                        FMODEventInstance_sound_open.start();
+                    }
                     lockerObject.transform.localPosition = lockerOpenedPosition;
                     cameraAnimator.SetTrigger("FlyOut");
                     StartCoroutine(LockIsOpened());

@@ -130,6 +130,8 @@ public class CRaftBase : CWorldObjectBase {
 
 			FMODEventInstance_raft_move_sound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 			FMODEventInstance_raft_idle_sound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+			playerMovement = Vector3.zero;
+			raftEffectSystem.Stop();
 		}
 	}
 

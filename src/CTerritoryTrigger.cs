@@ -27,11 +27,13 @@ public class CTerritoryTrigger : MonoBehaviour {
 		LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
 	}
 
-	void OnDestroy () {
+	void OnDisable () {
 		// Only unsubscribes while a LanguageManager still exists.
 		if (LanguageManager.HasInstance) {
 			LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
 		}
+		// Disabling stops the cooldown coroutine, so its flag is cleared here.
+		deactivated = false;
 	}
 
 	/// <summary>

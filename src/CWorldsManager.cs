@@ -65,8 +65,7 @@ public class CWorldsManager : MonoBehaviour
     void Start()
     {
         // The main menu's choice wins. Without a menu, the saved "worldID" is used, defaulting to
-        // 0. Here currentWorldID indexes the array by position, while travel matches on each
-        // item's id field.
+        // 0. Like travel, it matches each item's id field, not its position in the array.
         if (CMainMenu.Instance)
         {
             currentWorldID = CMainMenu.Instance.currentWorld;
@@ -74,8 +73,8 @@ public class CWorldsManager : MonoBehaviour
         {
             currentWorldID = PlayerPrefsX.GetInt("worldID", 0);
         }
-        CGameManager.manager.world = worlds[currentWorldID].world;
-        CGameManager.manager.interiorsBase = worlds[currentWorldID].interiorsBase;
+        CGameManager.manager.world = GetWorld(currentWorldID).world;
+        CGameManager.manager.interiorsBase = GetWorld(currentWorldID).interiorsBase;
 
         // Texts are refreshed before they are copied to the loading screen.
         CGameManager.manager.world.translationName.UpdateTexts();
@@ -84,7 +83,7 @@ public class CWorldsManager : MonoBehaviour
         CGameManager.manager.uiLoadingMapNameText.text = CGameManager.manager.world.translationName.currentTranslation;
         CGameManager.manager.uiLoadingMapDescriptionText.text = CGameManager.manager.world.translationDescription.currentTranslation;
 
-        worlds[currentWorldID].worldObject.SetActive(true);
+        GetWorld(currentWorldID).worldObject.SetActive(true);
         // Each map colour takes the first colour of the current world's surface material with the
         // same cell type.
         foreach(CmapDrawerColor md in CGameManager.manager.mapDrawer.colors)
@@ -157,7 +156,7 @@ public class CWorldsManager : MonoBehaviour
         yield return new WaitForSeconds(0.7f);
         savedNewWorldID = id;
         CGameManager.manager.questDataBase.ClearLocationTiedQuests();
-        CGameManager.manager.playerStats.fuelCurrent -= worlds[selectedTravelLocation].world.fuelNeededForTravel;
+        CGameManager.manager.playerStats.fuelCurrent -= GetWorld(id).world.fuelNeededForTravel;
         CGameManager.manager.world.SaveGame(ChangingWorld);
     }
 

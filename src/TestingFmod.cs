@@ -62,8 +62,14 @@ public class TestingFmod : MonoBehaviour {
 
     void OnDestroy()
     {
-
-
+		FMODEventInstance_click.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+		FMODEventInstance_click.release();
+		FMODEventInstance_click1.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+		FMODEventInstance_click1.release();
+		FMODEventInstance_click2.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+		FMODEventInstance_click2.release();
+		FMODEventInstance_click3.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+		FMODEventInstance_click3.release();
     }
 
 

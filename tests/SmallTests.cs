@@ -55,6 +55,9 @@ namespace Tests
 				Vector3 n = Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]);
 				Assert.True(n.magnitude > 0.01f && Mathf.Abs(n.normalized.y) < 0.001f);
 			}
+			// The walls are lit: each vertex has a level unit normal.
+			Assert.Equal(v.Length, walls.normals.Length);
+			Assert.All(walls.normals, n => Assert.True(Mathf.Abs(n.magnitude - 1f) < 0.001f && Mathf.Abs(n.y) < 0.001f));
 		}
 
 		[Fact]

@@ -153,6 +153,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TravelFindsTheChosenWorldByItsIdWhereverTheManagerListsIt()
+		{
+			// A scene whose manager lists Swamp (id 1) last and Ruins (id 2) second.
+			Engine.RegisterScene(WorldScene.Name, () =>
+			{
+				WorldScene.Load();
+				CWorldsManagerItem[] worlds = Find("WorldsManager").GetComponent<CWorldsManager>().worlds;
+				(worlds[1], worlds[2]) = (worlds[2], worlds[1]);
+			});
+			PlaySlot(1);
+			Travel("Swamp");
+			Do("click CanvasPlayer/TravelMap/Description/Travel", "wait 3");
+			Assert.Equal("Swamp", GM.world.worldName);
+			Assert.True(Find("Worlds/WorldSwamp").activeSelf);
+			Assert.Equal(30, GM.playerStats.fuelCurrent);
+		}
+
+		[Fact]
 		public void BuyFuelOnTheTravelMapBuysAFullTankAndCloses()
 		{
 			PlaySlot(1);

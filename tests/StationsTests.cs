@@ -123,6 +123,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WithoutAnOpenSoundAPickedLockStillOpens()
+		{
+			PlayerPrefs.SetInt("LockerHelp", 1);
+			Inv.locker.FMODEvent_sound_open = "";
+			TakeAllFromChest();
+			Walk(0, -4);
+			Do("click CanvasPlayer/picklockChest", "wait 1.2");
+			Pin(1.8f);
+			for (int i = 1; i < 4; i++)
+			{
+				Do("axis Horizontal 1", "wait 0.2", "axis Horizontal 0", "wait 0.2");
+				Pin(1.8f);
+			}
+			Do("wait 1.2");
+			Assert.False(Find("CanvasPlayer/LockerUI").activeSelf);
+			Assert.False(Find("Worlds/WorldHome/LockedChest").GetComponent<CChestContainer>().locked);
+		}
+
+		[Fact]
 		public void TheQuestSpawnerGivesNothingOnceTheQuestIsDone()
 		{
 			CGameManager.manager.questDataBase.QuestDone(18);

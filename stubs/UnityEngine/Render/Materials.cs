@@ -106,7 +106,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    /// <summary>Keeps vertices and triangles; bounds follow the vertices.</summary>
+    /// <summary>Keeps vertices, triangles and normals; bounds follow the vertices.</summary>
     public class Mesh : Object
     {
         readonly List<Vector3> verts = new List<Vector3>();
@@ -122,6 +122,20 @@ namespace UnityEngine
             foreach (var i in t)
                 if (i < 0 || i >= verts.Count) { Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices."); return; }
             tris.Clear(); tris.AddRange(t);
+        }
+        /// <summary>Empty until RecalculateNormals, as for a Unity mesh built from vertices and triangles.</summary>
+        public Vector3[] normals { get; private set; } = new Vector3[0];
+        /// <summary>Each vertex gets the normalized sum of the face normals of the triangles using it.</summary>
+        public void RecalculateNormals()
+        {
+            Vector3[] n = new Vector3[verts.Count];
+            for (int i = 0; i + 2 < tris.Count; i += 3)
+            {
+                Vector3 f = Vector3.Cross(verts[tris[i + 1]] - verts[tris[i]], verts[tris[i + 2]] - verts[tris[i]]).normalized;
+                n[tris[i]] += f; n[tris[i + 1]] += f; n[tris[i + 2]] += f;
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            normals = n;
         }
         public Bounds bounds
         {
