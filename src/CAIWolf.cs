@@ -1046,6 +1046,7 @@ public class CAIWolf : CAIBase
 					currentTarget = damage.sender;
 					currentTargetVec = damage.sender.transform.position;
 				}
+				if (!isAlarmed && CGameManager.manager.dayNightCycle) CGameManager.manager.dayNightCycle.EnemySpotted();
 				isAlarmed = true;
 			}
 		}
@@ -1100,7 +1101,7 @@ public class CAIWolf : CAIBase
 					
 				CGameManager.manager.playerStats.AddExperience(experienceForKill);
 
-				if (CGameManager.manager.dayNightCycle) CGameManager.manager.dayNightCycle.EnemyDespotted();
+				if (isAlarmed && CGameManager.manager.dayNightCycle) CGameManager.manager.dayNightCycle.EnemyDespotted();
 				parameters.destroyNeeded = true;
 				if (fakeShadow) fakeShadow.SetActive(false);
 				DropLoot();
@@ -1173,6 +1174,9 @@ public class CAIWolf : CAIBase
 		// EnemyDespotted is the counterpart to EnemySpotted. It is called only for alarmed wolves
 		// that are still alive, because death already calls it.
 		if (isAlarmed && parameters.health > 0 && CGameManager.manager.dayNightCycle) CGameManager.manager.dayNightCycle.EnemyDespotted();
+		FMODEventInstance_Zombie_TakeDamage.release();
+		FMODEventInstance_Zombie_Roam.release();
+		FMODEventInstance_Zombie_Attack.release();
 	}
 
 	public override void OnDisable()

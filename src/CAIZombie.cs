@@ -106,16 +106,16 @@ public class CAIZombie : CAIBase
             agent.enabled = true;
         }
         CGameManager.manager = GameObject.Find("GAMEMANAGER").GetComponent<CGameManager>();
-        if (parameters.type < graphicModels.Length)
-        {
-            modelTex = graphicModels[parameters.type].GetComponent<Renderer>().material.mainTexture;
-        }
         isAlarmed = false;
         _roamtimer = roamtimer;
 
         if (randomSkinOnAwake)
         {
             parameters.type = UnityEngine.Random.Range(0, graphicModels.Length);
+        }
+        if (parameters.type < graphicModels.Length)
+        {
+            modelTex = graphicModels[parameters.type].GetComponent<Renderer>().material.mainTexture;
         }
 
         if (graphicModelVariations.Count > parameters.intVarible01)
@@ -725,7 +725,7 @@ public class CAIZombie : CAIBase
         // > 3 at night but > 6 by day, and the loud-noise check needs >= 7 within 20 units at
         // night but >= 14 within 10 units by day.
         int deSConst = 1;
-        bool isNight = CGameManager.manager.dayNightCycle.IsNight();
+        bool isNight = CGameManager.manager.dayNightCycle && CGameManager.manager.dayNightCycle.IsNight();
         if (CGameManager.manager.dayNightCycle && !isNight)
         {
             deSConst = 2;
@@ -743,7 +743,7 @@ public class CAIZombie : CAIBase
                 {
                     // At night a light near the player hides the player from sight-based
                     // detection. By day lightNearby is ignored.
-                    if (!CGameManager.manager.dayNightCycle.lightNearby || !isNight)
+                    if (!isNight || !CGameManager.manager.dayNightCycle.lightNearby)
                     {
                         if (!CheckCollisionsBetweenPlayer())
                         {
@@ -765,7 +765,7 @@ public class CAIZombie : CAIBase
                 // cone, with no Building, Attackable or PickableItems collider in between.
                 if (!CheckCollisionsBetweenPlayer() && playerInteraction.noiseLevel > (3 * deSConst) && playerInteraction.moveSpeedCurrent >= 5.0f && CheckIfObjectIsInViewCone(false, nearbyConstructures[i].gameObject)) //шум движения
                 {
-                    if (!CGameManager.manager.dayNightCycle.lightNearby || !isNight)
+                    if (!isNight || !CGameManager.manager.dayNightCycle.lightNearby)
                     {
                         if (!isAlarmed && CGameManager.manager.dayNightCycle)
                         {
@@ -790,7 +790,7 @@ public class CAIZombie : CAIBase
                 }
                 if (!CheckCollisionsBetweenPlayer() && playerInteraction.noiseLevel > (5 * deSConst) && CheckIfObjectIsInViewCone(true, nearbyConstructures[i].gameObject)) //кричать
                 {
-                    if (!CGameManager.manager.dayNightCycle.lightNearby || !isNight)
+                    if (!isNight || !CGameManager.manager.dayNightCycle.lightNearby)
                     {
                         if (!isAlarmed && CGameManager.manager.dayNightCycle)
                         {
@@ -1235,7 +1235,7 @@ public class CAIZombie : CAIBase
                 CGameManager.manager.playerStats.parameters.killedZombies++;
             }
 
-            if (CGameManager.manager.dayNightCycle)
+            if (isAlarmed && CGameManager.manager.dayNightCycle)
             {
                 CGameManager.manager.dayNightCycle.EnemyDespotted();
             }
@@ -1325,6 +1325,9 @@ public class CAIZombie : CAIBase
                 CGameManager.manager.dayNightCycle.EnemyDespotted();
             }
         }
+        FMODEventInstance_Zombie_TakeDamage.release();
+        FMODEventInstance_Zombie_Roam.release();
+        FMODEventInstance_Zombie_Attack.release();
     }
 
     public override void OnDisable()

@@ -70,6 +70,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WithoutADayNightCycleTheZombieStillHearsTheRunningPlayerAndComes()
+		{
+			Load(WorldScene.Name);
+			Do("wait 1");
+			// A world without the day and night cycle: the zombie senses as at night.
+			GM.dayNightCycle = null;
+			Do("hold LeftShift", "axis Vertical 1", "wait 1.2", "axis Vertical 0", "release LeftShift", "wait 3");
+			Assert.NotEqual(new Vector3(64, 0, 86), At("Worlds/WorldHome/Zombie"));
+		}
+
+		/// <summary>The horde's zombies come from the prefab, each rolling its model type on Awake: the model shown wears its own skin.</summary>
+		[Fact]
+		public void ASpawnedZombiesRolledModelWearsItsOwnSkin()
+		{
+			Load(WorldScene.Name);
+			Do("wait 1");
+			CAIZombie[] zombies = Enumerable.Range(0, 6).Select(_ => Object.Instantiate(Resources.Load<GameObject>("Enemies/Zombie")).GetComponent<CAIZombie>()).ToArray();
+			Assert.Contains(zombies, z => z.parameters.type == 1);
+			foreach (CAIZombie z in zombies)
+				Assert.Equal("ZombieSkin" + z.parameters.type, z.graphicModels[z.parameters.type].GetComponent<Renderer>().material.mainTexture.name);
+		}
+
+		[Fact]
 		public void AKilledZombieShowsItsBarDropsLootGivesExperienceAndCountsForTheHunterQuest()
 		{
 			Load(WorldScene.Name);
@@ -119,6 +142,19 @@ namespace Tests
 			Assert.Equal(2, meat.itemCount);
 			Do("wait 8");
 			Assert.Null(Find("Worlds/WorldHome/Wolf"));
+		}
+
+		[Fact]
+		public void HittingAnUnawareWolfCountsItAsSpottedSoItsDeathLeavesTheOthersCounted()
+		{
+			Load(WorldScene.Name);
+			Do("wait 1");
+			GameObject wolf = Find("Worlds/WorldHome/Wolf");
+			// The hit alarms the wolf and, within 30 u, the field zombie and the pigeon.
+			Hit(wolf, 10);
+			Assert.Equal(3, GM.dayNightCycle.spottedEnemies);
+			Hit(wolf, 100);
+			Assert.Equal(2, GM.dayNightCycle.spottedEnemies);
 		}
 
 		[Fact]

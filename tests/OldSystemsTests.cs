@@ -228,6 +228,46 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ZombieKeepsItsTargetWhileARockWithoutHealthBlocksIt()
+		{
+			AI_Zombie ai = Find("Zombie").GetComponent<AI_Zombie>();
+			int swings = 0;
+			ai.eventAttack.AddListener(() => swings++);
+			while (swings == 0)
+				Engine.Frame();
+			Do("wait 1.2");
+			Assert.Equal(80f, Health("DalviniaPlayer"), 0);
+			// The player steps aside, out of the zombie's sight, behind a rock that is no world object; then the rock is gone.
+			Vector3 to = At("DalviniaPlayer") + Find("Zombie").transform.right * 2.5f;
+			GameObject rock = new GameObject("Rock", typeof(BoxCollider));
+			rock.layer = LayerMask.NameToLayer("Building");
+			rock.transform.position = (At("Zombie") + to) / 2;
+			rock.GetComponent<BoxCollider>().size = new Vector3(0.5f, 3, 0.5f);
+			Find("DalviniaPlayer").transform.position = to;
+			Do("wait 2.5");
+			Object.Destroy(rock);
+			Do("wait 5");
+			Assert.True(Health("DalviniaPlayer") < 80);
+		}
+
+		[Fact]
+		public void ZombieSwingsOnAfterHitsFromNoOneAndFromSomethingThatIsNoWorldObject()
+		{
+			AI_Zombie ai = Find("Zombie").GetComponent<AI_Zombie>();
+			int swings = 0;
+			ai.eventAttack.AddListener(() => swings++);
+			while (swings == 0)
+				Engine.Frame();
+			// During the wind-up: a fall (no source) and a falling branch (no world object).
+			CWorldObjectBase zombie = Find("Zombie").GetComponent<CWorldObjectBase>();
+			zombie.AddHealth(-5, null);
+			zombie.AddHealth(-5, new GameObject("Branch"));
+			Do("wait 8");
+			Assert.True(Health("DalviniaPlayer") < 80);
+			Assert.DoesNotContain(output, l => l.Contains("Exception"));
+		}
+
+		[Fact]
 		public void AttackStickPushedOneWayStartsTheAim()
 		{
 			int starts = 0;

@@ -674,7 +674,8 @@ namespace dalvinia
                 }
             }
             
-
+            // No building found: back to the previous target.
+            currentTarget = prevTarget;
             return false;
         }
 
@@ -892,9 +893,9 @@ namespace dalvinia
 
 			  // The attacker becomes the target when it has CWorldObjectBase, with no view-cone or
 			  // line check.
-			  currentTargetWorldObject = from.GetComponent<CWorldObjectBase>();
-			  if ( currentTargetWorldObject )
+			  if ( from && from.GetComponent<CWorldObjectBase>() )
 			  {
+                currentTargetWorldObject = from.GetComponent<CWorldObjectBase>();
                 currentTarget = from;
 				currentTargetVec = from.transform.position;
               }
