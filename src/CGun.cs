@@ -32,7 +32,8 @@ public class CGun : MonoBehaviour {
 
 	/// <summary>
 	/// The flash lasts time seconds of scaled time. A shot within 10 units of the player flags the
-	/// day-night light as changed after the flash. Enemies are alarmed only once the flash ends.
+	/// day-night light as changed after the flash. Enemies are alarmed only once the flash ends, and
+	/// a silent gun alarms no one.
 	/// </summary>
 	IEnumerator ShootC(float time) {
 		bool needVig = false;
@@ -49,7 +50,9 @@ public class CGun : MonoBehaviour {
 		if (needVig) {
 			gameManager.dayNightCycle.lightChanged = true;
 		}
-		AlarmEveryone ();
+		if (!isSilent) {
+			AlarmEveryone ();
+		}
 	}
 
 	/// <summary>

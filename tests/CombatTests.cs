@@ -218,6 +218,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ASilentGunAlarmsNoCreatureAroundAndALoudOneAlarmsThem()
+		{
+			StandAt(57.5f, 59.5f, true);
+			Hold(202);
+			StandAt(64, 52);
+			CAIPigeon pigeon = World<CAIPigeon>("Pigeon");
+			CGun gun = Inventory.RHand.transform.GetChild(0).GetComponent<CGun>();
+			gun.isSilent = true;
+			Attack(World<Transform>("ShootingTarget").position, 0f);
+			Assert.Equal(190f, InHands.durabilityCurrent);
+			Assert.False(pigeon.isAlarmed);
+			gun.isSilent = false;
+			Attack(World<Transform>("ShootingTarget").position, 0f);
+			Assert.True(pigeon.isAlarmed);
+		}
+
+		[Fact]
 		public void TheShotgunFiresFourPelletsSpreadSidewaysWhicheverWayThePlayerFaces()
 		{
 			StandAt(57.5f, 59.5f, true);
