@@ -17,6 +17,7 @@ public class CPlayerMovement : MonoBehaviour
 
     public float noiseLevel;
     private float attackNoiseLevel;
+    private Coroutine noiseReset;
 
     public CPlayerMovementType movementType = CPlayerMovementType.walk;
 
@@ -371,7 +372,8 @@ public class CPlayerMovement : MonoBehaviour
         // Set before any target is chosen. It is released 0.6 s later by DelayedAttack when a
         // target exists, otherwise by DelayedAirAttack, so at most one attack runs at a time.
         attackLock = true;
-        BIItem i = c_inventory.GetItemFromHands();
+        // No item (GetItemFromHands failed) attacks as empty hands do, so the lock is still released.
+        BIItem i = c_inventory.GetItemFromHands() ?? new BIItem();
         GameObject closestGameObject = this.gameObject;
         Collider closestCollider = null;
 
@@ -385,8 +387,7 @@ public class CPlayerMovement : MonoBehaviour
         CBuildableItem buildCandidate = null;
 
         // The search radius grows with the held item, e.g. gatherRadius 3 with
-        // attackDistanceMultiplyer 1.5 gives 4.5. This requires GetItemFromHands to return an item
-        // here, because i is used without a check.
+        // attackDistanceMultiplyer 1.5 gives 4.5.
         Collider[] collidersArray = Physics.OverlapSphere(transform.position, gatherRadius * i.attackDistanceMultiplyer);
 
         foreach (Collider collider in collidersArray)
@@ -441,7 +442,7 @@ public class CPlayerMovement : MonoBehaviour
         }
 
         // Noise is 10 for a swing at nothing, 15 for gathering and 100 for hitting an enemy.
-        // DelayedNoise drops it back to 0 after 2 s.
+        // DelayedNoise drops it back to 0 2 s after the last attack.
         attackNoiseLevel = 10;
 
         if (closestGameObject != this.gameObject)
@@ -499,7 +500,9 @@ public class CPlayerMovement : MonoBehaviour
             }
         }
 
-        StartCoroutine(DelayedNoise(2.0f));
+        if (noiseReset != null)
+            StopCoroutine(noiseReset);
+        noiseReset = StartCoroutine(DelayedNoise(2.0f));
 
         if (closestGameObject == null || closestGameObject == this.gameObject)
         {
