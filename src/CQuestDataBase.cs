@@ -210,8 +210,8 @@ public class CQuestDataBase : MonoBehaviour {
                         CGameManager.manager.mapDrawer.HideCustomQuestMarkerOnScreen();
                     }
 
-                    // Dialogues queue in questsToShow. Each coroutine shows the head of the queue,
-                    // and CloseQuestDialogue chains the rest.
+                    // Dialogues queue in questsToShow. Each coroutine shows the head of the queue
+                    // unless one is shown, and CloseQuestDialogue chains the rest.
                     questsToShow.Add(quest);
                     StartCoroutine(ShowQuestDialogue(0.5f));
                 }
@@ -604,8 +604,8 @@ public class CQuestDataBase : MonoBehaviour {
             }
         } else {
             // Completing a quest that was never taken adds the catalogue entry directly and grants
-            // its rewards.
-            if (!questFoundInActive) {
+            // its rewards; a quest already done is not completed again.
+            if (!questFoundInActive && !IsQuestDone(id)) {
                 foreach (CQuest q in questsBase) {
                     if (q.id == id) {
                         if (!questsDone.Contains(q))
@@ -843,12 +843,12 @@ public class CQuestDataBase : MonoBehaviour {
 
     /// <summary>
     /// Each coroutine shows at most one queued quest. If the queue was emptied in the meantime, it
-    /// does nothing and locks nothing.
+    /// does nothing and locks nothing; while a quest is shown, the queue waits for CloseQuestDialogue.
     /// </summary>
     private IEnumerator ShowQuestDialogue(float time) {
         yield return new WaitForSeconds(time);
 
-        if (questsToShow.Count > 0) {
+        if (questsToShow.Count > 0 && !uiNewQuestObject.activeSelf) {
             // Input stays locked until CloseQuestDialogue finds the queue empty.
             gameManager.playerInteraction.LockMouseRaycast(true);
             gameManager.playerInteraction.LockActions(true);
