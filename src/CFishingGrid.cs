@@ -71,30 +71,30 @@ public class CFishingGrid : CChestContainer
             }
             yield return new WaitForSeconds(time / 5f);
 
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, time / 5f);
             }
             yield return new WaitForSeconds(time / 5f);
 
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 2 * time / 5f);
             }
             yield return new WaitForSeconds(time / 5f);
 
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 3 * time / 5f);
             }
             yield return new WaitForSeconds(time / 5f);
 
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, time);
             }
 

@@ -185,6 +185,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheNetsProgressBarGoesOnAfterThePlayerStepsAwayAndBack()
+		{
+			CFishingGrid net = Find("Worlds/WorldHome/FishingNet").GetComponent<CFishingGrid>();
+			Walk(6, 4);
+			Do("click CanvasPlayer/openChest", "wait 0.2", "key Escape", "wait 0.2");
+			net.StartCoroutine(net.FishingProgressBar1(10f));
+			Text counter = Inv.biUIInventoryContainer.progressBar.progressCounter;
+			Assert.Equal("1.0 %", counter.text);
+			// Away from the net while the bar waits, then back before its last step.
+			Walk(-4, 0);
+			Do("wait 1");
+			Walk(4, 0);
+			Do("wait 5");
+			Assert.Equal("100.0 %", counter.text);
+		}
+
+		[Fact]
 		public void ANetAndAFurnaceKeepTheirContentsThroughSaveAndContinue()
 		{
 			Load("MainMenu");

@@ -30,6 +30,13 @@ namespace Start
 
 			LockPick(inv);
 
+			// The storage's progress bar: a fill 100 wide and its percent counter.
+			CProgressBar bar = inv.biUIInventoryContainer.progressBar;
+			bar.progressRect = UI(bar.gameObject, "Fill", typeof(Image)).GetComponent<RectTransform>();
+			bar.rectBaseWidth = 100f;
+			bar.rectBaseHeight = 10f;
+			bar.progressCounter = Text(bar.gameObject, "Counter");
+
 			// South row (z 58) and north row (z 70), 4 apart so the watch meets one at a time.
 			CChestContainer chest = Station<CChestContainer>("Chest", 64, 58, 10, (2, 5), (10, 3), (7, 3));
 			CChestContainer locked = Station<CChestContainer>("LockedChest", 60, 58, 10, (801, 3));
