@@ -40,6 +40,13 @@ public class CBarricadeObject : MonoBehaviour
         FMODEventInstance_BarricadeFall.start();
     }
 
+    private void OnDestroy()
+    {
+        // Released, not stopped, so the fall sound of the breaking hit plays out.
+        FMODEventInstance_BarricadeFall.release();
+        FMODEventInstance_BarricadeDamage.release();
+    }
+
     public void TakeDamage(CDamage damage)
     {
         FMODEventInstance_BarricadeDamage.start();
@@ -67,13 +74,15 @@ public class CBarricadeObject : MonoBehaviour
         }
     }
 
-    //Barricade shakes when hit
+    //Barricade shakes when hit; a hit during a shake restarts its timer and keeps the resting position
     IEnumerator Shake(float time)
     {
-        savedPos = objectForShake.transform.position;
-        while(time > 0)
+        if (shakeTimer <= 0)
+            savedPos = objectForShake.transform.position;
+        shakeTimer = time;
+        while(shakeTimer > 0)
         {
-            time = time - Time.deltaTime;
+            shakeTimer = shakeTimer - Time.deltaTime;
             var rndshift = UnityEngine.Random.insideUnitSphere * 0.1f;
             // Keeps the shake horizontal, with at most 0.1 units of sideways offset.
             rndshift.y = 0;

@@ -253,6 +253,8 @@ namespace Tests
 			GameObject barricade = Find("Worlds/WorldHome/Barricade");
 			StandAt(52, 60);
 			barricade.SendMessage("TakeDamage", new CDamage(10f));   // a zombie's hit
+			Do("wait 0.1");
+			barricade.SendMessage("TakeDamage", new CDamage(10f));   // a second zombie's, while it still shakes
 			Do("wait 0.5");
 			Assert.Equal(100f, barricade.GetComponent<CWorldObjectBase>().parameters.health);
 			Assert.Contains(Find("CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "It won't give way.");
@@ -262,6 +264,8 @@ namespace Tests
 			Assert.Contains(Find("CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "It's giving way!");
 			Attack(barricade.transform.position);
 			Assert.Null(Find("Worlds/WorldHome/Barricade"));
+			// Its sound instances go with it.
+			Assert.DoesNotContain(FMODUnity.RuntimeManager.Instances, i => i.path.StartsWith("event:/Env/Barricade"));
 		}
 
 		[Fact]
