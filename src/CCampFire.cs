@@ -111,9 +111,11 @@ public class CCampFire : CChestContainer
     public IEnumerator BurnProgress(float time)
     {
         var progress = 100;
+        var totalTime = time;
         while (time > 0)
         {
-            progress -= Mathf.RoundToInt((100f / time) * 0.2f);
+            // Falls by the same share each tick: 100 at the start, 0 at the last tick.
+            progress = Mathf.RoundToInt(100f / totalTime * (time - 0.2f));
             BurnProgressChanged(progress);
             time -= 0.2f;
             yield return new WaitForSeconds(0.2f);

@@ -101,7 +101,9 @@ public class CFurnace : CCampFire
                 itemContainer.PutItem(to);
                 if (needEffect)
                 {
-                    // A fresh seed makes each smoke puff look different.
+                    // A fresh seed makes each smoke puff look different. The seed can only be
+                    // set on a stopped system.
+                    particlesSmoke.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
                     particlesSmoke.randomSeed = (uint)Random.Range(0, 10000);
                     particlesSmoke.Play();
                 }

@@ -505,7 +505,7 @@ public class CGardenBox : CChestContainer
 
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
-                CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 1f * time / 8f);
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 7f * time / 8f);
             }
         }
     }

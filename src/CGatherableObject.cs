@@ -322,7 +322,7 @@ public class CGatherableObject : CWorldObjectBase
                 yield return new WaitForSeconds(0.01f);
             } else
             {
-                objectForShake.transform.localScale = scalerVec;
+                objectFullState.transform.localScale = scalerVec;
             }
         }
 

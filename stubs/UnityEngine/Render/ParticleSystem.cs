@@ -32,8 +32,10 @@ namespace UnityEngine
 
         /// <summary>Like Unity, Play/Stop/Pause also act on child particle systems.</summary>
         public void Play(bool withChildren = true) { foreach (var p in Family(withChildren)) { p.playing = true; p.paused = false; } }
-        public void Stop(bool withChildren = true) { foreach (var p in Family(withChildren)) { p.playing = false; p.paused = false; } }
+        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) { foreach (var p in Family(withChildren)) { p.playing = false; p.paused = false; } }
         public void Pause(bool withChildren = true) { foreach (var p in Family(withChildren)) if (p.playing) { p.playing = false; p.paused = true; } }
         ParticleSystem[] Family(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
     }
+
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
 }
