@@ -843,11 +843,11 @@ public class CPlayerStats : MonoBehaviour
                 return;
             }
 
-            // A tick year before 2017 counts as no stored tick, and the pass returns without
-            // adding fuel.
+            // A tick year before 2017 counts as no stored tick: the current time is stored, and the
+            // pass returns without adding fuel.
             if (lastTickTime.Year < 2017)
             {
-                lastTickTime = currentTime;
+                lastTickTimeDate = JsonConvert.SerializeObject(currentTime);
                 return;
             }
 
@@ -863,7 +863,7 @@ public class CPlayerStats : MonoBehaviour
             // Fuel accrues only once the stored gap plus in-session seconds reach a full hour.
             if (timePassed.TotalHours + (Time.timeSinceLevelLoad - lastFuelUpdateTime) / 60 / 60 >= 1)
             {
-                int hoursToRecalc = (int) (timePassed.TotalHours + Time.time / 60 / 60);
+                int hoursToRecalc = (int) (timePassed.TotalHours + (Time.timeSinceLevelLoad - lastFuelUpdateTime) / 60 / 60);
 
                 int currentHourStep = hoursToRecalc;
 
@@ -922,8 +922,9 @@ public class CPlayerStats : MonoBehaviour
             fuelPerHour = fuelPerHourBase * fuelPerHourMultiplier;
             UpdateExpProgressBar();
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.LogException(e);
         }
     }
 

@@ -102,7 +102,8 @@ public class CWaterCollector: CChestContainer
                     if (particlesSmoke)
                     {
                         // A new seed on each puff keeps successive smoke bursts from looking
-                        // identical.
+                        // identical. The seed can only be set on a stopped system.
+                        particlesSmoke.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
                         particlesSmoke.randomSeed = (uint)Random.Range(0, 10000);
                         particlesSmoke.Play();
                     }
@@ -125,27 +126,27 @@ public class CWaterCollector: CChestContainer
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 0.1f);
             }
             yield return new WaitForSeconds(time / 5);
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, time / 5);
             }
             yield return new WaitForSeconds(time / 5);
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 2 * time / 5);
             }
             yield return new WaitForSeconds(time / 5);
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, 3 * time / 5);
             }
             yield return new WaitForSeconds(time / 5);
-            CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
             if (CGameManager.manager.playerInventory.nearestContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer && CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar)
             {
+                CGameManager.manager.playerInventory.nearestContainer.uiContainer.ShowProgressBar();
                 CGameManager.manager.playerInventory.nearestContainer.uiContainer.progressBar.SetProgress(time, time);
             }
         }

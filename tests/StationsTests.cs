@@ -203,16 +203,20 @@ namespace Tests
 			Assert.Equal(3, Count(Box("Furnace"), 4));
 		}
 
-		[Fact]
-		public void TheNetsProgressBarGoesOnAfterThePlayerStepsAwayAndBack()
+		[Theory]
+		[InlineData("FishingNet", 4)]
+		[InlineData("WaterCollector", 0)]
+		public void TheNetsAndCollectorsProgressBarGoesOnAfterThePlayerStepsAwayAndBack(string station, float east)
 		{
-			CFishingGrid net = Find("Worlds/WorldHome/FishingNet").GetComponent<CFishingGrid>();
-			Walk(6, 4);
+			GameObject box = Find("Worlds/WorldHome/" + station);
+			Walk(6, east);
 			Do("click CanvasPlayer/openChest", "wait 0.2", "key Escape", "wait 0.2");
-			net.StartCoroutine(net.FishingProgressBar1(10f));
+			CFishingGrid net = box.GetComponent<CFishingGrid>();
+			CWaterCollector collector = box.GetComponent<CWaterCollector>();
+			box.GetComponent<CChestContainer>().StartCoroutine(net ? net.FishingProgressBar1(10f) : collector.WaterCollectingProgressBar1(10f));
 			Text counter = Inv.biUIInventoryContainer.progressBar.progressCounter;
 			Assert.Equal("1.0 %", counter.text);
-			// Away from the net while the bar waits, then back before its last step.
+			// Away from the station while the bar waits, then back before its last step.
 			Walk(-4, 0);
 			Do("wait 1");
 			Walk(4, 0);

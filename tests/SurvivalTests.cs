@@ -211,6 +211,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WithNoStoredTickTheFirstFuelPassStoresTheCurrentTime()
+		{
+			Load(WorldScene.Name);
+			Stats.lastTickTimeDate = JsonConvert.SerializeObject(default(DateTime));
+			Stats.fuelCurrent = 50;
+			Do("wait 3.5");
+			Assert.Equal(50, Stats.fuelCurrent);
+			Assert.StartsWith("\"" + DateTime.Now.ToString("yyyy-MM-dd"), Stats.lastTickTimeDate);
+		}
+
+		[Fact]
 		public void WoodPutIntoTheStationGivesFourTimesTheRateAndAFuelledStationDoublesIt()
 		{
 			Load(WorldScene.Name);
