@@ -36,6 +36,8 @@ public class BIItemCollection : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
+        // Removed first, so that enabling again does not add a second handler.
+        LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
         LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
     }
 
@@ -334,10 +336,13 @@ public class BIItemCollection : MonoBehaviour
 
     /// <summary>
     /// Refreshes a single item's texts. If an id matches but has no translation, the search goes on
-    /// through the later collections. The item is left unchanged when nothing matches.
+    /// through the later collections. The item is left unchanged when nothing matches or no
+    /// translations are set.
     /// </summary>
     public void UpdateLocalization(BIItem item)
     {
+        if (!itemsTranslations)
+            return;
         for (int i = 0; i < pickableCollection.Length; i++)
         {
             if (item.id == pickableCollection[i].id)

@@ -77,6 +77,8 @@ public class BITemContainer : MonoBehaviour
 
 	void OnEnable()
 	{
+		// Removed first, so that enabling again does not add a second handler.
+		LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
 		LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
 	}
 	void OnDestroy()
@@ -523,7 +525,7 @@ public class BITemContainer : MonoBehaviour
 
 	public BIItem GetSelectedItem()
 	{
-		if (uiContainer.currentSelection>=0 && uiContainer.currentSelection<Content.Length)
+		if (uiContainer.currentSelection>=0 && uiContainer.currentSelectionAlt>=0 && uiContainer.currentSelectionAlt<Content.Length)
 			return Content[uiContainer.currentSelectionAlt];
 		else
 			return null;

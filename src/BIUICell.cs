@@ -192,7 +192,7 @@ public class BIUICell : MonoBehaviour {
 
 
         //Взять предмет из контейнера.
-        container.itemContainer.TakeItem(catched, cellId);
+        container.itemContainer.TakeItem(catched, cellIdAlt);
 
         //Сохраняем его и ссылку на контейнер.
         dragCell.StoreItem(catched, container);
@@ -285,8 +285,10 @@ public class BIUICell : MonoBehaviour {
 
 
         //Удаляем квестовый итем на число + проверка на возможность такого перемещения.
-        if (dragItem.itemType == EBIItemType.Quest && isQuestMoveAllowed) {
+        if (dragItem.itemType == EBIItemType.Quest && !isQuestMoveAllowed) {
+            // Refused: the item goes back to its container, and nothing is placed here.
             dragCell.MoveItemBack();
+            return;
         }
 
 

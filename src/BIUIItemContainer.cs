@@ -184,9 +184,9 @@ public class BIUIItemContainer : MonoBehaviour {
         LoadContainerContents();
     }
 
-    private void OnDestroy() {
+    private void OnDisable() {
         // Checked first so that unsubscribing during teardown goes through Instance only while a
-        // manager exists.
+        // manager exists. OnEnable subscribes again and reloads the view.
         if (SmartLocalization.LanguageManager.HasInstance)
             SmartLocalization.LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
     }
@@ -444,7 +444,7 @@ public class BIUIItemContainer : MonoBehaviour {
                     //Проверка на то, что контейнер отображает все возможные типы предметов, подход итема по типу.
                     if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == 0 || itemContainer.Content[i].itemType == itemTypeFilter || (itemContainer.Content[i].recipeType == itemTypeFilter && itemContainer.Content[i].itemType == EBIItemType.Recipe)) {
                         //Провека на здание в рецепте (случай наличия рецепта у торговца).
-                        if ((!noBuildingRecepies) || (noBuildingRecepies && itemContainer.Content[i].itemType != EBIItemType.Building)) {
+                        if ((!noBuildingRecepies) || (noBuildingRecepies && itemContainer.Content[i].recipeType != EBIItemType.Building)) {
                             // ForcedAny or 0 shows everything, and a recipe also matches by its
                             // recipeType.
                             cells[isLoadedCount].cellIdAlt = i;

@@ -30,6 +30,8 @@ public class BuyButtonWithPrice : MonoBehaviour
 	private void OnEnable()
 	{
 		// Обновляем текст при смене языка
+		// Сначала снимаем, чтобы повторное включение не добавило второй обработчик.
+		LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
 		LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
 	}
 

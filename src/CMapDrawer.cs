@@ -60,6 +60,8 @@ public class CMapDrawer : MonoBehaviour
 
     void OnEnable()
     {
+        // Removed first, so that enabling again does not add a second handler.
+        LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
         LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
     }
 

@@ -608,6 +608,7 @@ public class CPlayerInventory : MonoBehaviour
 			needToReload = false;
 		}
 
+		c_interaction.LockActions(true);
 		c_interaction.LockMouseRaycastNow(true);
 		SwitchToBuilderMode(false);
 		uiInventoryCraft.SetActive(true);

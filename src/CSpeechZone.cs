@@ -33,6 +33,8 @@ public class CSpeechZone : MonoBehaviour
 
     private void OnEnable()
     {
+        // Removed first, so that enabling again does not add a second handler.
+        LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
         LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
     }
 

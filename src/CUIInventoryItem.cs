@@ -47,7 +47,16 @@ public class CUIInventoryItem : MonoBehaviour {
 		dragItem.gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// Drop comes first and clears underDrag. Still set, the item was let go where nothing took it,
+	/// so it goes back into its slot.
+	/// </summary>
 	public void EndDrag(){
+		if(dragItem.underDrag){
+			inventoryContainer.items.Insert(itemPosition, dragItem.draggedItem);
+			inventoryContainer.UpdateUI();
+			dragItem.gameObject.SetActive(false);
+		}
 		dragItem.underDrag = false;
 	}
 

@@ -147,7 +147,8 @@ public class CUIInventoryList : MonoBehaviour {
 			columnCount = 1;
 		}
 
-		int rowsCount = Mathf.RoundToInt(cellsCountForBG/columnCount);
+		// A partial last row counts: 10 cells over 4 columns give 3 rows.
+		int rowsCount = Mathf.CeilToInt((float)cellsCountForBG/columnCount);
 
 		// This height has no spare row: 2 rows give 2*64+16 = 144.
 		uiRTForPanel.sizeDelta = new Vector2((int)((uiRTForScrollView.rect.xMax - spacingHorizontal - scrollBarWidth)/cellsSize)*cellsSize, cellsSize * rowsCount + 16);

@@ -223,8 +223,10 @@ public class CanvasPlayerManager : Singleton<CanvasPlayerManager> {
 
 			}
 		}
-		// Forced to Game before OpenSettings, so prevState becomes Game and closing settings
-		// returns straight to play.
+		// The closes above queued BackPrevState, which would put the state back after the menu
+		// opened. Forced to Game before OpenSettings, so prevState becomes Game and closing
+		// settings returns straight to play.
+		StopAllCoroutines();
 		this.currentState = GameState.Game;
 
 		this.OpenSettings();

@@ -33,6 +33,8 @@ public class HelpLockerUIText : MonoBehaviour
     void OnEnable()
     {
         LanguageManager languageManager = LanguageManager.Instance;
+        // Removed first, so that enabling again does not add a second handler.
+        languageManager.OnChangeLanguage -= OnChangeLanguage;
         languageManager.OnChangeLanguage += OnChangeLanguage;
     }
 

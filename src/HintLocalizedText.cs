@@ -16,6 +16,8 @@ public class HintLocalizedText : MonoBehaviour {
 
 	void OnEnable () {
 
+		// Removed first, so that enabling again does not add a second handler.
+		LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
 		LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
 	}
 

@@ -126,6 +126,7 @@ public class IOStick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IB
         stickTransform.gameObject.SetActive(false);
         stickBaseTransform.gameObject.SetActive(false);
         hold = false;
+        UpdateVirtualAxes(Vector2.zero);
     }
 
     public void OnPointerDown(PointerEventData data)

@@ -75,6 +75,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LosingFocusWithTheMapOpenPausesIntoTheMenuThatEscapeCloses()
+		{
+			World();
+			Do("key M", "wait 0.1");
+			Engine.Focus(false);
+			Do("wait 0.1");
+			Assert.True(Open("CanvasPlayer/Menu") && !Open("CanvasPlayer/Map"));
+			Assert.Equal(CanvasPlayerManager.GameState.Options, Cpm.currentState);
+			Do("key Escape", "wait 0.1");
+			Assert.False(Open("CanvasPlayer/Menu"));
+			Assert.Equal(CanvasPlayerManager.GameState.Game, Cpm.currentState);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
 		public void TheVolumeSliderSetsTheMasterVolumeAndOnlySavingKeepsIt()
 		{
 			Load("MainMenu");

@@ -163,6 +163,35 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFilteredBackpackMovesTheStackACellShowsAndAnEmptyCellUsesNothing()
+		{
+			Start();
+			Inv.inventoryBackpack.PutItem(Item(10, 3), 0);
+			Inv.inventoryBackpack.PutItem(Item(2, 5), 1);
+			Inv.inventoryBackpack.PutItem(Item(10, 2), 2);
+			Do("button Inventory", "wait 0.2", "click " + Bag + "Filters/Food", "wait 0.2",
+				"click " + Panel + "Backpack/Viewport/Cell(Clone)#3", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)#3", "wait 0.2");
+			Assert.DoesNotContain(output, l => l.StartsWith("Exception"));
+			// The second food cell shows slot 2: dragged to the quickbar, that stack goes.
+			Engine.Drag(Cell(Panel + "Backpack", 1), Cell("CanvasPlayer/Quickbar/QuickbarView", 0));
+			Do("wait 0.2");
+			Assert.Equal(new[] { 3, 5, 0 }, Inv.inventoryBackpack.Content.Take(3).Select(i => i.count));
+			Assert.Equal(2, Count(Inv.inventoryQuickbar, 10));
+		}
+
+		[Fact]
+		public void AViewWithoutBuildingRecipesShowsTheOtherRecipesOnly()
+		{
+			Start();
+			Inv.inventoryBackpack.PutItem(Item(403, 1), 0);
+			Inv.inventoryBackpack.PutItem(Item(400, 1), 1);
+			Inv.biUIInventoryBackpack.noBuildingRecepies = true;
+			Do("button Inventory", "wait 0.2");
+			Assert.Equal(400, Cell(Panel + "Backpack", 0).GetComponent<BIUICell>().cellItem.id);
+			Assert.Equal(0, Cell(Panel + "Backpack", 1).GetComponent<BIUICell>().cellItem.count);
+		}
+
+		[Fact]
 		public void AFullBackpackAndQuickbarLeaveThePickUpOnTheGround()
 		{
 			Start();
@@ -279,6 +308,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AQuestItemFromAChestDropsIntoTheBackpackButNotBackIntoTheChest()
+		{
+			Start();
+			const string Box = Panel + "Storage/StorageView";
+			Do("axis Vertical -1", "wait 1.5", "axis Vertical 0", "wait 0.3", "click CanvasPlayer/openChest", "wait 0.2");
+			BITemContainer chest = Inv.nearestContainer;
+			Assert.Equal(500, chest.Content[3].id);
+			Engine.Drag(Cell(Box, 3), Cell(Box, 6));
+			Do("wait 0.2");
+			Assert.Equal(500, chest.Content[3].id);
+			Assert.Equal(1, Count(chest, 500));
+			Engine.Drag(Cell(Box, 3), Cell(Panel + "Backpack", 0));
+			Do("wait 0.2");
+			Assert.Equal(0, Count(chest, 500));
+			Assert.Equal(1, Count(Inv.inventoryQuest, 500));
+		}
+
+		[Fact]
 		public void MoveToKeepsWhatDoesNotFit()
 		{
 			Start();
@@ -290,6 +337,20 @@ namespace Tests
 			storage.itemContainer = chest;
 			storage.DoubleClickedCell(0);
 			Assert.Equal(4, chest.Content[0].count);
+		}
+
+		[Fact]
+		public void TheOldInventoryTakesBackAnItemLetGoBesideItAndItsPanelHoldsEveryRow()
+		{
+			Load(OldSystemsScene.Name);
+			const string List = "CanvasOld/Backpack/ScrollView/Panel";
+			Do("drag " + List + "/ItemCell(Clone) CanvasOld", "wait 0.1");
+			Assert.Equal(new[] { "Axe", "Apple" }, Find("CanvasOld/Backpack").GetComponent<UI.CInventoryContainer>().items.Select(i => i.itemName));
+			Assert.False(Find("CanvasOld/DragItem").activeSelf);
+			// Three cells a row in a narrower view: the eight cells take three rows of 64 and the margin.
+			((RectTransform)Find("CanvasOld/Backpack/ScrollView").transform).sizeDelta = new Vector2(240, 300);
+			Do("drag " + List + "/ItemCell(Clone) CanvasOld/Chest/ScrollView/Panel", "wait 0.1");
+			Assert.Equal(3 * 64 + 16, ((RectTransform)Find(List).transform).sizeDelta.y);
 		}
 	}
 }

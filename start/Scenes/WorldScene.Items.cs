@@ -100,6 +100,8 @@ namespace Start
 			// The backpack, its counter and Close sit beside uiInventory, so they show while a container is open too.
 			backpackView = inv.uiBackpack = inv.biUIInventoryBackpack = View(panel, "Backpack", inv.inventoryBackpack);
 			backpackView.doubleClickType = EBIUIItemContainerDoubleClickType.backpack;
+			// A quest item (a chest's key) may be dropped into the backpack, which passes it on to the quest items.
+			backpackView.isQuestMoveAllowed = true;
 			backpackView.showStorageCounter = true;
 			backpackView.storageCounterText = Text(panel, "Counter");
 			GameObject filters = UI(inventory, "Filters");

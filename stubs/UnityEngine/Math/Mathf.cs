@@ -13,6 +13,7 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         /// <summary>Halves round to even, as in Unity.</summary>
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float Max(float a, float b) => a > b ? a : b;
