@@ -1798,7 +1798,7 @@ public class CPlayerInventory : MonoBehaviour
 			gameManager.playerStats.Heal(item.healAmount);
 			gameManager.playerStats.Eat(item.foodAmount);
 			gameManager.playerStats.Water(item.waterAmount);
-			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelection);
+			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelectionAlt);
 			if (item.foodAmount > 0)
 			{
 				FMODEventInstance_pl_eat.start();
@@ -1829,7 +1829,7 @@ public class CPlayerInventory : MonoBehaviour
 		else if (item.itemType == EBIItemType.Recipe || item.itemType == EBIItemType.AutoRecipe)
 		{
 			item.count = 1;
-			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelection);
+			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelectionAlt);
 			inventoryRecepies.PutItem(item, false);
 			if (re != null)
 			{

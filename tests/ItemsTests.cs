@@ -163,7 +163,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AFilteredBackpackMovesTheStackACellShowsAndAnEmptyCellUsesNothing()
+		public void AFilteredBackpackEatsAndMovesFromTheStackACellShowsAndAnEmptyCellUsesNothing()
 		{
 			Start();
 			Inv.inventoryBackpack.PutItem(Item(10, 3), 0);
@@ -172,11 +172,13 @@ namespace Tests
 			Do("button Inventory", "wait 0.2", "click " + Bag + "Filters/Food", "wait 0.2",
 				"click " + Panel + "Backpack/Viewport/Cell(Clone)#3", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)#3", "wait 0.2");
 			Assert.DoesNotContain(output, l => l.StartsWith("Exception"));
-			// The second food cell shows slot 2: dragged to the quickbar, that stack goes.
+			// The second food cell shows slot 2: a berry is eaten from it, and dragged to the quickbar, that stack goes.
+			Do("click " + Panel + "Backpack/Viewport/Cell(Clone)#2", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)#2", "wait 0.2");
+			Assert.Equal(new[] { 3, 5, 1 }, Inv.inventoryBackpack.Content.Take(3).Select(i => i.count));
 			Engine.Drag(Cell(Panel + "Backpack", 1), Cell("CanvasPlayer/Quickbar/QuickbarView", 0));
 			Do("wait 0.2");
 			Assert.Equal(new[] { 3, 5, 0 }, Inv.inventoryBackpack.Content.Take(3).Select(i => i.count));
-			Assert.Equal(2, Count(Inv.inventoryQuickbar, 10));
+			Assert.Equal(1, Count(Inv.inventoryQuickbar, 10));
 		}
 
 		[Fact]
