@@ -608,6 +608,7 @@ public class CPlayerInventory : MonoBehaviour
 			needToReload = false;
 		}
 
+		c_interaction.LockActions(true);
 		c_interaction.LockMouseRaycastNow(true);
 		SwitchToBuilderMode(false);
 		uiInventoryCraft.SetActive(true);
@@ -1797,7 +1798,7 @@ public class CPlayerInventory : MonoBehaviour
 			gameManager.playerStats.Heal(item.healAmount);
 			gameManager.playerStats.Eat(item.foodAmount);
 			gameManager.playerStats.Water(item.waterAmount);
-			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelection);
+			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelectionAlt);
 			if (item.foodAmount > 0)
 			{
 				FMODEventInstance_pl_eat.start();
@@ -1828,7 +1829,7 @@ public class CPlayerInventory : MonoBehaviour
 		else if (item.itemType == EBIItemType.Recipe || item.itemType == EBIItemType.AutoRecipe)
 		{
 			item.count = 1;
-			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelection);
+			inventoryBackpack.TakeItem(item, inventoryBackpack.uiContainer.currentSelectionAlt);
 			inventoryRecepies.PutItem(item, false);
 			if (re != null)
 			{
