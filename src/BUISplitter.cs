@@ -63,7 +63,7 @@ public class BUISplitter : MonoBehaviour {
             splitted.count = Mathf.RoundToInt(slider.value);
 
             //Забираем то же количество.
-            container.TakeItem(splitted, container.uiContainer.currentSelection);
+            container.TakeItem(splitted, container.uiContainer.currentSelectionAlt);
 
             //Вставляем в ячейку.
             container.PutItem(splitted, true);

@@ -33,6 +33,8 @@ public class TextAutoTranslate : MonoBehaviour
 	private void OnEnable ()
 	{
 		// Обновляем текст при смене языка
+		// Сначала снимаем, чтобы повторное включение не добавило второй обработчик.
+		LanguageManager.Instance.OnChangeLanguage -= OnChangeLanguage;
 		LanguageManager.Instance.OnChangeLanguage += OnChangeLanguage;
 	}
 

@@ -179,6 +179,13 @@ namespace Tests
 			Do("wait 0.2");
 			Assert.Equal(new[] { 3, 5, 0 }, Inv.inventoryBackpack.Content.Take(3).Select(i => i.count));
 			Assert.Equal(1, Count(Inv.inventoryQuickbar, 10));
+			// Split from the second food cell, now slot 3: one comes off that stack into the free slot 2.
+			Inv.inventoryBackpack.PutItem(Item(10, 4), 3);
+			Do("click " + Bag + "Filters/Food", "wait 0.2", "click " + Panel + "Backpack/Viewport/Cell(Clone)#2", "wait 0.2",
+				"click " + Bag + "ItemInfo/Split", "wait 0.2");
+			Find(Bag + "Splitter/Slider").GetComponent<Slider>().value = 1;
+			Do("click " + Bag + "Splitter/Accept", "wait 0.2");
+			Assert.Equal(new[] { 3, 5, 1, 3 }, Inv.inventoryBackpack.Content.Take(4).Select(i => i.count));
 		}
 
 		[Fact]
