@@ -86,7 +86,8 @@ public class CBarricadeObject : MonoBehaviour
             var rndshift = UnityEngine.Random.insideUnitSphere * 0.1f;
             // Keeps the shake horizontal, with at most 0.1 units of sideways offset.
             rndshift.y = 0;
-            objectForShake.transform.position = savedPos + rndshift;
+            // The last step waits at rest, so a hit during its wait saves the resting position.
+            objectForShake.transform.position = shakeTimer > 0 ? savedPos + rndshift : savedPos;
             yield return new WaitForSeconds(0.02f);
         }
         objectForShake.transform.position = savedPos;

@@ -114,8 +114,8 @@ public class CCampFire : CChestContainer
         var totalTime = time;
         while (time > 0)
         {
-            // Falls by the same share each tick: 100 at the start, 0 at the last tick.
-            progress = Mathf.RoundToInt(100f / totalTime * (time - 0.2f));
+            // Falls by the same share each tick, from 100 at the start to 0, and never below it.
+            progress = Mathf.Max(0, Mathf.RoundToInt(100f / totalTime * (time - 0.2f)));
             BurnProgressChanged(progress);
             time -= 0.2f;
             yield return new WaitForSeconds(0.2f);

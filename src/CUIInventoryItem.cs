@@ -72,6 +72,13 @@ public class CUIInventoryItem : MonoBehaviour {
 		dragItem.from = this;
 		dragItem.draggedItem = inventoryContainer.TakeItemFromSlot(itemPosition);
 		dragItem.from.inventoryContainer.UpdateUI();
+		// The redraw switches off the list's last cell. When that is this one it stays on, empty,
+		// so that it still gets its end-drag.
+		if(!gameObject.activeSelf){
+			gameObject.SetActive(true);
+			SetMainImage(spriteMainDefault);
+			counterText.text = "";
+		}
 	}
 
 	public void SetMainImage(Sprite s){

@@ -276,6 +276,15 @@ namespace Tests
 			Assert.Equal(100f, barricade.GetComponent<CWorldObjectBase>().parameters.health);
 			Assert.Contains(Find("CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "It won't give way.");
 			Assert.Equal(barricade.transform.position, Find("Worlds/WorldHome/Barricade/Planks").transform.position);
+			// A second hit in any frame of a shake, its last step's wait too, leaves the planks at rest.
+			for (int frame = 1; frame <= 30; frame++)
+			{
+				barricade.SendMessage("TakeDamage", new CDamage(10f));
+				Engine.Run(frame / 60f);
+				barricade.SendMessage("TakeDamage", new CDamage(10f));
+				Do("wait 0.5");
+				Assert.Equal(barricade.transform.position, Find("Worlds/WorldHome/Barricade/Planks").transform.position);
+			}
 			Attack(barricade.transform.position);
 			Assert.Equal(45f, barricade.GetComponent<CWorldObjectBase>().parameters.health);
 			Assert.Contains(Find("CanvasPlayer").GetComponentsInChildren<TMPro.TextMeshProUGUI>(), t => t.text == "It's giving way!");

@@ -356,6 +356,10 @@ namespace Tests
 			Do("drag " + List + "/ItemCell(Clone) CanvasOld", "wait 0.1");
 			Assert.Equal(new[] { "Axe", "Apple" }, Find("CanvasOld/Backpack").GetComponent<UI.CInventoryContainer>().items.Select(i => i.itemName));
 			Assert.False(Find("CanvasOld/DragItem").activeSelf);
+			// So does the list's last item, whose cell the drag's redraw would switch off.
+			Do("drag " + List + "/ItemCell(Clone)#2 CanvasOld", "wait 0.1");
+			Assert.Equal(new[] { "Axe", "Apple" }, Find("CanvasOld/Backpack").GetComponent<UI.CInventoryContainer>().items.Select(i => i.itemName));
+			Assert.False(Find("CanvasOld/DragItem").activeSelf);
 			// Three cells a row in a narrower view: the eight cells take three rows of 64 and the margin.
 			((RectTransform)Find("CanvasOld/Backpack/ScrollView").transform).sizeDelta = new Vector2(240, 300);
 			Do("drag " + List + "/ItemCell(Clone) CanvasOld/Chest/ScrollView/Panel", "wait 0.1");
