@@ -442,7 +442,7 @@ public class BIUIItemContainer : MonoBehaviour {
                 if (!CraftHighlighting && !learnHighlighting) {
 
                     //Проверка на то, что контейнер отображает все возможные типы предметов, подход итема по типу.
-                    if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == 0 || itemContainer.Content[i].itemType == itemTypeFilter || (itemContainer.Content[i].recipeType == itemTypeFilter && itemContainer.Content[i].itemType == EBIItemType.Recipe)) {
+                    if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == EBIItemType.Any || itemContainer.Content[i].itemType == itemTypeFilter || (itemContainer.Content[i].recipeType == itemTypeFilter && itemContainer.Content[i].itemType == EBIItemType.Recipe)) {
                         //Провека на здание в рецепте (случай наличия рецепта у торговца).
                         if ((!noBuildingRecepies) || (noBuildingRecepies && itemContainer.Content[i].recipeType != EBIItemType.Building)) {
                             // ForcedAny or 0 shows everything, and a recipe also matches by its
@@ -467,7 +467,7 @@ public class BIUIItemContainer : MonoBehaviour {
                     tempItem.CopyValuesFrom( gameManager.objectsCollection.GetItemById( itemContainer.Content[ i ].idCraft ) );
 
                     //Проверка на то, что контейнер отображает все возможные типы предметов, подход итема по типу.
-                    if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == 0 || tempItem.itemType == itemTypeFilter || (tempItem.recipeType == itemTypeFilter && tempItem.itemType == EBIItemType.Recipe)) {
+                    if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == EBIItemType.Any || tempItem.itemType == itemTypeFilter || (tempItem.recipeType == itemTypeFilter && tempItem.itemType == EBIItemType.Recipe)) {
 
                         //Провека на здание в рецепте (случай наличия рецепта у торговца).
                         if (!noBuildingRecepies || (noBuildingRecepies && itemContainer.Content[i].recipeType != EBIItemType.Building)) {
@@ -485,7 +485,7 @@ public class BIUIItemContainer : MonoBehaviour {
                     tempItem.CopyValuesFrom(gameManager.objectsCollection.GetItemById(itemContainer.Content[i].idCraft));
 
                     //Проверка на то, что контейнер отображает все возможные типы предметов, подход итема по типу.
-                    if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == 0 || tempItem.itemType == itemTypeFilter || (tempItem.recipeType == itemTypeFilter && tempItem.itemType == EBIItemType.Recipe)) {
+                    if (itemTypeFilter == EBIItemType.ForcedAny || itemTypeFilter == EBIItemType.Any || tempItem.itemType == itemTypeFilter || (tempItem.recipeType == itemTypeFilter && tempItem.itemType == EBIItemType.Recipe)) {
 
                         //Провека на здание в рецепте (случай наличия рецепта у торговца).
                         if (!noBuildingRecepies || (noBuildingRecepies && itemContainer.Content[i].recipeType != EBIItemType.Building)) {

@@ -1285,7 +1285,7 @@ public class CPlayerInventory : MonoBehaviour
 
 		bool recipeGood = true;
 		// techType 0 means no requirement; any other value must equal techLevelAround exactly.
-		if (selectedRecipe.techType != 0 && selectedRecipe.techType != gameManager.playerInteraction.techLevelAround)
+		if (selectedRecipe.techType != EBIItemTechType.none && selectedRecipe.techType != gameManager.playerInteraction.techLevelAround)
 		{
 			recipeGood = false;
 		}
@@ -1334,9 +1334,9 @@ public class CPlayerInventory : MonoBehaviour
 			}
 		}
 
-		if (recipeGood && (selectedRecipe.techType == 0 || selectedRecipe.techType == gameManager.playerInteraction.techLevelAround))
+		if (recipeGood && (selectedRecipe.techType == EBIItemTechType.none || selectedRecipe.techType == gameManager.playerInteraction.techLevelAround))
 		{
-			if (selectedRecipe.techType == 0 || selectedRecipe.techType == gameManager.playerInteraction.techLevelAround)
+			if (selectedRecipe.techType == EBIItemTechType.none || selectedRecipe.techType == gameManager.playerInteraction.techLevelAround)
 			{
 				if (recipeGood)
 				{
