@@ -143,7 +143,7 @@ public class BIUICell : MonoBehaviour {
             // is the remaining share, so 30 of 120 gives 0.25.
             if (cellItem != null && cellItem.id != 0 && cellItem.durability != 0f && cellItem.durabilityCurrent != 0f) {
                 healthBarImage.gameObject.SetActive(true);
-                healthBarImage.rectTransform.localScale = new Vector3(cellItem.durabilityCurrent * 1f / cellItem.durability, 1f, 1f);
+                healthBarImage.rectTransform.localScale = new Vector3(cellItem.durabilityCurrent / cellItem.durability, 1f, 1f);
             } else {
                 healthBarImage.gameObject.SetActive(false);
             }

@@ -73,8 +73,8 @@ public class CUIInventoryList : MonoBehaviour {
 		for(int i=0; i<cellsCount; i++){
 			// The background is instantiated first, so it sits earlier among the siblings and
 			// draws behind the item cell.
-			GameObject uiButton = GameObject.Instantiate(uiItemBackground, uiPanel.transform) as GameObject;
-			GameObject uiButton2 = GameObject.Instantiate(uiItemBack, uiPanel.transform) as GameObject;
+			GameObject uiButton = GameObject.Instantiate(uiItemBackground, uiPanel.transform);
+			GameObject uiButton2 = GameObject.Instantiate(uiItemBack, uiPanel.transform);
 			uiButton2.GetComponent<CUIInventoryItem>().dragItem = dragItem;
 			uiButton2.GetComponent<CUIInventoryItem>().uiInventoryList = this;
 
