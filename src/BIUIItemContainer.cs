@@ -566,8 +566,8 @@ public class BIUIItemContainer : MonoBehaviour {
 
 
         //Выключаем объекты.
-        foreach (GameObject gameObject in objectsToHideOnClick) {
-            gameObject.SetActive(false);
+        foreach (GameObject objectToHide in objectsToHideOnClick) {
+            objectToHide.SetActive(false);
         }
 
         //Пробуем вывести информацию об выделенной ячейке.

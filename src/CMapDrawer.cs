@@ -256,7 +256,7 @@ public class CMapDrawer : MonoBehaviour
     /// </summary>
     public GameObject AddMarker(int id, GameObject wathedObject, bool enabledMarker = true, int revealId = 0, string mName = "")
     {
-        GameObject gameObject = null;
+        GameObject markerObject = null;
         for (int i = 0; i < markerTypes.Length; i++)
         {
             if (markerTypes[i].id == id)
@@ -321,7 +321,7 @@ public class CMapDrawer : MonoBehaviour
                     markers = new List<CmapMarker>();
                 }
                 markers.Add(cmapMarker);
-                gameObject = g;
+                markerObject = g;
                 cmapMarker.revealed = true;
                 // A disabled marker stays hidden until RevealMarker matches its revealId. Only
                 // enabled markers bump the unseen-updates counter.
@@ -339,7 +339,7 @@ public class CMapDrawer : MonoBehaviour
             }
         }
        
-        return gameObject;
+        return markerObject;
     }
 
     public void HideCustomMarkerOnScreen()

@@ -304,7 +304,7 @@ public class CPlayerInventory : MonoBehaviour
 				{
 					if (vestContainer.durability == 0 || vestContainer.durabilityCurrent > 0)
 					{
-						GameObject hatItem = Instantiate(vestContainer.handsRepresentationPrefab, VestTransform.transform);
+						GameObject vestItem = Instantiate(vestContainer.handsRepresentationPrefab, VestTransform.transform);
 					}
 				}
 			}

@@ -26,11 +26,11 @@ public class CUIEncyclopediaGroupButton : MonoBehaviour
     {
         GameObject button = Instantiate(prefabSubItemButton, transformSubItemsHolder);
 
-        CUIEncyclopediaSubitemButton cgb = button.GetComponent<CUIEncyclopediaSubitemButton>();
-        cgb.uiButtonText.text = translatedName;
-        subButtons.Add(cgb);
-        cgb.id = id;
-        cgb.encyclopedia = encyclopedia;
+        CUIEncyclopediaSubitemButton subButton = button.GetComponent<CUIEncyclopediaSubitemButton>();
+        subButton.uiButtonText.text = translatedName;
+        subButtons.Add(subButton);
+        subButton.id = id;
+        subButton.encyclopedia = encyclopedia;
 
         // Holder height grows one row per entry. Four entries at height 50 give 500 by 200.
         rectTransformSubItemsHolder.sizeDelta = new Vector2(width, height * subButtons.Count);
