@@ -73,16 +73,16 @@ public class CUIInventoryList : MonoBehaviour {
 		for(int i=0; i<cellsCount; i++){
 			// The background is instantiated first, so it sits earlier among the siblings and
 			// draws behind the item cell.
-			GameObject uiButton = GameObject.Instantiate(uiItemBackground, uiPanel.transform);
-			GameObject uiButton2 = GameObject.Instantiate(uiItemBack, uiPanel.transform);
-			uiButton2.GetComponent<CUIInventoryItem>().dragItem = dragItem;
-			uiButton2.GetComponent<CUIInventoryItem>().uiInventoryList = this;
+			GameObject uiCellBG = GameObject.Instantiate(uiItemBackground, uiPanel.transform);
+			GameObject uiCellGO = GameObject.Instantiate(uiItemBack, uiPanel.transform);
+			uiCellGO.GetComponent<CUIInventoryItem>().dragItem = dragItem;
+			uiCellGO.GetComponent<CUIInventoryItem>().uiInventoryList = this;
 
-			uiCellsBG.Add(uiButton);
-			uiCells.Add(uiButton2);
+			uiCellsBG.Add(uiCellBG);
+			uiCells.Add(uiCellGO);
 
-			Image image = uiButton2.GetComponent<Image>();
-			Image imageBG = uiButton.GetComponent<Image>();
+			Image image = uiCellGO.GetComponent<Image>();
+			Image imageBG = uiCellBG.GetComponent<Image>();
 			if(cellBackgroundSprite != null){
 				imageBG.sprite = cellBackgroundSprite;
 			}
@@ -102,8 +102,8 @@ public class CUIInventoryList : MonoBehaviour {
 			}
 
 			// Every cell starts hidden until UpdateCUI shows it.
-			uiButton2.SetActive(false);
-			uiButton.SetActive(false);
+			uiCellGO.SetActive(false);
+			uiCellBG.SetActive(false);
 		}
 
 	}

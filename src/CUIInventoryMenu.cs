@@ -241,7 +241,7 @@ public class CUIInventoryMenu : MonoBehaviour
 		imgButtonLibrary.color = buttonDownColor;
 
 		// This is the menu's own RectTransform. Each tab sets its anchored y.
-		var recycle = gameObject.GetComponent<RectTransform>();
+		var menuRect = gameObject.GetComponent<RectTransform>();
 		if (type == EUIInventoryMenuButtonTypes.build)
 		{
 			pos = rectButtonBuild.localPosition;
@@ -250,12 +250,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonBuild.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 			// The build tab places the panel relative to the display height rather than at
 			// barPosY. For example, a height of 1920 gives y = -1920 + 315 = -1605.
 			pos.y = -Screen.currentResolution.height + 315;
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 			if (type == EUIInventoryMenuButtonTypes.craft)
@@ -266,13 +266,13 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonCraft.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			// All tabs except build share the fixed barPosY, which defaults to -55.
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 				if (type == EUIInventoryMenuButtonTypes.learn)
@@ -283,12 +283,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonLearn.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 					if (type == EUIInventoryMenuButtonTypes.backpack)
@@ -299,12 +299,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonBackpack.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 						if (type == EUIInventoryMenuButtonTypes.pets)
@@ -315,12 +315,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonPets.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 							if (type == EUIInventoryMenuButtonTypes.quests)
@@ -331,12 +331,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonQuests.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 								if (type == EUIInventoryMenuButtonTypes.shop)
@@ -347,12 +347,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonShop.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 								if (type == EUIInventoryMenuButtonTypes.stats)
@@ -363,12 +363,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonStats.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 								if (type == EUIInventoryMenuButtonTypes.clothes)
@@ -379,12 +379,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonClothes.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 		else
 								if (type == EUIInventoryMenuButtonTypes.library)
@@ -395,12 +395,12 @@ public class CUIInventoryMenu : MonoBehaviour
 
 			imgButtonLibrary.color = buttonUpColor;
 
-			pos = recycle.anchoredPosition;
+			pos = menuRect.anchoredPosition;
 
 			pos.y = barPosY;
 
 
-			recycle.anchoredPosition = pos;
+			menuRect.anchoredPosition = pos;
 		}
 
 		// The caption is refreshed after the layout for every call, including the one from Awake.
