@@ -650,7 +650,7 @@ public class CAIWolf : CAIBase
 	
 	private bool FindNewTarget(float range, bool onlyBuildings = false, bool anyTarget = false)
 	{
-		GameObject prevceTarhet = currentTarget;
+		GameObject lastTarget = currentTarget;
 		Collider[] colliders = Physics.OverlapSphere(transform.position, range, buildingLayerMask);
 
 		float minDist = 0;
@@ -778,7 +778,7 @@ public class CAIWolf : CAIBase
 					// ищем только ближних
 					if (minDist == 0 || Vector3.Distance(colliders[i].transform.position, transform.position) < minDist)
 					{
-						if (prevceTarhet != colliders[i].gameObject)
+						if (lastTarget != colliders[i].gameObject)
 						{
 							currentTarget = colliders[i].gameObject;
 							minDist = Vector3.Distance(colliders[i].transform.position, transform.position);
@@ -791,9 +791,9 @@ public class CAIWolf : CAIBase
 			if (colliders[i].CompareTag("NPC") || (colliders[i].CompareTag("AgressiveNPC") && (isAlarmed || CheckIfObjectIsInViewCone(true, colliders[i].gameObject))))
 			{
 				CAIBase ai = colliders[i].GetComponent<CAIBase>();
-				CAIWolf ai2 = colliders[i].gameObject.GetComponent<CAIWolf>();
+				CAIWolf otherWolf = colliders[i].gameObject.GetComponent<CAIWolf>();
 
-				if (!ai2 && ai && ai.parameters.health > 0)
+				if (!otherWolf && ai && ai.parameters.health > 0)
 				{
 					currentTarget = colliders[i].gameObject;
 					_looseAfterChecksCount = looseAfterChecksCount;
@@ -957,12 +957,12 @@ public class CAIWolf : CAIBase
 		// collider, and it is always at least 2 units long.
 		if (Vector3.Distance(from, to) < 5) return false;
 		
-		Vector3 Distance = from - to;
-		Distance.Normalize();
+		Vector3 direction = from - to;
+		direction.Normalize();
 		
-		Debug.DrawLine(from - Distance * 1.5f, to + Distance * 1.5f, Color.red);
+		Debug.DrawLine(from - direction * 1.5f, to + direction * 1.5f, Color.red);
 		RaycastHit hit;
-		if (Physics.Linecast(from - Distance * 1.5f, to + Distance * 1.5f, out hit, collideMask, QueryTriggerInteraction.Ignore))
+		if (Physics.Linecast(from - direction * 1.5f, to + direction * 1.5f, out hit, collideMask, QueryTriggerInteraction.Ignore))
 		{
 			return true;
 		}
