@@ -87,7 +87,7 @@ public class CAIWolf : CAIBase
 
 		CGameManager.manager = GameObject.Find("GAMEMANAGER").GetComponent<CGameManager>();
 		
-		modelTex = graphicModelVariations[(int)parameters.intVarible01].GetComponent<Renderer>().material.mainTexture;
+		modelTex = graphicModelVariations[parameters.intVarible01].GetComponent<Renderer>().material.mainTexture;
 
 		isAlarmed = false;
 
@@ -1242,14 +1242,14 @@ public class CAIWolf : CAIBase
 				mod.SetActive(false);
 			}
 			
-			graphicModelVariations[(int)parameters.intVarible01].SetActive(true);
+			graphicModelVariations[parameters.intVarible01].SetActive(true);
 		}
 
 		stunStatusObject.SetActive(false);
 
 		// modelTex is read in InitAwake from the variation chosen at that time and is put back on
 		// the current variation here.
-		graphicModelVariations[(int) parameters.intVarible01].GetComponent<Renderer>().material.mainTexture = modelTex;
+		graphicModelVariations[parameters.intVarible01].GetComponent<Renderer>().material.mainTexture = modelTex;
 		StartCoroutine(EnableDelay(2.0f));
 		onEnablePosition = transform.position;
 		// Starting each wolf at a random point of the interval means wolves enabled together do
@@ -1269,9 +1269,9 @@ public class CAIWolf : CAIBase
 	{
 		// A null texture for 0.1 s gives the hit flash, after which the stored texture is
 		// restored.
-		graphicModelVariations[(int) parameters.intVarible01].GetComponent<Renderer>().material.mainTexture = null;
+		graphicModelVariations[parameters.intVarible01].GetComponent<Renderer>().material.mainTexture = null;
 		yield return new WaitForSeconds(0.1f);
-		graphicModelVariations[(int) parameters.intVarible01].GetComponent<Renderer>().material.mainTexture = modelTex;
+		graphicModelVariations[parameters.intVarible01].GetComponent<Renderer>().material.mainTexture = modelTex;
 	}
 
 	/// <summary>
