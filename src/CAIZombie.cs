@@ -724,11 +724,11 @@ public class CAIZombie : CAIBase
         // Sensing thresholds scale by this factor. At night it is 1, by day 2: motion noise needs
         // > 3 at night but > 6 by day, and the loud-noise check needs >= 7 within 20 units at
         // night but >= 14 within 10 units by day.
-        int deSConst = 1;
+        int timeOfDayMultiplier = 1;
         bool isNight = CGameManager.manager.dayNightCycle && CGameManager.manager.dayNightCycle.IsNight();
         if (CGameManager.manager.dayNightCycle && !isNight)
         {
-            deSConst = 2;
+            timeOfDayMultiplier = 2;
         }
         float lastTargetLikeDistance = 9999;//приоритету цели определится через ее отдаленность
         for (int i = 0; i < nearbyConstructures.Length; i++)
@@ -763,7 +763,7 @@ public class CAIZombie : CAIBase
                 }
                 // Motion noise needs the player moving at speed 5 or more, inside the narrow view
                 // cone, with no Building, Attackable or PickableItems collider in between.
-                if (!CheckCollisionsBetweenPlayer() && playerInteraction.noiseLevel > (3 * deSConst) && playerInteraction.moveSpeedCurrent >= 5.0f && CheckIfObjectIsInViewCone(false, nearbyConstructures[i].gameObject)) //шум движения
+                if (!CheckCollisionsBetweenPlayer() && playerInteraction.noiseLevel > (3 * timeOfDayMultiplier) && playerInteraction.moveSpeedCurrent >= 5.0f && CheckIfObjectIsInViewCone(false, nearbyConstructures[i].gameObject)) //шум движения
                 {
                     if (!isNight || !CGameManager.manager.dayNightCycle.lightNearby)
                     {
@@ -788,7 +788,7 @@ public class CAIZombie : CAIBase
                         continue;
                     }
                 }
-                if (!CheckCollisionsBetweenPlayer() && playerInteraction.noiseLevel > (5 * deSConst) && CheckIfObjectIsInViewCone(true, nearbyConstructures[i].gameObject)) //кричать
+                if (!CheckCollisionsBetweenPlayer() && playerInteraction.noiseLevel > (5 * timeOfDayMultiplier) && CheckIfObjectIsInViewCone(true, nearbyConstructures[i].gameObject)) //кричать
                 {
                     if (!isNight || !CGameManager.manager.dayNightCycle.lightNearby)
                     {
@@ -814,7 +814,7 @@ public class CAIZombie : CAIBase
                 // The last three player checks need no line of sight or view cone: loud noise near
                 // the zombie, very loud noise at any range within the overlap sphere, or the
                 // player closer than 1.5 units.
-                if (playerInteraction.noiseLevel >= (7 * deSConst) && DistanceToPlayer() < (20f/deSConst))
+                if (playerInteraction.noiseLevel >= (7 * timeOfDayMultiplier) && DistanceToPlayer() < (20f/timeOfDayMultiplier))
                 {
                     if (!isAlarmed && CGameManager.manager.dayNightCycle)
                     {
@@ -834,7 +834,7 @@ public class CAIZombie : CAIBase
                     }
                 }
                 else
-                if (playerInteraction.noiseLevel > (14 * deSConst))
+                if (playerInteraction.noiseLevel > (14 * timeOfDayMultiplier))
                 {
                     if (!isAlarmed && CGameManager.manager.dayNightCycle)
                     {
