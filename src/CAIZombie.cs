@@ -938,7 +938,7 @@ public class CAIZombie : CAIBase
                 // the creature check draws again, so results vary from call to call.
                 if (!onlyBuildings && UnityEngine.Random.Range(0, 5) == 0 && nearbyConstructures[i].CompareTag("PickableItem"))
                 {
-                    currentTarget = nearbyConstructures[i].gameObject as GameObject;
+                    currentTarget = nearbyConstructures[i].gameObject;
                     if (lastTarget != currentTarget)
                     {
                         return true;
@@ -947,7 +947,7 @@ public class CAIZombie : CAIBase
                 else
                 if (!onlyBuildings && UnityEngine.Random.Range(0, 5) == 0 && nearbyConstructures[i].CompareTag("Creature"))
                 {
-                    currentTarget = nearbyConstructures[i].gameObject as GameObject;
+                    currentTarget = nearbyConstructures[i].gameObject;
                     if (lastTarget != currentTarget)
                     {
                         return true;
