@@ -67,36 +67,36 @@ public class CLevelMeshGenerator : MonoBehaviour
         List<int> tris = new List<int>();
 
         int vertCount = 0;
-        // Vertices added by the tempB chamfer, so the tempA chamfer indices skip past them.
-        int knifePoint = 0;
-        float tempA;
-        float tempB;
+        // Vertices added by the antiDiagonalGap chamfer, so the mainDiagonalGap chamfer indices skip past them.
+        int chamferOffset = 0;
+        float mainDiagonalGap;
+        float antiDiagonalGap;
 
         for (int z = 0; z < cellCount; z++)
         {
             for (int x = 0; x < cellCount; x++)
             {
-                // tempA and tempB trim a wall's two ends by cellSizeGap where the diagonal
+                // mainDiagonalGap and antiDiagonalGap trim a wall's two ends by cellSizeGap where the diagonal
                 // neighbour is solid; the trimmed end then gets a slanted face across the corner.
-                tempA = 0f;
-                tempB = 0f;
+                mainDiagonalGap = 0f;
+                antiDiagonalGap = 0f;
                 if (z - 1 >= 0 && x - 1 >= 0 && cellMap[z - 1][x - 1].cellType != 0)
                 {
-                    tempA = cellSizeGap;
+                    mainDiagonalGap = cellSizeGap;
                 }
                 if (z - 1 >= 0 && x + 1 < cellCount && cellMap[z - 1][x + 1].cellType != 0)
                 {
-                    tempB = cellSizeGap;
+                    antiDiagonalGap = cellSizeGap;
                 }
                 // Wall at world X = z*cellSize - cellSize/2. E.g. cellSize 2, z 3, x 1 gives X 5,
-                // running along Z from 1 to 3, or from 1.5 with gap 0.5 and tempA set.
+                // running along Z from 1 to 3, or from 1.5 with gap 0.5 and mainDiagonalGap set.
                 if ((z - 1 >= 0 && cellMap[z - 1][x].cellType == 0 && cellMap[z][x].cellType != 0) || 
                     (z - 1 < 0 && cellMap[z][x].cellType != 0))
                 {
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2, 0 , x * cellSize - cellSize / 2 + tempA));
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2, 0, x * cellSize + cellSize / 2 - tempB));
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2, cellHeight , x * cellSize + cellSize / 2 - tempB));
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2, cellHeight , x * cellSize - cellSize / 2 + tempA));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2, 0 , x * cellSize - cellSize / 2 + mainDiagonalGap));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2, 0, x * cellSize + cellSize / 2 - antiDiagonalGap));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2, cellHeight , x * cellSize + cellSize / 2 - antiDiagonalGap));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2, cellHeight , x * cellSize - cellSize / 2 + mainDiagonalGap));
 
                     // Index order sets the winding, and so which side is drawn and hit; reversing
                     // it flips the wall.
@@ -108,13 +108,13 @@ public class CLevelMeshGenerator : MonoBehaviour
                     tris.Add(2 + vertCount);
                     tris.Add(1 + vertCount);
 
-                    knifePoint = 0;
-                    if(tempB !=0)
+                    chamferOffset = 0;
+                    if(antiDiagonalGap !=0)
                     {
                         // Slanted face from the trimmed end to a point pushed the same gap along
                         // -X; gap 0.5 cuts the corner at 45 degrees.
-                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - tempB, 0, x * cellSize + cellSize / 2));
-                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - tempB, cellHeight, x * cellSize + cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - antiDiagonalGap, 0, x * cellSize + cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - antiDiagonalGap, cellHeight, x * cellSize + cellSize / 2));
 
                         tris.Add(5 + vertCount);
                         tris.Add(4 + vertCount);
@@ -123,18 +123,18 @@ public class CLevelMeshGenerator : MonoBehaviour
                         tris.Add(5 + vertCount);
                         tris.Add(1 + vertCount);
                         tris.Add(2 + vertCount);
-                        knifePoint += 2;
+                        chamferOffset += 2;
                     }
-                    if (tempA != 0)
+                    if (mainDiagonalGap != 0)
                     {
-                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - tempA, 0, x * cellSize - cellSize / 2));
-                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - tempA, cellHeight, x * cellSize - cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - mainDiagonalGap, 0, x * cellSize - cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize - cellSize / 2 - mainDiagonalGap, cellHeight, x * cellSize - cellSize / 2));
 
-                        tris.Add(4 + vertCount + knifePoint);
-                        tris.Add(5 + vertCount + knifePoint);
+                        tris.Add(4 + vertCount + chamferOffset);
+                        tris.Add(5 + vertCount + chamferOffset);
                         tris.Add(3 + vertCount);
 
-                        tris.Add(4 + vertCount + knifePoint);
+                        tris.Add(4 + vertCount + chamferOffset);
                         tris.Add(3 + vertCount);
                         tris.Add(0 + vertCount);
                         vertCount += 2;
@@ -142,24 +142,24 @@ public class CLevelMeshGenerator : MonoBehaviour
 
                     // 4 wall vertices plus 2 per chamfer; vertCount must equal vert.Count after
                     // each side, or later indices point at the wrong vertices.
-                    vertCount += 4 + knifePoint;
+                    vertCount += 4 + chamferOffset;
                 }
 
 
-                tempB = 0f;
+                antiDiagonalGap = 0f;
                 if (z + 1 < cellCount && x - 1 >= 0 && cellMap[z + 1][x - 1].cellType != 0)
                 {
-                    tempB = cellSizeGap;
+                    antiDiagonalGap = cellSizeGap;
                 }
-                // tempA still holds the (z-1, x-1) check from the first side, so that block must
+                // mainDiagonalGap still holds the (z-1, x-1) check from the first side, so that block must
                 // stay before this one.
                 if ((x - 1 >= 0 && cellMap[z][x - 1].cellType == 0 && cellMap[z][x].cellType != 0) ||
                     (x - 1 < 0 && cellMap[z][x].cellType != 0))
                 {
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + tempA, 0, x * cellSize - cellSize / 2));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - tempB, 0, x * cellSize - cellSize / 2));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - tempB, cellHeight, x * cellSize - cellSize / 2));
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + tempA, cellHeight, x * cellSize - cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + mainDiagonalGap, 0, x * cellSize - cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - antiDiagonalGap, 0, x * cellSize - cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - antiDiagonalGap, cellHeight, x * cellSize - cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + mainDiagonalGap, cellHeight, x * cellSize - cellSize / 2));
 
                     tris.Add(0 + vertCount);
                     tris.Add(1 + vertCount);
@@ -172,24 +172,24 @@ public class CLevelMeshGenerator : MonoBehaviour
                     vertCount += 4;
                 }
 
-                tempA = 0f;
+                mainDiagonalGap = 0f;
                 if (z + 1 < cellCount && x + 1 < cellCount && cellMap[z + 1][x + 1].cellType != 0)
                 {
-                    tempA = cellSizeGap;
+                    mainDiagonalGap = cellSizeGap;
                 }
-                tempB = 0f;
+                antiDiagonalGap = 0f;
                 if (z + 1 < cellCount && x - 1 >= 0 && cellMap[z + 1][x - 1].cellType != 0)
                 {
-                    tempB = cellSizeGap;
+                    antiDiagonalGap = cellSizeGap;
                 }
                 // +z side, trimmed and chamfered like the first side but using the z+1 diagonals.
                 if ((z + 1 < cellCount && cellMap[z + 1][x].cellType == 0 && cellMap[z][x].cellType != 0) ||
                     (z + 1 >= cellCount && cellMap[z][x].cellType != 0))
                 {
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2, 0, x * cellSize - cellSize / 2 + tempB));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2, 0, x * cellSize + cellSize / 2 - tempA));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2, cellHeight, x * cellSize + cellSize / 2 - tempA));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2, cellHeight, x * cellSize - cellSize / 2 + tempB));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2, 0, x * cellSize - cellSize / 2 + antiDiagonalGap));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2, 0, x * cellSize + cellSize / 2 - mainDiagonalGap));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2, cellHeight, x * cellSize + cellSize / 2 - mainDiagonalGap));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2, cellHeight, x * cellSize - cellSize / 2 + antiDiagonalGap));
 
                     tris.Add(0 + vertCount);
                     tris.Add(1 + vertCount);
@@ -198,11 +198,11 @@ public class CLevelMeshGenerator : MonoBehaviour
                     tris.Add(1 + vertCount);
                     tris.Add(2 + vertCount);
                     tris.Add(3 + vertCount);
-                    knifePoint = 0;
-                    if(tempB!=0)
+                    chamferOffset = 0;
+                    if(antiDiagonalGap!=0)
                     {
-                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + tempB, 0, x * cellSize - cellSize / 2));
-                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + tempB, cellHeight, x * cellSize - cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + antiDiagonalGap, 0, x * cellSize - cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + antiDiagonalGap, cellHeight, x * cellSize - cellSize / 2));
 
                         tris.Add(5 + vertCount);
                         tris.Add(4 + vertCount);
@@ -211,44 +211,44 @@ public class CLevelMeshGenerator : MonoBehaviour
                         tris.Add(5 + vertCount);
                         tris.Add(0 + vertCount);
                         tris.Add(3 + vertCount);
-                        knifePoint += 2;
+                        chamferOffset += 2;
                     }
-                    if (tempA != 0)
+                    if (mainDiagonalGap != 0)
                     {
-                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + tempA, 0, x * cellSize + cellSize / 2));
-                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + tempA, cellHeight, x * cellSize + cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + mainDiagonalGap, 0, x * cellSize + cellSize / 2));
+                        vert.Add(new Vector3(z * cellSize + cellSize / 2 + mainDiagonalGap, cellHeight, x * cellSize + cellSize / 2));
 
 
-                        tris.Add(4 + vertCount + knifePoint);
-                        tris.Add(5 + vertCount + knifePoint);
+                        tris.Add(4 + vertCount + chamferOffset);
+                        tris.Add(5 + vertCount + chamferOffset);
                         tris.Add(2 + vertCount);
 
-                        tris.Add(4 + vertCount + knifePoint);
+                        tris.Add(4 + vertCount + chamferOffset);
                         tris.Add(2 + vertCount);
                         tris.Add(1 + vertCount);
                         vertCount += 2;
                     }
 
-                    vertCount += 4 + knifePoint;
+                    vertCount += 4 + chamferOffset;
 
                 }
 
 
-                tempB = 0f;
+                antiDiagonalGap = 0f;
                 if (z - 1 >= 0 && x + 1 < cellCount && cellMap[z - 1][x + 1].cellType != 0)
                 {
-                    tempB = cellSizeGap;
+                    antiDiagonalGap = cellSizeGap;
                 }
 
-                // tempA still holds the (z+1, x+1) check from the +z side, so that order matters
+                // mainDiagonalGap still holds the (z+1, x+1) check from the +z side, so that order matters
                 // too.
                 if ((x + 1 < cellCount && cellMap[z][x + 1].cellType == 0 && cellMap[z][x].cellType != 0) ||
                     (x + 1 >= cellCount && cellMap[z][x].cellType != 0))
                 {
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + tempB, 0, x * cellSize + cellSize / 2));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - tempA, 0, x * cellSize + cellSize / 2));
-                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - tempA, cellHeight, x * cellSize + cellSize / 2));
-                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + tempB, cellHeight, x * cellSize + cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + antiDiagonalGap, 0, x * cellSize + cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - mainDiagonalGap, 0, x * cellSize + cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize + cellSize / 2 - mainDiagonalGap, cellHeight, x * cellSize + cellSize / 2));
+                    vert.Add(new Vector3(z * cellSize - cellSize / 2 + antiDiagonalGap, cellHeight, x * cellSize + cellSize / 2));
 
                     tris.Add(3 + vertCount);
                     tris.Add(1 + vertCount);
