@@ -186,14 +186,14 @@ public class CWorldsManager : MonoBehaviour
 
         // A non-persistent destination world has its save in the selected slot deleted, so it is
         // entered fresh. This happens only when a main menu exists.
-        CWorldsManagerItem oldWorld = GetWorld(savedNewWorldID);
-        if(oldWorld!=null)
+        CWorldsManagerItem newWorld = GetWorld(savedNewWorldID);
+        if(newWorld!=null)
         {
-            if(!oldWorld.persistent)
+            if(!newWorld.persistent)
             {
                 if (CMainMenu.Instance)
                 {
-                    CGameManager.manager.savesManager.DeleteWorldSaveAtSlot(CMainMenu.Instance.selectedSave, oldWorld.id);
+                    CGameManager.manager.savesManager.DeleteWorldSaveAtSlot(CMainMenu.Instance.selectedSave, newWorld.id);
                 }
             }
         }
