@@ -602,30 +602,30 @@ public class CGardenBox : CChestContainer
     /// </summary>
     public void SpawnPlantItem()
     {
-        BIItem itemSeeds = new BIItem();
-        itemSeeds.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(currentPlantID));
-        itemSeeds.count = 1;
+        BIItem plantItem = new BIItem();
+        plantItem.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(currentPlantID));
+        plantItem.count = 1;
 
-        itemContainer.PutItemIgnoreStorageBlock(itemSeeds);
+        itemContainer.PutItemIgnoreStorageBlock(plantItem);
 
         itemContainer.eventContentUpdated.Invoke();
     }
 
     public void ChangeItemToRottenItem()
     {
-        BIItem itemSeeds = new BIItem();
+        BIItem rottenItem = new BIItem();
         // The rotten item is item 28. CheckForRottenItem looks up the same id, so the two must
         // change together.
-        itemSeeds.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(28));
-        itemSeeds.count = 1;
+        rottenItem.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(28));
+        rottenItem.count = 1;
 
-        itemContainer.PutItemIgnoreStorageBlock(itemSeeds);
+        itemContainer.PutItemIgnoreStorageBlock(rottenItem);
 
-        BIItem itemSeeds2 = new BIItem();
-        itemSeeds2.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(currentPlantID));
-        itemSeeds2.count = 1;
+        BIItem plantItem = new BIItem();
+        plantItem.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(currentPlantID));
+        plantItem.count = 1;
 
-        itemContainer.TakeItem(itemSeeds2, 0);
+        itemContainer.TakeItem(plantItem, 0);
 
         itemContainer.eventContentUpdated.Invoke();
     }
@@ -688,11 +688,11 @@ public class CGardenBox : CChestContainer
             {
                 itemContainer.TakeItem(waterBottleItem, 0);
 
-                BIItem itemNEw = new BIItem();
-                itemNEw.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(waterEmptyBottleItem.id));
-                itemNEw.count = 1;
+                BIItem emptyBottle = new BIItem();
+                emptyBottle.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(waterEmptyBottleItem.id));
+                emptyBottle.count = 1;
 
-                itemContainer.PutItemIgnoreStorageBlock(itemNEw);
+                itemContainer.PutItemIgnoreStorageBlock(emptyBottle);
 
                 isGroundWet = true;
 
