@@ -47,7 +47,7 @@ public class CCampFireWithPot : CCampFire
     /// </summary>
     public override bool BurnFuel()
     {
-        var item = false;
+        var fuelTaken = false;
         fuel.count = 1;
         if (!burned)
             Cook();
@@ -59,7 +59,7 @@ public class CCampFireWithPot : CCampFire
             parameters.intVarible01 = 1;
             particlesFire.SetActive(true);
 
-            item = true;
+            fuelTaken = true;
         }
         else
         {
@@ -68,7 +68,7 @@ public class CCampFireWithPot : CCampFire
             burned = true;
         }
 
-        return item;
+        return fuelTaken;
     }
 
 
