@@ -75,14 +75,14 @@ public class CLocker : MonoBehaviour
         lickpickItem = new BIItem(gameManager.objectsCollection.GetItemById(lickpickItemId));
         lickpickItem.count = 1;
 
-        Vector3 tempV = lockpickObject.transform.localPosition;
+        Vector3 slotPosition = lockpickObject.transform.localPosition;
 
         // Only z is taken from each inspector position. x and y come from the pick's start
         // position, so the slots differ only along z.
         for (int i = 0; i < positions.Count; i++)
         {
-            tempV.z = positions[i].z;
-            positions[i] = tempV;
+            slotPosition.z = positions[i].z;
+            positions[i] = slotPosition;
         }
 
         FMODEventInstance_sound_good = FMODUnity.RuntimeManager.CreateInstance(FMODEvent_sound_good);
@@ -321,7 +321,6 @@ public class CLocker : MonoBehaviour
         else
         {
             lerpTimer += Time.deltaTime * 10;
-            Vector3 testVector = lockpickObject.transform.localPosition;
             lockpickObject.transform.localPosition = Vector3.Lerp(lockpickObject.transform.localPosition, lockpickDestination, lerpTimer);
         }
     }
@@ -372,7 +371,6 @@ public class CLocker : MonoBehaviour
             // lerpTimer grows by 10 per second and Lerp clamps t at 1. At 60 fps it passes 1 after
             // about 6 frames, so the pick lands exactly on the slot in about 0.1 s.
             lerpTimer += Time.deltaTime * 10;
-            Vector3 testVector = lockpickObject.transform.localPosition;
             lockpickObject.transform.localPosition = Vector3.Lerp(lockpickObject.transform.localPosition, lockpickDestination, lerpTimer);
         }
     }

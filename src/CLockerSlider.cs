@@ -97,7 +97,6 @@ public class CLockerSlider : MonoBehaviour
                 // On the rise, t reaches 1 after one second. Each frame lerps from the current
                 // position, so the pin arrives sooner.
                 lerpTimer += Time.deltaTime;
-                Vector3 tempV = sliderObject.transform.localPosition;
                 sliderObject.transform.localPosition = Vector3.Lerp(sliderObject.transform.localPosition, slideTo, lerpTimer);
                 zipObject.transform.localScale = Vector3.Lerp(zipObject.transform.localScale, ZipScaleTo, lerpTimer);
             }
@@ -121,7 +120,6 @@ public class CLockerSlider : MonoBehaviour
                 // At 0.05, lerpTimer reaches 1 only after 20 s. The fall is slow, and the 0.01
                 // distance check ends it before then.
                 lerpTimer += Time.deltaTime * slideSpeed;
-                Vector3 tempV = sliderObject.transform.localPosition;
                 sliderObject.transform.localPosition = Vector3.Lerp(sliderObject.transform.localPosition, slideFrom, Mathf.SmoothStep(0, 1, lerpTimer));
                 zipObject.transform.localScale = Vector3.Lerp(zipObject.transform.localScale, ZipScaleFrom, Mathf.SmoothStep(0, 1, lerpTimer));
             }
