@@ -53,7 +53,7 @@ public class CWeather: MonoBehaviour
         while(start<grow)
         {
             start++;
-            FMODEventInstance_weather.setParameterValue("wt_RAIN", (float)start);
+            FMODEventInstance_weather.setParameterValue("wt_RAIN", start);
             yield return new WaitForSeconds(0.4f);
         }
     }

@@ -12,8 +12,7 @@ public class CWorldObjectBaseArray : MonoBehaviour
             // when no default prefab is set.
             if (worldObjects[i] == null && CGameManager.manager.defaultCWOBPrefab)
             {
-                CWorldObjectBase item = Instantiate(CGameManager.manager.defaultCWOBPrefab);
-                worldObjects[i] = item;
+                worldObjects[i] = Instantiate(CGameManager.manager.defaultCWOBPrefab);
                 worldObjects[i].fake = true;
             }
         }
