@@ -134,14 +134,14 @@ public class CGatherableObject : CWorldObjectBase
             return;
         }
         
-        int max = 0;
+        int iterations = 0;
 
         // Leftover damage carries into the next chunk. With chunk health 10 and a hit of 25, two
         // chunks break, health drops by 2 and 5 is left on the third chunk. It stops at health 0;
         // the cap of 100 bounds one hit to 100 chunks.
-        while (damage.damage > 0f && max < 100 && this.parameters.health > 0f)
+        while (damage.damage > 0f && iterations < 100 && this.parameters.health > 0f)
         {
-            max += 1;
+            iterations += 1;
 
             currentChunkHealth -= damage.damage;
             damage.damage = 0f;
