@@ -289,35 +289,35 @@ public class CQuestDialogueDataBase : MonoBehaviour {
 			string[] parameters = commands[i].Split(':');
 			if (parameters[0].Equals("ifquestactive") && parameters.Length == 2) {
 				int questId = -1;
-				if (int.TryParse((string) parameters[1], out questId)) {
+				if (int.TryParse(parameters[1], out questId)) {
 					return questDataBase.IsQuestActive(questId);
 				}
 			}
 
 			if (parameters[0].Equals("ifquest") && parameters.Length == 2) {
 				int questId = -1;
-				if (int.TryParse((string) parameters[1], out questId)) {
+				if (int.TryParse(parameters[1], out questId)) {
 					return questDataBase.IsQuestActiveOrComplete(questId);
 				}
 			}
 
 			if (parameters[0].Equals("ifquestdone") && parameters.Length == 2) {
 				int questId = -1;
-				if (int.TryParse((string) parameters[1], out questId)) {
+				if (int.TryParse(parameters[1], out questId)) {
 					return questDataBase.IsQuestDone(questId);
 				}
 			}
 
 			if (parameters[0].Equals("ifquestnot") && parameters.Length == 2) {
 				int questId = -1;
-				if (int.TryParse((string) parameters[1], out questId)) {
+				if (int.TryParse(parameters[1], out questId)) {
 					return !questDataBase.IsQuestActiveOrComplete(questId);
 				}
 			}
 
 			if (parameters[0].Equals("checktimeforquest") && parameters.Length == 2) {
 				int questId = 0;
-				if (int.TryParse((string) parameters[1], out questId)) {
+				if (int.TryParse(parameters[1], out questId)) {
 					return questDataBase.CheckIfCompletedQuestTimePassedDay (questId);
 				}
 			}
@@ -594,7 +594,7 @@ public class CQuestDialogueDataBase : MonoBehaviour {
 							// pickup 1.5 units above the player.
 							if (item.count > 0) {
 								if (item.worldRepresentationPrefab != null) {
-									GameObject newItem = Instantiate(item.worldRepresentationPrefab) as GameObject;
+									GameObject newItem = Instantiate(item.worldRepresentationPrefab);
 									newItem.transform.position = gameManager.playerObjectTransform.position + Vector3.up * 1.5f;
 									CPickableItem pI = newItem.GetComponent<CPickableItem>();
 									if (pI != null) {
@@ -758,18 +758,18 @@ public class CQuestDialogueDataBase : MonoBehaviour {
 						//Требуемый предмет, его количество, выдаваемый предмет, его количество, если я согласен, если не согласен
 						int neededItemId = 0;
 						int rewardItemId = 0;
-						int nedededItemCount = 0;
+						int neededItemCount = 0;
 						int rewardItemCount = 0;
 
 
 						bool result = false;
 
-						if (int.TryParse (parameters [1], out neededItemId) && int.TryParse (parameters [2], out nedededItemCount) && int.TryParse (parameters [3], out rewardItemId) && int.TryParse (parameters [4], out rewardItemCount)) {
+						if (int.TryParse (parameters [1], out neededItemId) && int.TryParse (parameters [2], out neededItemCount) && int.TryParse (parameters [3], out rewardItemId) && int.TryParse (parameters [4], out rewardItemCount)) {
 							// Copies leave the template items from GetItemById unchanged when
 							// counts are set.
 							BIItem neededItem = new BIItem();
 							neededItem.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(neededItemId));
-							neededItem.count = nedededItemCount;
+							neededItem.count = neededItemCount;
 
 							BIItem rewardItem = new BIItem();
 							rewardItem.CopyValuesFrom(CGameManager.manager.objectsCollection.GetItemById(rewardItemId));
