@@ -1060,9 +1060,7 @@ public class ZPlayerInteraction : MonoBehaviour
 
         // The ray starts 1.5 units toward the enemy and ends at its position, so a Building within
         // 1.5 units of the player is ignored. True means something blocks the line.
-        bool impactSomething = Physics.Raycast(transform.position + 1.5f * direction.normalized, direction.normalized, Vector3.Distance(enemy.transform.position, transform.position) - 1.5f, buildingLayerMask);
-
-        return impactSomething;
+        return Physics.Raycast(transform.position + 1.5f * direction.normalized, direction.normalized, Vector3.Distance(enemy.transform.position, transform.position) - 1.5f, buildingLayerMask);
     }
 
     IEnumerator ExecuteAttackProjectile(float attacktime, float waitimer)
@@ -1210,9 +1208,7 @@ public class ZPlayerInteraction : MonoBehaviour
         float y = UnityEngine.Random.Range(min, max);
 
         //remap to sinus
-        Vector3 add = new Vector3(Mathf.Sin(2f * Mathf.PI * x / 360), Mathf.Sin(2f * Mathf.PI * y / 360), 0f);
-
-        return add;
+        return new Vector3(Mathf.Sin(2f * Mathf.PI * x / 360), Mathf.Sin(2f * Mathf.PI * y / 360), 0f);
     }
 
     public void PlayerCollectItems()
@@ -1464,9 +1460,9 @@ public class ZPlayerInteraction : MonoBehaviour
             {
                 if (itemFromObject.worldRepresentationPrefab)
                 {
-                    var tembfo = Instantiate(itemFromObject.worldRepresentationPrefab);
-                    tembfo.transform.position = transform.position;
-                    CPickableItem cpi = tembfo.GetComponent<CPickableItem>();
+                    var newItem = Instantiate(itemFromObject.worldRepresentationPrefab);
+                    newItem.transform.position = transform.position;
+                    CPickableItem cpi = newItem.GetComponent<CPickableItem>();
                     if (cpi)
                     {
                         cpi.item.CopyValuesFrom(itemFromObject);
