@@ -344,18 +344,18 @@ public class CQuestDataBase : MonoBehaviour {
     /// refused, repeatable or not. This overload also spawns and starts the questScript.
     /// </summary>
     private void AddQuest(string questID) {
-        int iq = -1;
-        if (Int32.TryParse(questID, out iq)) {
+        int id = -1;
+        if (Int32.TryParse(questID, out id)) {
             bool canBeAdded = true;
             foreach (CQuest q in questsActive) {
-                if (q.id == iq) {
+                if (q.id == id) {
                     canBeAdded = false;
                     break;
                 }
             }
 
             foreach (CQuest q in questsDone) {
-                if (q.id == iq) {
+                if (q.id == id) {
                     canBeAdded = false;
                     break;
                 }
@@ -363,7 +363,7 @@ public class CQuestDataBase : MonoBehaviour {
 
             if (canBeAdded) {
                 foreach (CQuest q in questsBase) {
-                    if (q.id == iq && !IsQuestActive(iq)) {
+                    if (q.id == id && !IsQuestActive(id)) {
                         gameManager.mapDrawer.RevealMarker(q.markerToReveal);
                         gameManager.mapDrawer.MoveCustomQuestMarkerObjectToMarker(q.markerToReveal);
                         questsActive.Add(q);
