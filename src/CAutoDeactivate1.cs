@@ -21,20 +21,20 @@ public class CAutoDeactivate1 : MonoBehaviour {
     IEnumerator TimerC(float time)
     {
         yield return new WaitForSeconds(time);
-        foreach(GameObject goA in objectsToActivate)
+        foreach(GameObject obj in objectsToActivate)
         {
             // Destroyed or empty entries are skipped.
-            if (goA != null)
+            if (obj != null)
             {
-                goA.SetActive(true);
+                obj.SetActive(true);
             }
         }
         // This runs after activation, so an object in both lists ends inactive.
-        foreach(GameObject goD in objectsToDeactivate)
+        foreach(GameObject obj in objectsToDeactivate)
         {
-            if (goD != null)
+            if (obj != null)
             {
-                goD.SetActive(false);
+                obj.SetActive(false);
             }
         }
         if (deactivateSelf)
