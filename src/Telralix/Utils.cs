@@ -32,9 +32,9 @@ namespace Telralix
                     // Queries Google Play Services availability through JNI. Only a result of 0
                     // counts as available. If the instance or activity is null, the nonzero
                     // initial value stays.
-                    using (AndroidJavaClass googleAAvailableClass = new AndroidJavaClass("com.google.android.gms.common.GoogleApiAvailability"))
+                    using (AndroidJavaClass googleApiAvailabilityClass = new AndroidJavaClass("com.google.android.gms.common.GoogleApiAvailability"))
                     {
-                        AndroidJavaObject instance = googleAAvailableClass.CallStatic<AndroidJavaObject>("getInstance");
+                        AndroidJavaObject instance = googleApiAvailabilityClass.CallStatic<AndroidJavaObject>("getInstance");
 
                         using (AndroidJavaClass unityClass = new AndroidJavaClass("com.cynevik.firebase.CustomActivity"))
                         {
