@@ -299,10 +299,10 @@ namespace dalvinia
             Collider[] allOverlappingColliders = Physics.OverlapSphere(transform.position + Vector3.up * 1 + modelObject.transform.forward * 2, attackRadius, attackLayerMask);
             foreach (var col in allOverlappingColliders)
             {
-                CWorldObjectBase lobj = col.GetComponent<CWorldObjectBase>();
-                if (lobj)
+                CWorldObjectBase hitObject = col.GetComponent<CWorldObjectBase>();
+                if (hitObject)
                 {
-                    lobj.AddHealth(-attackDamage, gameObject);
+                    hitObject.AddHealth(-attackDamage, gameObject);
                     eventAttackImpact.Invoke();
                     damageproc = true;
                 }
