@@ -11,8 +11,8 @@ namespace CyneVik.Utils
         /// </summary>
         void Start()
         {
-            int x = EventSystem.current.pixelDragThreshold;
-            EventSystem.current.pixelDragThreshold = Mathf.Max(x, (int)(x * 160 / 160f));
+            int threshold = EventSystem.current.pixelDragThreshold;
+            EventSystem.current.pixelDragThreshold = Mathf.Max(threshold, (int)(threshold * 160 / 160f));
         }
     }
 }
