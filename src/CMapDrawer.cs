@@ -502,7 +502,7 @@ public class CMapDrawer : MonoBehaviour
 
     public void HideCustomMarker()
     {
-        mapCustomMarkerObject.transform.position = new Vector3(0, 00, 0);
+        mapCustomMarkerObject.transform.position = new Vector3(0, 0, 0);
         // Parks the map marker far outside the content, so it stays out of view while hidden.
         markers[0].image.rectTransform.anchoredPosition = new Vector3(-9999, -9999, 0);
         mapMarkerImage.gameObject.SetActive(false);
@@ -541,7 +541,7 @@ public class CMapDrawer : MonoBehaviour
 
     public void HideCustomQuestMarker()
     {
-        mapCustomQuestMarkerObject.transform.position = new Vector3(0, 00, 0);
+        mapCustomQuestMarkerObject.transform.position = new Vector3(0, 0, 0);
         markers[1].image.rectTransform.anchoredPosition = new Vector3(-9999, -9999, 0);
         mapMarkerQuestImage.gameObject.SetActive(false);
     }
@@ -595,7 +595,7 @@ public class CMapDrawer : MonoBehaviour
                 // HideCustomQuestMarker does.
                 if (mapMarkerQuestImage.gameObject.activeInHierarchy && markers[1].wathedObject && Vector3.Distance(markers[1].wathedObject.transform.position, gameManager.playerObjectTransform.position) < 14)
                 {
-                    mapCustomQuestMarkerObject.transform.position = new Vector3(0, 00, 0);
+                    mapCustomQuestMarkerObject.transform.position = new Vector3(0, 0, 0);
                     markers[1].image.rectTransform.anchoredPosition = new Vector3(-9999, -9999, 0);
                     mapMarkerQuestImage.gameObject.SetActive(false);
                 }
